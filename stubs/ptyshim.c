@@ -1,0 +1,34 @@
+/* Stand-in for a USB serial cable's modem-control lines (LD_PRELOAD library).
+ * Mono's SerialPort sets DTR and RTS with the TIOCMGET/TIOCMSET/TIOCMBIS/TIOCMBIC ioctls, which a
+ * pseudo-terminal refuses with ENOTTY. Where the real call fails so, this answers with success
+ * (TIOCMGET reports DSR, CTS and CD up), and a port whose lines are being set drops the input it
+ * held, as a cable that was just opened holds no old bytes.
+ * Build: gcc -shared -fPIC -o ptyshim.so ptyshim.c -ldl */
+#define _GNU_SOURCE
+#include <dlfcn.h>
+#include <errno.h>
+#include <stdarg.h>
+#include <sys/ioctl.h>
+#include <termios.h>
+
+int ioctl(int fd, unsigned long request, ...)
+{
+    static int (*real)(int, unsigned long, ...);
+    va_list ap;
+    va_start(ap, request);
+    void *arg = va_arg(ap, void *);
+    va_end(ap);
+    if (!real)
+        real = (int (*)(int, unsigned long, ...))dlsym(RTLD_NEXT, "ioctl");
+    int r = real(fd, request, arg);
+    if (r == -1 && errno == ENOTTY && (request == TIOCMGET || request == TIOCMSET || request == TIOCMBIS || request == TIOCMBIC))
+    {
+        if (request == TIOCMGET)
+            *(int *)arg = TIOCM_DSR | TIOCM_CTS | TIOCM_CD;
+        else
+            tcflush(fd, TCIFLUSH);
+        errno = 0;
+        return 0;
+    }
+    return r;
+}
