@@ -3,8 +3,8 @@
 // are an opcode and its fields; each but a serial data write (0x08) is answered 60 opcode result
 // fields. The init packet comes as one command object (type 1), the image as data objects (type 2)
 // of at most DataMax bytes; the client compares the CRC-32 the bootloader reports for each with its
-// own. Each executed data object is logged and the image so far is written to
-// $STANDIN_DIR/<esn>.bin (the current folder when STANDIN_DIR is not set).
+// own. Each executed data object is logged and the image so far is written to <esn>.bin in the
+// stand-in's folder (its first argument).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,7 +79,7 @@ public class DfuTarget
                 {
                     executed = image.Count;
                     Updated = true;
-                    string file = Path.Combine(Environment.GetEnvironmentVariable("STANDIN_DIR") ?? ".", unit.Esn + ".bin");
+                    string file = Path.Combine(Environment.GetCommandLineArgs()[1], unit.Esn + ".bin");
                     File.WriteAllBytes(file, image.ToArray());
                     Log.Line(me + "data object executed, image now " + image.Count + " bytes, CRC-32 " + Crc32(image).ToString("X8") + ", written to " + file);
                 }
