@@ -3,9 +3,10 @@
 // as the dongle does (PROTOCOLS.md §5): a response to each command, then its events. While scanning
 // every unit advertises four times a second: "SmartOne 0-<ESN>" (connectable, or scannable only
 // when beaconing) and a scan response with the company 0x0576, the beaconing bit and the firmware
-// a.b.c.d; a unit in its bootloader advertises "SmartOneDFU" from its address + 1. One connection
-// (handle 0) at a time, to a GATT table where the UART service's RX and TX and the DFU
-// characteristic lie at or after handle 0x1B and no other CCCD follows TX's:
+// a.b.c.d; a unit in its bootloader advertises "SmartOneDFU" from a second address. Muted units
+// neither advertise nor answer. One connection (handle 0) at a time, to a GATT table where the
+// UART service's RX and TX and the DFU characteristic lie at or after handle 0x1B and no other
+// CCCD follows TX's:
 //   application: 0x01-0x07 GAP, 0x08-0x0B GATT, 0x0C-0x18 device information, 0x19-0x1C DFU
 //     (0x1B buttonless 8EC90003, 0x1C its CCCD), 0x1D-0x22 UART (0x1F RX, 0x21 TX, 0x22 TX's CCCD)
 //   bootloader: 0x01-0x0B as above, 0x0C-0x11 DFU (0x0E control point, 0x0F its CCCD, 0x11 data point)
@@ -150,7 +151,7 @@ public class Dongle
             return;
         lock (units)
         {
-            peer = units.FirstOrDefault(u => !u.Muted && Address(u, InBoot(u)).SequenceEqual(address) && !(u.Beaconing && !InBoot(u)));
+            peer = units.FirstOrDefault(u => !u.Muted && (InBoot(u) || !u.Beaconing) && Address(u, InBoot(u)).SequenceEqual(address));
         }
         if (peer == null)
         {
@@ -280,20 +281,18 @@ public class Dongle
         Unit u = peer;
         peer = null;
         Log.Line("dongle: link to unit " + u.Esn + " closed, " + why);
-        if (reboot != null || (peerBoot && !u.Dfu.Updated))
+        if (reboot != null)
         {
-            if (reboot != null)
-            {
-                u.Dfu.Updated = false;
-                Log.Line("dongle: unit " + u.Esn + " reboots into its bootloader (SmartOneDFU)");
-            }
-            boot[u] = DateTime.Now.AddSeconds(60);
+            u.Dfu.Updated = false;
+            Log.Line("dongle: unit " + u.Esn + " reboots into its bootloader (SmartOneDFU)");
         }
-        else if (peerBoot)
+        if (peerBoot && u.Dfu.Updated)
         {
             boot.Remove(u);
             Log.Line("dongle: unit " + u.Esn + " starts its new image");
         }
+        else if (peerBoot || reboot != null)
+            boot[u] = DateTime.Now.AddSeconds(60);
         reboot = null;
     }
 
