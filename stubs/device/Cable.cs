@@ -3,47 +3,21 @@
 // byte and answered by Unit.Handle; a lone AA (nothing or another AA after it) is the wake byte.
 // Other bytes are SLIP packets of the serial firmware update (0xC0 ends a packet, DB DC = C0,
 // DB DD = DB), handed to the unit's DfuTarget, and its response sent back SLIP-encoded.
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 
-public class Cable
+public class Cable : PtyEnd
 {
-    readonly string path;
     readonly Unit unit;
-    readonly BlockingCollection<int> bytes = new BlockingCollection<int>();
-    FileStream output;
 
-    public Cable(string path, Unit unit)
+    public Cable(string path, Unit unit) : base(path)
     {
-        this.path = path;
         this.unit = unit;
     }
 
-    public void Start()
-    {
-        var input = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
-        output = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
-        new Thread(() =>
-        {
-            byte[] buffer = new byte[4096];
-            for (int n; (n = input.Read(buffer, 0, buffer.Length)) > 0; )
-                for (int i = 0; i < n; i++)
-                    bytes.Add(buffer[i]);
-        }) { IsBackground = true }.Start();
-        new Thread(Loop) { IsBackground = true }.Start();
-    }
-
-    // The next byte, or -1 when none came within timeoutMs.
-    int Next(int timeoutMs)
-    {
-        int b;
-        return bytes.TryTake(out b, timeoutMs) ? b : -1;
-    }
-
-    void Loop()
+    protected override void Loop()
     {
         string me = Path.GetFileName(path) + " (unit " + unit.Esn + "): ";
         int b = -1;
@@ -90,13 +64,5 @@ public class Cable
                     .Concat(new byte[] { 0xC0 }).ToArray());
             }
         }
-    }
-
-    void Send(byte[] data)
-    {
-        if (data == null)
-            return;
-        output.Write(data, 0, data.Length);
-        output.Flush();
     }
 }

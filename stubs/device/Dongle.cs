@@ -18,14 +18,11 @@
 // event would come after the program closed the port and, kept by the pty, reach the port's next
 // user.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
 
-public class Dongle
+public class Dongle : PtyEnd
 {
     static readonly byte[] Cccd = U16(0x2902);
     static readonly byte[][] Gap = { U16(0x1800), U16(0x2A00), U16(0x2A01), U16(0x2A04) }, Gatt = { U16(0x1801), U16(0x2A05), Cccd };
@@ -37,10 +34,7 @@ public class Dongle
     static readonly int Rx = Handle(App, Uart(2)), Tx = Handle(App, Uart(3)), Buttonless = Handle(App, Nordic(3)),
         ControlPoint = Handle(Boot, Nordic(1)), DataPoint = Handle(Boot, Nordic(2));
 
-    readonly string path;
     readonly List<Unit> units;
-    readonly BlockingCollection<int> bytes = new BlockingCollection<int>();
-    FileStream output;
     bool scanning;
     DateTime nextRound;
     readonly Dictionary<Unit, DateTime> boot = new Dictionary<Unit, DateTime>(); // units in their bootloader, until when
@@ -50,34 +44,12 @@ public class Dongle
     readonly List<byte> rx = new List<byte>();
     DateTime? reboot;       // buttonless switch done: the unit reboots at the link's end or then
 
-    public Dongle(string ttyPath, List<Unit> units)
+    public Dongle(string ttyPath, List<Unit> units) : base(ttyPath)
     {
-        path = ttyPath;
         this.units = units;
     }
 
-    public void Start()
-    {
-        var input = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
-        output = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
-        new Thread(() =>
-        {
-            byte[] buffer = new byte[4096];
-            for (int n; (n = input.Read(buffer, 0, buffer.Length)) > 0; )
-                for (int i = 0; i < n; i++)
-                    bytes.Add(buffer[i]);
-        }) { IsBackground = true }.Start();
-        new Thread(Loop) { IsBackground = true }.Start();
-        Log.Line("dongle on " + path);
-    }
-
-    int Next(int timeoutMs)
-    {
-        int b;
-        return bytes.TryTake(out b, timeoutMs) ? b : -1;
-    }
-
-    void Loop()
+    protected override void Loop()
     {
         while (true)
         {
@@ -341,8 +313,7 @@ public class Dongle
     {
         byte[] payload = parts.SelectMany(x => x).ToArray();
         byte[] packet = new byte[] { (byte)(kind | payload.Length >> 8), (byte)payload.Length, cls, id }.Concat(payload).ToArray();
-        output.Write(packet, 0, packet.Length);
-        output.Flush();
+        Send(packet);
     }
 
     // A GATT table: entry h-1 is handle h, its type; a service declaration (0x2800) also holds the
