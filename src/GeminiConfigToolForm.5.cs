@@ -6,7 +6,6 @@ using System.Xml.Schema;
 using System.Xml.XPath;
 using System.Threading;
 
-using CodeProject.Win32.Serial;
 
 
 namespace SMARTONEB

@@ -492,7 +492,7 @@ namespace SMARTONEB
                 myS1CMotionConfig.updateS1CMotionCOLConfigParameters(smartOneCMotionCOLParameters);
 
                 smartOneSolarSpeedAndHeadingParameter.Enabled = 0; // Off
-                if (speedAndHeadingStatus == SpeedAndHeading.On)
+                if (speedAndHeadingStatus == Speed_And_Heading.Enabled)
                 {
                     smartOneSolarSpeedAndHeadingParameter.Enabled = 1;
                 }

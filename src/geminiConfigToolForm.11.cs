@@ -676,7 +676,7 @@ namespace SMARTONEB
 
             // The error array is sized to the deduplicated port count, because noOfErrors indexes
             // into it once per failed port in the passes below.
-            this.sCOMSError.setArraySize(actualCOMsArray.Length);
+            sCOMSError.setArraySize(actualCOMsArray.Length);
 
             // _shouldStop is checked before, during and after each port. Every exit re-enables the
             // device controls through talkToDeviceEnable(true) and usually resets the progress
@@ -701,7 +701,7 @@ namespace SMARTONEB
 
             int largestArrayIndx = actualCOMsArray.Length;
 
-            this.sCOMSError.Clear();
+            sCOMSError.Clear();
             sCOMSError.setArraySize(largestArrayIndx);
             noOfErrors = 0;
             // Each port is worth 3 progress units, so 4 ports give a scale of 12. The retry pass

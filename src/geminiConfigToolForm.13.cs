@@ -9,7 +9,6 @@ using System.Drawing;
 using Microsoft.Win32;
 using System.Management;
 using System.ComponentModel;
-using SMARTONEB.Comms;
 using SMARTONEB.Bluetooth;
 using SMARTONEB.Bluetooth.Events;
 using SMARTONEB.Bluetooth.Events.UIEvents;

@@ -1,17 +1,11 @@
 using System;
 using System.Management;
 using System.Windows.Forms;
-using ExceptionLogger;
-using SMARTONEB.Serializer;
 using Bluetooth;
 using SMARTONEB.Bluetooth.Events.UIEvents;
-using SMARTONEB.Classes;
 using System.Xml.Schema;
 using System.IO.Ports;
 using System.Xml.Serialization;
-using SMARTONEB.FramesAlert;
-using SmartOneSolar;
-using Bluetooth.Entities;
 using System.Security.Cryptography;
 using System.Windows.Forms.VisualStyles;
 

@@ -107,16 +107,16 @@ namespace SMARTONEB
                 // Hours are stored in 10-minute units, so 24 hours packs to 24 * 6 = 144.
                 // Convert.ToUInt16 rounds any fractional result and throws above 65535, which is
                 // about 10922 hours.
-                geminiAccumCountParameters.Contact1AccumModulo = (this.accumulateInput1CheckBox.Checked ? Convert.ToUInt16(this.input1AccumHoursNUD.Value * 6M) : 0);
+                geminiAccumCountParameters.Contact1AccumModulo = (this.accumulateInput1CheckBox.Checked ? Convert.ToUInt16(this.input1AccumHoursNUD.Value * 6M) : (ushort)0);
                 // Event counts must fit in a byte. A value above 255 throws instead of wrapping.
-                geminiAccumCountParameters.Contact1CountModulo = (this.countInput1CheckBox.Checked ? Convert.ToByte(this.input1CountEventsNUD.Value) : 0);
-                geminiAccumCountParameters.Contact2AccumModulo = (this.accumulateInput2CheckBox.Checked ? Convert.ToUInt16(this.input2AccumHoursNUD.Value * 6M) : 0);
-                geminiAccumCountParameters.Contact2CountModulo = (this.countInput2CheckBox.Checked ? Convert.ToByte(this.input2CountEventsNUD.Value) : 0);
-                geminiAccumCountParameters.VibrationAccumModulo = (this.accumulateCountVibrationCheckBox.Checked ? Convert.ToUInt16(this.vibrationAccumHoursNUD.Value * 6M) : 0);
+                geminiAccumCountParameters.Contact1CountModulo = (this.countInput1CheckBox.Checked ? Convert.ToByte(this.input1CountEventsNUD.Value) : (byte)0);
+                geminiAccumCountParameters.Contact2AccumModulo = (this.accumulateInput2CheckBox.Checked ? Convert.ToUInt16(this.input2AccumHoursNUD.Value * 6M) : (ushort)0);
+                geminiAccumCountParameters.Contact2CountModulo = (this.countInput2CheckBox.Checked ? Convert.ToByte(this.input2CountEventsNUD.Value) : (byte)0);
+                geminiAccumCountParameters.VibrationAccumModulo = (this.accumulateCountVibrationCheckBox.Checked ? Convert.ToUInt16(this.vibrationAccumHoursNUD.Value * 6M) : (ushort)0);
                 // The rate is in minutes: days * 1440 + hours * 60 + mins, so 1 day 2 hours 5 mins
                 // packs to 1565. It is forced to 0 when times-of-day reporting is on. Totals above
                 // 65535 minutes, about 45.5 days, throw an OverflowException.
-                geminiAccumCountParameters.AccumTXRate = ((this.accumCountMessageIntervalCheckBox.Checked && !this.TimeOfDay_CB.Checked) ? Convert.ToUInt16(this.accumulateCountDaysNUD.Value * 60M * 24M + this.accumulateCountHoursNUD.Value * 60M + this.accumulateCountMinsNUD.Value) : 0);
+                geminiAccumCountParameters.AccumTXRate = ((this.accumCountMessageIntervalCheckBox.Checked && !this.TimeOfDay_CB.Checked) ? Convert.ToUInt16(this.accumulateCountDaysNUD.Value * 60M * 24M + this.accumulateCountHoursNUD.Value * 60M + this.accumulateCountMinsNUD.Value) : (ushort)0);
                 // VibInputSetup is updated bit by bit, so any bit not touched here keeps its value
                 // from the previous pass. It is zeroed outright only when no vibration feature is
                 // enabled.
@@ -282,8 +282,8 @@ namespace SMARTONEB
                 {
                     // The value is in minutes: days * 1440 + hours * 60 + mins, so 2 hours packs
                     // to 120. Anything over 65535 throws inside this checked block.
-                    geminiMotionCOLParameters.InMotionInterval = ((this.inMotionMessageCheckBox.Checked && this.wMotionReportingRadioButton.Checked) ? Convert.ToUInt16(this.inMotionIntervalDaysNUD.Value * 60M * 24M + this.inMotionIntervalHoursNUD.Value * 60M + this.inMotionIntervalMinsNUD.Value) : 0);
-                    smartOneCMotionCOLParameters.InMotionInterval = ((this.inMotionMessageCheckBox.Checked && this.wMotionReportingRadioButton.Checked) ? Convert.ToUInt16(this.inMotionIntervalDaysNUD.Value * 60M * 24M + this.inMotionIntervalHoursNUD.Value * 60M + this.inMotionIntervalMinsNUD.Value) : 0);
+                    geminiMotionCOLParameters.InMotionInterval = ((this.inMotionMessageCheckBox.Checked && this.wMotionReportingRadioButton.Checked) ? Convert.ToUInt16(this.inMotionIntervalDaysNUD.Value * 60M * 24M + this.inMotionIntervalHoursNUD.Value * 60M + this.inMotionIntervalMinsNUD.Value) : (ushort)0);
+                    smartOneCMotionCOLParameters.InMotionInterval = ((this.inMotionMessageCheckBox.Checked && this.wMotionReportingRadioButton.Checked) ? Convert.ToUInt16(this.inMotionIntervalDaysNUD.Value * 60M * 24M + this.inMotionIntervalHoursNUD.Value * 60M + this.inMotionIntervalMinsNUD.Value) : (ushort)0);
                 }
                 else
                 {
@@ -292,10 +292,10 @@ namespace SMARTONEB
                 }
                 // An unchecked box sends 0 for the statistics interval and for the replace-battery
                 // interval.
-                geminiMotionCOLParameters.StatisticsInterval = (this.statisticsIntervalCheckBox.Checked ? Convert.ToUInt16(this.statisticsIntervalDaysNUD.Value * 60M * 24M + this.statisticsIntervalHoursNUD.Value * 60M + this.statisticsIntervalMinsNUD.Value) : 0);
-                smartOneCMotionCOLParameters.StatisticsInterval = (this.statisticsIntervalCheckBox.Checked ? Convert.ToUInt16(this.statisticsIntervalDaysNUD.Value * 60M * 24M + this.statisticsIntervalHoursNUD.Value * 60M + this.statisticsIntervalMinsNUD.Value) : 0);
-                geminiMotionCOLParameters.ReplaceBatteryInterval = (this.replaceBatteryIntervalCheckBox.Checked ? Convert.ToUInt16(this.replaceBatteryIntervalDaysNUD.Value * 60M * 24M + this.replaceBatteryIntervalHoursNUD.Value * 60M + this.replaceBatteryIntervalMinsNUD.Value) : 0);
-                smartOneCMotionCOLParameters.ReplaceBatteryInterval = (this.replaceBatteryIntervalCheckBox.Checked ? Convert.ToUInt16(this.replaceBatteryIntervalDaysNUD.Value * 60M * 24M + this.replaceBatteryIntervalHoursNUD.Value * 60M + this.replaceBatteryIntervalMinsNUD.Value) : 0);
+                geminiMotionCOLParameters.StatisticsInterval = (this.statisticsIntervalCheckBox.Checked ? Convert.ToUInt16(this.statisticsIntervalDaysNUD.Value * 60M * 24M + this.statisticsIntervalHoursNUD.Value * 60M + this.statisticsIntervalMinsNUD.Value) : (ushort)0);
+                smartOneCMotionCOLParameters.StatisticsInterval = (this.statisticsIntervalCheckBox.Checked ? Convert.ToUInt16(this.statisticsIntervalDaysNUD.Value * 60M * 24M + this.statisticsIntervalHoursNUD.Value * 60M + this.statisticsIntervalMinsNUD.Value) : (ushort)0);
+                geminiMotionCOLParameters.ReplaceBatteryInterval = (this.replaceBatteryIntervalCheckBox.Checked ? Convert.ToUInt16(this.replaceBatteryIntervalDaysNUD.Value * 60M * 24M + this.replaceBatteryIntervalHoursNUD.Value * 60M + this.replaceBatteryIntervalMinsNUD.Value) : (ushort)0);
+                smartOneCMotionCOLParameters.ReplaceBatteryInterval = (this.replaceBatteryIntervalCheckBox.Checked ? Convert.ToUInt16(this.replaceBatteryIntervalDaysNUD.Value * 60M * 24M + this.replaceBatteryIntervalHoursNUD.Value * 60M + this.replaceBatteryIntervalMinsNUD.Value) : (ushort)0);
                 // The flags are rebuilt from zero on every call. None of the branches below can
                 // inherit bits from an earlier pass.
                 geminiMotionCOLParameters.MotionBitFlags = 0;
@@ -359,8 +359,8 @@ namespace SMARTONEB
                 // The inside-COL SOLV interval applies only outside tracking mode and only when
                 // its box is checked. It is in minutes, computed the same way as the intervals
                 // above.
-                geminiMotionCOLParameters.InCOLSOLVInterval = ((!this.trackingModeRadioButton.Checked && this.insideCOLIntervalEnabledCheckBox.Checked) ? Convert.ToUInt16(this.intervalInsideCOLDaysNUD.Value * 60M * 24M + this.intervalInsideCOLHoursNUD.Value * 60M + this.intervalInsideCOLMinsNUD.Value) : 0);
-                smartOneCMotionCOLParameters.InCOLSOLVInterval = ((!this.trackingModeRadioButton.Checked && this.insideCOLIntervalEnabledCheckBox.Checked) ? Convert.ToUInt16(this.intervalInsideCOLDaysNUD.Value * 60M * 24M + this.intervalInsideCOLHoursNUD.Value * 60M + this.intervalInsideCOLMinsNUD.Value) : 0);
+                geminiMotionCOLParameters.InCOLSOLVInterval = ((!this.trackingModeRadioButton.Checked && this.insideCOLIntervalEnabledCheckBox.Checked) ? Convert.ToUInt16(this.intervalInsideCOLDaysNUD.Value * 60M * 24M + this.intervalInsideCOLHoursNUD.Value * 60M + this.intervalInsideCOLMinsNUD.Value) : (ushort)0);
+                smartOneCMotionCOLParameters.InCOLSOLVInterval = ((!this.trackingModeRadioButton.Checked && this.insideCOLIntervalEnabledCheckBox.Checked) ? Convert.ToUInt16(this.intervalInsideCOLDaysNUD.Value * 60M * 24M + this.intervalInsideCOLHoursNUD.Value * 60M + this.intervalInsideCOLMinsNUD.Value) : (ushort)0);
                 // Tracking mode sends fixed values: a COL square size of 200 and a high-priority
                 // TX count of 0.
                 if (this.trackingModeRadioButton.Checked)
@@ -627,13 +627,13 @@ namespace SMARTONEB
                 }
                 // One interval is shared by both contacts and the vibration sensor. It is sent as
                 // soon as any of their interval reports is enabled, and it is in minutes.
-                geminiOperationalConfigParameters.ContactNotNormalInterval = ((this.input1Interval_EnabledCheckBox.Checked || this.input2Interval_EnabledCheckBox.Checked || this.vibInterval_EnabledCheckBox.Checked) ? Convert.ToUInt16(this.inputIntervalDaysNUD.Value * 60M * 24M + this.inputIntervalHoursNUD.Value * 60M + this.inputIntervalMinsNUD.Value) : 0);
+                geminiOperationalConfigParameters.ContactNotNormalInterval = ((this.input1Interval_EnabledCheckBox.Checked || this.input2Interval_EnabledCheckBox.Checked || this.vibInterval_EnabledCheckBox.Checked) ? Convert.ToUInt16(this.inputIntervalDaysNUD.Value * 60M * 24M + this.inputIntervalHoursNUD.Value * 60M + this.inputIntervalMinsNUD.Value) : (ushort)0);
                 // The start delay is always 0.
                 geminiOperationalConfigParameters.DelayToStart = 0;
                 if (!this.trackingModeRadioButton.Checked)
                 {
                     // Relocation mode always sends 0 here, even when the at-rest box is checked.
-                    geminiOperationalConfigParameters.Interval1 = (this.outsideCOLAtRestIntervalCheckBox.Checked && !this.relocationModeRadioButton.Checked) ? Convert.ToUInt16(this.intervalOutsideCOLAtRestDaysNUD.Value * 60M * 24M + this.intervalOutsideCOLAtRestHoursNUD.Value * 60M + this.intervalOutsideCOLAtRestMinsNUD.Value) : 0;
+                    geminiOperationalConfigParameters.Interval1 = (this.outsideCOLAtRestIntervalCheckBox.Checked && !this.relocationModeRadioButton.Checked) ? Convert.ToUInt16(this.intervalOutsideCOLAtRestDaysNUD.Value * 60M * 24M + this.intervalOutsideCOLAtRestHoursNUD.Value * 60M + this.intervalOutsideCOLAtRestMinsNUD.Value) : (ushort)0;
                     logWrite.generalLogWriting("outsideCOL geminiOperationalConfigParameters.Interval1 " + geminiOperationalConfigParameters.Interval1);
                 }
                 else

@@ -338,7 +338,7 @@ namespace SMARTONEB
 
                             if (parameterChecking(tempBuffer, "Motion"))
                             {
-                                if (_areAnySmartOneC && _areAnySmartOneC)
+                                if (_areAnySmartOneB && _areAnySmartOneC)
                                 {
                                     this.displayMessage(mixedProductsWithMotion, mixedProductsWithMotionTitle);
                                 }

@@ -493,7 +493,7 @@ namespace SMARTONEB
                 this.toolMessageBox.Activate();
                 this.toolTipTimer.Start();
             }
-            if (geminiConfigToolForm.IsToolTipActive.Get())
+            if (IsToolTipActive.Get())
             {
                 if (!(sender is Button button1))
                 {
@@ -550,7 +550,7 @@ namespace SMARTONEB
             if (button == this.programButton)
             {
                 this.programButton.BackgroundImage = global::SMARTONEB.Properties.Resources.button_image_n_22;
-                if (geminiConfigToolForm.IsToolTipActive.Get())
+                if (IsToolTipActive.Get())
                 {
                     this.toolMessageBox.Hide();
                     this.toolTipTimer.Stop();
@@ -574,7 +574,7 @@ namespace SMARTONEB
             }
             if (button == this.refreshESNButton)
             {
-                if (geminiConfigToolForm.IsToolTipActive.Get())
+                if (IsToolTipActive.Get())
                 {
                     this.toolMessageBox.Hide();
                     this.toolTipTimer.Stop();
@@ -584,7 +584,7 @@ namespace SMARTONEB
             }
             else if (button == this.viewConfigSummaryButton)
             {
-                if (geminiConfigToolForm.IsToolTipActive.Get())
+                if (IsToolTipActive.Get())
                 {
                     this.toolMessageBox.Hide();
                     this.toolTipTimer.Stop();

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
-using Ionic.Zip;
 
 using System.Management;
 using System.ServiceProcess;
@@ -11,8 +10,6 @@ using System.ComponentModel;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Security.Permissions;
-using SMARTONEB.src.api;
-using SMARTONEC.src.api;
 
 using Bluetooth;
 
@@ -142,7 +139,7 @@ namespace SMARTONEB
         /// This is a shared single instance, so every form that asks for it talks to the same
         /// Bluetooth command object.
         /// </summary>
-        Bluetooth.BluetoothCommand bluetoothCommand = Bluetooth.BluetoothCommand.getInstance();
+        global::Bluetooth.BluetoothCommand bluetoothCommand = global::Bluetooth.BluetoothCommand.getInstance();
         /// <summary>
         /// This reusable box is kept hidden and only shown for tooltips.
         /// </summary>
@@ -227,6 +224,9 @@ namespace SMARTONEB
         private string mixedProductAlertTextOpen = "Configuration file returned FACTORY DEFAULT accelerometer settings   \n for SmartOneC; they have been loaded onto form.\nPlease verify desired accelerometer settings before programming devices.";
         private string mixedProductsWithMotion = "Configuration settings were requested from chosen device.\nBoth SmartOne Bs and SmartOne Cs/Solars were detected.\nFACTORY DEFAULT vibration detection settings for alternate device will be loaded onto form.\nIf using motion, please verify desired motion detection settings before programming devices.";
         private string mixedProductsWithMotionTitle = "Mixed Products Alert";
+        // Indents of the welcome text: the header line and the step lines.
+        private static int num = 4;
+        private static int num2 = 8;
         /// <summary>
         /// This text is built once, when the form object is created. The Indent calls put spaces in
         /// front of the step lines so they line up in the message box, and the step continuation
