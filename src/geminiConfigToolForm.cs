@@ -294,7 +294,7 @@ namespace SMARTONEB
         /// This permission covers C:/Taltevia and everything under it, which includes the Files
         /// folder used above.
         /// </summary>
-        private FileIOPermission filePermission = new FileIOPermission(FileIOPermissionAccess.AllAccess, @"C:/Taltevia");
+        private FileIOPermission filePermission = new FileIOPermission(FileIOPermissionAccess.AllAccess, Path.GetFullPath(@"C:/Taltevia"));
         /// <summary>
         /// This records whether the last file extraction succeeded.
         /// </summary>
