@@ -101,7 +101,7 @@ namespace SMARTONEB
                 // CHECKING CONDITION FOR READING SUCCESSFUL
                 myMessageType = myFileStream.ReadByte();
 
-                // The first byte selects the record length: 67, 95 or 96 bytes in total. That byte
+                // The first byte selects the record length: 67, 95 or 98 bytes in total. That byte
                 // is written back at index 0 so the CRC and the later offsets cover the whole
                 // record. Any other first byte leaves fileReadBuffer unresized.
                 if (myMessageType == 170)
@@ -118,9 +118,9 @@ namespace SMARTONEB
                 }
                 else if (myMessageType == 172)
                 {
-                    Array.Resize(ref fileReadBuffer, 96);
+                    Array.Resize(ref fileReadBuffer, 98);
                     fileReadBuffer[0] = 172;
-                    myFileStream.Read(fileReadBuffer, 1, 95);
+                    myFileStream.Read(fileReadBuffer, 1, 97);
                 }
             }
 

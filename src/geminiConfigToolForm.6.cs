@@ -407,9 +407,9 @@ namespace SMARTONEB
                 return;
             }
 
-            // The drop path accepts names containing ".gcfg3". The check matches anywhere in the
+            // The drop path accepts names containing ".gcfg4". The check matches anywhere in the
             // file name, not only at its end.
-            if(!fileInfo.Name.Contains(".gcfg3"))
+            if(!fileInfo.Name.Contains(".gcfg4"))
             {
                 MessageBox.Show("Wrong file type");
                 return;
