@@ -15,7 +15,6 @@ using Bluegiga.BLE.Events.Connection;
 using Bluegiga.BLE.Events.System;
 using Bluegiga.BLE.Events.GAP;
 using Bluegiga.BLE.Events.ATTClient;
-using Bluegiga.BLE.Events.Attributes;
 
 namespace SMARTONEB.Bluetooth.Utils
 {
