@@ -9,8 +9,8 @@ namespace SMARTONEB.Serial
     {
         /// <summary>
         /// Writes the frame to the unit on comPort and reads its reply AA LEN ... CRClo CRChi,
-        /// trying up to tries times. Returns the reply (LEN bytes, CRC and echoed command
-        /// checked), or null when every try failed.
+        /// trying up to tries times. Returns the reply in the 50-byte receive buffer the code's
+        /// other readers keep (CRC and echoed command checked), or null when every try failed.
         /// </summary>
         public static byte[] runSerialCommand(byte[] txBuffer, string comPort, int tries, int timeoutMs, string description, bool showErrorMessage)
         {
@@ -40,17 +40,15 @@ namespace SMARTONEB.Serial
                             }
                         }
                     }
-                    byte[] reply = new byte[RXBuffer[1]];
-                    Array.Copy(RXBuffer, reply, reply.Length);
-                    if (!CRCFunctions.Check16CRC(reply))
+                    if (!CRCFunctions.Check16CRC(RXBuffer))
                     {
                         throw new Exception("CRC Error -> 0x" + txBuffer[2].ToString("X"));
                     }
-                    if (reply[2] != txBuffer[2])
+                    if (RXBuffer[2] != txBuffer[2])
                     {
                         throw new Exception("Response Error -> 0x" + txBuffer[2].ToString("X"));
                     }
-                    return reply;
+                    return RXBuffer;
                 }
                 catch (Exception exc)
                 {
