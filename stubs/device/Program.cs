@@ -13,7 +13,7 @@
 //           major.minor (9), 6 = TI major.minor + ARM major.minor.patch.release (11, as a Solar
 //           answers). Defaults: B 4.12, C 18.14.2.1, Solar 1.0.2.3.4.5.
 //   e.g. 2100123:B:4.12   2600123:C   2370123:Solar:1.0.2.3.4.5
-// The n-th unit (from 0) answers on <dir>/unit<n>.pty; lines written to the FIFO <dir>/control
+// The n-th unit (from 0) answers on <dir>/unit<n>.pty when that exists; lines written to the FIFO <dir>/control
 // change units while they run (commands in stubs/standin).
 using System;
 using System.Collections.Generic;
@@ -35,8 +35,11 @@ public static class Program
         }
         for (int n = 0; n < units.Count; n++)
         {
-            Log.Line("unit " + units[n].Esn + " (" + units[n].Family + ", firmware " + string.Join(".", units[n].Firmware) + ") on unit" + n + ".pty");
-            new Cable(Path.Combine(dir, "unit" + n + ".pty"), units[n]).Start();
+            string cable = Path.Combine(dir, "unit" + n + ".pty");
+            Log.Line("unit " + units[n].Esn + " (" + units[n].Family + ", firmware " + string.Join(".", units[n].Firmware) + ") "
+                     + (File.Exists(cable) ? "on unit" + n + ".pty" : "without a cable"));
+            if (File.Exists(cable))
+                new Cable(cable, units[n]).Start();
         }
         if (dongle != null)
             new Dongle(dongle, units).Start();
@@ -47,6 +50,11 @@ public static class Program
     // corrupt <esn> on|off | remove <esn>.
     static void Control(string fifo, List<Unit> units)
     {
+        if (!File.Exists(fifo))
+        {
+            Log.Line("stand-in ready (no control FIFO)");
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+        }
         var reader = new StreamReader(new FileStream(fifo, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1));
         Log.Line("stand-in ready");
         for (string line; (line = reader.ReadLine()) != null; )
