@@ -29,9 +29,16 @@ public class Cable
         new Thread(() =>
         {
             byte[] buffer = new byte[4096];
-            for (int n; (n = input.Read(buffer, 0, buffer.Length)) > 0; )
-                for (int i = 0; i < n; i++)
-                    bytes.Add(buffer[i]);
+            try
+            {
+                for (int n; (n = input.Read(buffer, 0, buffer.Length)) > 0; )
+                    for (int i = 0; i < n; i++)
+                        bytes.Add(buffer[i]);
+            }
+            catch (IOException e)
+            {
+                Log.Line(Path.GetFileName(path) + ": cable closed (" + e.Message + ")");
+            }
         }) { IsBackground = true }.Start();
         new Thread(Loop) { IsBackground = true }.Start();
     }
