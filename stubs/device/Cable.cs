@@ -82,10 +82,11 @@ public class Cable
             var packet = new List<byte>();
             for (; b >= 0 && b != 0xC0; b = Next(2000))
                 packet.Add((byte)(b == 0xDB ? (Next(2000) == 0xDC ? 0xC0 : 0xDB) : b));
-            if (b < 0)
-                Log.Line(me + "incomplete SLIP packet dropped (" + packet.Count + " bytes)");
+            bool ended = b == 0xC0;
             b = -1;
-            if (packet.Count == 0)
+            if (!ended)
+                Log.Line(me + "incomplete SLIP packet dropped (" + packet.Count + " bytes)");
+            if (!ended || packet.Count == 0)
                 continue;
             Log.Line(me + "<- DFU " + (packet[0] == 0x08 ? "data, " + (packet.Count - 1) + " bytes" : Log.Hex(packet.ToArray()))
                      + (unit.Muted ? " (muted, no reply)" : ""));
