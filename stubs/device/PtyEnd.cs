@@ -22,9 +22,16 @@ public abstract class PtyEnd
         new Thread(() =>
         {
             byte[] buffer = new byte[4096];
-            for (int n; (n = input.Read(buffer, 0, buffer.Length)) > 0; )
-                for (int i = 0; i < n; i++)
-                    bytes.Add(buffer[i]);
+            try
+            {
+                for (int n; (n = input.Read(buffer, 0, buffer.Length)) > 0; )
+                    for (int i = 0; i < n; i++)
+                        bytes.Add(buffer[i]);
+            }
+            catch (IOException e)
+            {
+                Log.Line(Path.GetFileName(path) + ": closed (" + e.Message + ")");
+            }
         }) { IsBackground = true }.Start();
         new Thread(Loop) { IsBackground = true }.Start();
     }
