@@ -47,6 +47,7 @@ public class Dongle : PtyEnd
     public Dongle(string ttyPath, List<Unit> units) : base(ttyPath)
     {
         this.units = units;
+        Log.Line("dongle on " + ttyPath);
     }
 
     protected override void Loop()
