@@ -19,7 +19,7 @@ namespace SMARTONEB
 
         private GeneralLogWrite()
         {
-           filePermission = new FileIOPermission (FileIOPermissionAccess.AllAccess, "C:/Taltevia");
+           filePermission = new FileIOPermission (FileIOPermissionAccess.AllAccess, Path.GetFullPath("C:/Taltevia"));
            mutex = new Object();
         }
         public static GeneralLogWrite getInstance()

@@ -64,7 +64,7 @@ namespace SMARTONEB
 
             // Window buttons drawn by the form itself, since it has no frame.
             this.questionMarkButton = place(this, new Button(), "?", 904, 1, 28, 22);
-            this.minimizeButton = place(this, new Button(), "_", 936, 1, 28, 22);
+            this.minimizeButton = place(this, new Button(), "-", 936, 1, 28, 22);
             this.redXButton = place(this, new Button(), "X", 968, 1, 28, 22);
             this.pictureBox1 = place(this, new PictureBox(), null, 10, 28, 32, 32);
             this.pictureBox2 = place(this, new PictureBox(), null, 958, 28, 32, 32);

@@ -294,7 +294,7 @@ namespace SMARTONEB
         /// This permission covers C:/Taltevia and everything under it, which includes the Files
         /// folder used above.
         /// </summary>
-        private FileIOPermission filePermission = new FileIOPermission(FileIOPermissionAccess.AllAccess, @"C:/Taltevia");
+        private FileIOPermission filePermission = new FileIOPermission(FileIOPermissionAccess.AllAccess, Path.GetFullPath(@"C:/Taltevia"));
         /// <summary>
         /// This records whether the last file extraction succeeded.
         /// </summary>
@@ -642,11 +642,11 @@ namespace SMARTONEB
             {
                 // File.Create leaves the new file empty. The history file and error log are only
                 // created when they are missing, so existing ones are never truncated.
-                File.Create("C:/Taltevia/Files/History.thist2");
+                File.Create("C:/Taltevia/Files/History.thist2").Dispose();
             }
             if (File.Exists("C:/Taltevia/Files/Error.log2") == false)
             {
-                File.Create("C:/Taltevia/Files/Error.log2");
+                File.Create("C:/Taltevia/Files/Error.log2").Dispose();
             }
 
 
