@@ -297,7 +297,7 @@ namespace SMARTONEB
             this.statisticsIntervalPanel = place(OptionsGroupBox, new Panel(), null, 255, 20, 270, 26);
             dhm(statisticsIntervalPanel, 0, 2, out statisticsIntervalDaysNUD, out statisticsIntervalHoursNUD, out statisticsIntervalMinsNUD,
                 out statisticsIntervalDaysLAbel, out statisticsIntervalHoursLAbel, out statisticsIntervalMinsLAbel);
-            this.replaceBatteryIntervalLabel = place(OptionsGroupBox, new Label(), "Replace battery message interval:", 10, 55, 190, 16);
+            this.replaceBatteryIntervalLabel = place(OptionsGroupBox, new Label(), "Replace battery interval:", 10, 55, 190, 16);
             this.replaceBatteryIntervalCheckBox = place(OptionsGroupBox, new CheckBox(), "On", 205, 52, 45, 22);
             this.replaceBatteryIntervalPanel = place(OptionsGroupBox, new Panel(), null, 255, 50, 270, 26);
             dhm(replaceBatteryIntervalPanel, 0, 2, out replaceBatteryIntervalDaysNUD, out replaceBatteryIntervalHoursNUD, out replaceBatteryIntervalMinsNUD,
