@@ -288,7 +288,7 @@ namespace SMARTONEB
             loadOrReset = true;
             if (relocationModeRadioButton.Checked && modeOfOperation != Mode_Of_Operation.Reduced)
             {
-                if (modeOfOperation == Mode_Of_Operation.StandardW || modeOfOperation == Mode_Of_Operation.StandardWO)
+                if (modeOfOperation == Mode_Of_Operation.Standard || modeOfOperation == Mode_Of_Operation.StandardWO)
                 {
                     // Each page is removed only if present, so that the inserts at indexes 1 to 3
                     // give a fixed order whatever the previous tab state was.

@@ -36,7 +36,7 @@ namespace SMARTONEB
 
             // The form is only reset when leaving a mode other than the two standard ones. Theft
             // and Reduced also bring back the motion controls and swap the tab pages first.
-            if (trackingModeRadioButton.Checked == true && modeOfOperation != Mode_Of_Operation.StandardWO && modeOfOperation != Mode_Of_Operation.StandardW)
+            if (trackingModeRadioButton.Checked == true && modeOfOperation != Mode_Of_Operation.StandardWO && modeOfOperation != Mode_Of_Operation.Standard)
             {
                 if (modeOfOperation == Mode_Of_Operation.Theft || modeOfOperation == Mode_Of_Operation.Reduced)
                 {
@@ -435,7 +435,7 @@ namespace SMARTONEB
             {
                 resetInputPage();
                 resetOptionsPage();
-                if (modeOfOperation == Mode_Of_Operation.StandardW && this.MineControl1.TabPages.Contains(this.motionSettingsTabPage))
+                if (modeOfOperation == Mode_Of_Operation.Standard && this.MineControl1.TabPages.Contains(this.motionSettingsTabPage))
                 {
                     this.MineControl1.TabPages.Remove(motionSettingsTabPage);
                 }

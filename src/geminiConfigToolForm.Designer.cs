@@ -256,7 +256,7 @@ namespace SMARTONEB
             d = ((this.daysNUD.Value * 24 * 60) + (this.hoursNUD.Value * 60)) + this.minsNUD.Value;
             try
             {
-                if (this.modeOfOperation == Mode_Of_Operation.StandardW)
+                if (this.modeOfOperation == Mode_Of_Operation.Motion)
                 {
                     if (this.intervalMessageRadioButton.Checked == true)
                     {
@@ -598,7 +598,7 @@ namespace SMARTONEB
             loadOrReset = true;
             if (changeOfLocationModeRadioButton.Checked && this.modeOfOperation != Mode_Of_Operation.Theft)
             {
-                if (modeOfOperation == Mode_Of_Operation.StandardW ||
+                if (modeOfOperation == Mode_Of_Operation.Motion ||
                     modeOfOperation == Mode_Of_Operation.StandardWO)
                 {
                     //motion settings panel removed maintaining position of tabs
