@@ -345,6 +345,8 @@ namespace SMARTONEB
             this.deviceStatus = new ColumnHeader { Text = "Status", Width = 70 };
             this.firmwareESNListView.Columns.AddRange(new ColumnHeader[] { ESNColumnHeader, TIFWVersionColumnHeader, COMSColumnHeader, deviceStatus });
             this.progressBar1 = place(geminiPanel, new ProgressBar(), null, 0, 428, 330, 18);
+            // The ESN searches fill it to 10000 when they finish.
+            this.progressBar1.Maximum = 10000;
             this.programButton = place(geminiPanel, new Button(), "Program", 0, 456, 330, 40);
             this.programButton.Enabled = false;
             this.viewConfigSummaryButton = place(geminiPanel, new Button(), "View Configuration Summary", 0, 504, 330, 28);
