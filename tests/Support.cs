@@ -178,7 +178,7 @@ namespace SMARTONEB.Tests
     public sealed class StandIn : IDisposable
     {
         public const uint B = 2100123, C = 2600123, Solar = 2370123;
-        public readonly string Dir = Path.Combine(Path.GetTempPath(), "standin-tests");
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "standin-tests-" + Process.GetCurrentProcess().Id);
 
         public StandIn()
         {
