@@ -111,8 +111,10 @@ namespace SMARTONEB.Tests
         [Fact]
         public void Read_configuration_shows_the_units_stored_configuration()
         {
-            // Reports at two times of day, the second in the second 20-byte piece of the reply.
+            // Tracking with motion (vibration sensor motion bits 5), reports at two times of day,
+            // the second in the second 20-byte piece of the reply.
             units.Send("set " + StandIn.C + " 42 91033C780A14000000000000 003C" + new string('0', 40) + "02D0");
+            units.Send("set " + StandIn.C + " 45 0000A8C005A000000000 94 0505C800C801");
             try
             {
                 using (Dialogs dialogs = new Dialogs())
@@ -122,15 +124,20 @@ namespace SMARTONEB.Tests
                     Select(form, StandIn.C);
                     Func<string> log = units.LogFromNow();
                     Ui.Click(form, "readConfigurationFromDeviceToolStripMenuItem");
+                    Ui.Pump(0.5); // the wait box is hidden from a thread of its own
                     Assert.Contains("unit " + StandIn.C + ": <- AA 05 CD 30 D9", log());
+                    Assert.True(Ui.Get<RadioButton>(form, "wMotionReportingRadioButton").Checked);
                     Assert.True(Ui.Get<RadioButton>(form, "timesOfDayMessageRadioButton").Checked);
                     Assert.Equal(2, Ui.Get<ListBox>(form, "timeIntervalListBox").Items.Count);
+                    // Read from a SmartOne C, the SmartOne B's vibration sensor gets its factory default.
+                    Assert.Equal("12", Ui.Get<string>(form, "myGemFormVibSensorMotion"));
                     Assert.DoesNotContain("Error", dialogs.Text);
                 }
             }
             finally
             {
                 units.Send("set " + StandIn.C + " 42 11033C780A14000000000000 05A0" + new string('0', 44));
+                units.Send("set " + StandIn.C + " 45 0000A8C005A000000000 30 0505C800C801");
             }
         }
 

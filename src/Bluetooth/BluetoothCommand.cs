@@ -345,6 +345,8 @@ namespace Bluetooth
             if (discoveredDevicesDictionary.ContainsKey(targetESN))
             {
                 target = discoveredDevicesDictionary[targetESN];
+                // The read sends no ESN query: the unit read is the one connected to.
+                connectedDeviceESN = (UInt32)targetESN;
             }
             else
             {
