@@ -47,6 +47,9 @@ namespace SMARTONEB
             // inputs 1 and 2, vibration as input, device-on, battery, diagnostic, solar and GPS.
             // The box is read-only, so the text does not change after construction.
             InitializeComponent();
+            // The box is created before the report is written into it. Under Mono a box created
+            // later sets all its text in its own font at creation, and a second report fails to open.
+            IntPtr boxHandle = parametersDisplayRichTextBox.Handle;
             myspan = (System.TimeZone.CurrentTimeZone).GetUtcOffset(DateTime.Now);
 
             // The low two bits select the operating mode: 0 is standard messaging, 1 is theft

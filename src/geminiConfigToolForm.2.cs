@@ -242,7 +242,7 @@ namespace SMARTONEB
                 return;
             }
 
-            // Only the 96-byte record carries the speed-and-heading byte, at offset 92.
+            // Only the 98-byte record carries the speed-and-heading byte, at offset 92.
             if (fileReadBuffer[0] == 172)
             {
                 Array.Resize(ref myArray, 1);

@@ -142,6 +142,8 @@ namespace SMARTONEB.Tests
 
         void Answer1()
         {
+            // A window hidden again (a dialog the program keeps and shows once more) is new when shown.
+            handled.RemoveWhere(f => !f.Visible);
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
             {
                 if (known.Contains(f) || handled.Contains(f) || !f.Visible || f is geminiConfigToolForm) continue;
