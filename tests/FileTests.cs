@@ -9,9 +9,14 @@ namespace SMARTONEB.Tests
 {
     // Configuration files: File > Save and File > Open, a file dropped on the window or named on
     // the command line, and the rules the loaders rest on.
-    public class FileTests
+    public class FileTests : IDisposable
     {
-        static readonly string Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "filetests-" + Guid.NewGuid().ToString("N"))).FullName;
+        readonly string Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "filetests-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(Folder, true);
+        }
 
         /// <summary>
         /// Answers the platform's file and print dialogs as a user does: the path typed as the
@@ -55,7 +60,7 @@ namespace SMARTONEB.Tests
         const string Defaults = "00 days, 12 hours, 00 minutes motion False s&h False wet1 False";
 
         /// <summary>A copy of the saved record with the changes, its CRC-24 over the first crcOver bytes.</summary>
-        static string Record(string name, Action<byte[]> change, int length = 98, int crcOver = 95)
+        string Record(string name, Action<byte[]> change, int length = 98, int crcOver = 95)
         {
             byte[] record = new byte[length];
             Array.Copy(Saved, record, Math.Min(length, Saved.Length));
@@ -244,9 +249,10 @@ namespace SMARTONEB.Tests
         static string PrintedText(DateTime since, string expected)
         {
             string text = "";
+            FileInfo pdf = null;
             Ui.Until(() =>
             {
-                FileInfo pdf = new DirectoryInfo(Printed).GetFiles("*.pdf").Where(f => f.LastWriteTimeUtc >= since).OrderBy(f => f.LastWriteTimeUtc).LastOrDefault();
+                pdf = new DirectoryInfo(Printed).GetFiles("*.pdf").Where(f => f.LastWriteTimeUtc >= since).OrderBy(f => f.LastWriteTimeUtc).LastOrDefault();
                 if (pdf == null) return false;
                 using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + pdf.FullName + "\" -")
                     { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
@@ -256,6 +262,7 @@ namespace SMARTONEB.Tests
                 }
                 return text.Contains(expected);
             }, 60);
+            pdf?.Delete();
             return text;
         }
 
