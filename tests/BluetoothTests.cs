@@ -243,5 +243,60 @@ namespace SMARTONEB.Tests
             Assert.Equal(new[] { 2100999 }, units.Keys);
             Assert.Equal(new[] { "9.8.7.255", "CONNECTABLE" }, units[2100999]);
         }
+
+        [Fact]
+        public void Programming_writes_the_forms_configuration_and_the_history_to_the_units_in_reach()
+        {
+            // The C and the Solar listed; the C out of reach by the time they are programmed.
+            units.Send("mute " + StandIn.B + " on");
+            try
+            {
+                using (Dialogs dialogs = new Dialogs())
+                using (geminiConfigToolForm form = Ui.MainWindow())
+                using (Timer watch = new Timer { Interval = 200 })
+                {
+                    Assert.Equal(2, Refresh(form).Length);
+                    units.Send("mute " + StandIn.B + " off");
+                    units.Send("mute " + StandIn.C + " on");
+                    Func<string> log = units.LogFromNow();
+                    string historyFile = "C:/Taltevia/Files/History.thist2";
+                    int before = File.ReadAllLines(historyFile).Length;
+                    string[] rows = null;
+                    dialogs.Handle = f =>
+                    {
+                        if (!(f is programmingGeminisForm))
+                            return false;
+                        watch.Tick += delegate
+                        {
+                            if (Ui.Get<Label>(f, "statusLabel").Text != "Done")
+                                return;
+                            watch.Stop();
+                            rows = Rows(Ui.Get<ListView>(f, "unitsListView"));
+                            Ui.Click(f, "closeButton");
+                        };
+                        watch.Start();
+                        return true;
+                    };
+                    Ui.Click(form, "programButton");
+                    Assert.Equal(new[] { StandIn.C + " 18.14.2.1 /dev/ttyACM0 Failed", StandIn.Solar + " 2.3.4.5 /dev/ttyACM0 Programmed" }, rows);
+                    foreach (string block in new[] { "46", "48", "24", "CF", "CD" })
+                        Assert.Contains("unit " + StandIn.Solar + ": stored block 0x" + block, log());
+                    Assert.Contains("unit " + StandIn.Solar + ": stored block 0x43: 11 03 3C 78 0A 14 00 00 00 00 00 00 02 D0", log());
+                    Assert.DoesNotContain("unit " + StandIn.C + ": stored", log());
+                    string history = Assert.Single(File.ReadAllLines(historyFile).Skip(before));
+                    Assert.StartsWith(StandIn.Solar + ",", history);
+                    Assert.Contains(",2.3.4.5,/dev/ttyACM0,AC11033C780A14", history);
+                    Assert.Empty(dialogs.Seen);
+                }
+            }
+            finally
+            {
+                units.Send("mute " + StandIn.B + " off");
+                units.Send("mute " + StandIn.C + " off");
+                units.Send("set " + StandIn.Solar + " 42 11033C780A14000000000000 05A0" + new string('0', 44));
+                units.Send("set " + StandIn.Solar + " 45 0000A8C005A000000000 30 0505C800C801");
+                units.Send("set " + StandIn.Solar + " 47 FFFFFFFFFFFFFFFFFFFF 000000000000 20");
+            }
+        }
     }
 }
