@@ -137,6 +137,7 @@ namespace SMARTONEB
                 for (; x < pingCtr; x++)
                 {
                     gotESNCheck = false;
+                    TI_FW_Ver_RC = ARM_FW_Ver_Major = ARM_FW_Ver_Minor = 0;
                     sCOMSError.sCRCErrorFlag = false;
                     try
                     {
@@ -724,6 +725,7 @@ namespace SMARTONEB
                             for (; x < pingCtr; x++)
                             {   //begin serialport.open
                                 esnSerialPort.DtrEnable = false;
+                                TI_FW_Ver_RC = ARM_FW_Ver_Major = ARM_FW_Ver_Minor = 0;
                                 sCOMSError.sCRCErrorFlag = false;
                                 try
                                 {

@@ -121,8 +121,7 @@ namespace SMARTONEB
                             }
 
                             // The CRC is checked over the whole received buffer before any field
-                            // is used. On failure the method returns straight away, so the
-                            // statistics dialog is never shown.
+                            // is used. On failure the statistics dialog is not shown.
                             if (CRCFunctions.Check16CRC(RXBuffer))
                             {
                                 // The reply must echo the command byte that was sent
@@ -152,7 +151,6 @@ namespace SMARTONEB
                                 successfullyExtractedData = false;
                                 using (myMessageBox mess = new myMessageBox("CRC Error -> 0x" + diagMessage[2].ToString("X") , "Error", true))
                                 { mess.ShowDialog(); }
-                                return;
                             }
                             Array.Clear(RXBuffer, 0, RXBuffer.Length);
 
@@ -166,8 +164,7 @@ namespace SMARTONEB
                         }
                         finally
                         {
-                            // The port is closed on every path, including the early return after a
-                            // CRC error. The using block then disposes it.
+                            // The port is closed on every path. The using block then disposes it.
                             if (cmSerialPort.IsOpen) { cmSerialPort.Close(); }
                         }
                     }
@@ -860,9 +857,9 @@ namespace SMARTONEB
                 // The program button is enabled again whether the read succeeded or threw.
                 programButton.Enabled = true;
 
-                // The shared receive buffer is cleared after use, so stale bytes are not read
-                // later.
-                if (RXBuffer != null) { Array.Clear(RXBuffer, 0, RXBuffer.Length); }
+                // The shared receive buffer starts clear again after use (a failed read left it
+                // null), so stale bytes are not read later.
+                RXBuffer = new byte[50];
                 var t2 = new System.Threading.Thread(() =>
                 {
                     msgBox.Invoke((Action)(() =>

@@ -182,7 +182,13 @@ namespace SMARTONEB.Tests
 
         public StandIn()
         {
-            Script("start --empty");
+            Start("--empty");
+        }
+
+        /// <summary>(Re)starts it with these stubs/standin start arguments (options, units).</summary>
+        public void Start(string args)
+        {
+            Script("start " + args);
         }
 
         public string Log { get { return File.ReadAllText(Path.Combine(Dir, "log")); } }
