@@ -262,6 +262,21 @@ namespace SMARTONEB
 
         }
 
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // The events are static: a closed dialog stops listening, so the next dialog's upload
+            // does not run this one's handlers.
+            BGDongleDFUUtil.updateProgressBarEvent -= new ProgressBarUpdatedEvent(updateProgressBar);
+            BGDongleDFUUtil.statusTextUpdateEvent -= new StatusTextUpdateEvent(updateStatusText);
+            BGDongleDFUUtil.updateProgrammerListViewEvent -= new UpdateProgrammerListViewEvent(updateListViewItem);
+            BGDongleDFUUtil.errorDialogEvent -= new ErrorDialogEvent(showErrorDialogBox);
+            SerialDFUUtil.updateProgressBarEvent -= new ProgressBarUpdatedEvent(updateProgressBar);
+            SerialDFUUtil.statusTextUpdateEvent -= new StatusTextUpdateEvent(updateStatusText);
+            SerialDFUUtil.updateProgrammerListViewEvent -= new UpdateProgrammerListViewEvent(updateListViewItem);
+            SerialDFUUtil.errorDialogEvent -= new ErrorDialogEvent(showErrorDialogBox);
+            base.OnFormClosed(e);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
