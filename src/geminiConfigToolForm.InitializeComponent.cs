@@ -460,7 +460,7 @@ namespace SMARTONEB
 
             // The window
             this.AllowDrop = true;
-            this.BackgroundImage = global::SMARTONEB.Properties.Resources.smartoneBG_TR;
+            this.BackgroundImage = global::SMARTONEB.Properties.Resources.smartoneBG_AMWOM;
             this.ClientSize = new Size(1000, 676);
             this.FormBorderStyle = FormBorderStyle.None;
             this.MainMenuStrip = this.TalteviaMenuStrip;
