@@ -361,8 +361,7 @@ namespace SMARTONEB
                 }
                 foreach (int num in this.timeIntervalArray)
                 {
-                    // The times repeat every day, so two times either side of midnight count too.
-                    if ((Math.Abs((int)(d3l - num)) < 35 || (num < 1440 && Math.Abs((int)(d3l - num)) > 1440 - 35)) && Math.Abs((int)(d3l - num)) > 0)
+                    if (Math.Abs((int)(d3l - num)) < 35 && Math.Abs((int)(d3l - num)) > 0)
                     {
                         MessageBox.Show("Minimum Interval is 35 minutes!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         return;

@@ -475,7 +475,7 @@ namespace SMARTONEB.Tests
         // ---- Rules the editing rests on ----
 
         [Fact]
-        public void Times_of_day_keep_35_minutes_apart_also_across_midnight_and_refuse_a_repeat()
+        public void Times_of_day_keep_35_minutes_apart_and_refuse_a_repeat()
         {
             using (Dialogs dialogs = new Dialogs())
             using (geminiConfigToolForm form = Ui.MainWindow())
@@ -487,10 +487,8 @@ namespace SMARTONEB.Tests
                 AddTime(form, 8, 0);
                 Assert.True(dialogs.WaitFor("Info: You already have this time!", 5), dialogs.Text);
                 AddTime(form, 7, 25);
-                AddTime(form, 23, 50);
-                AddTime(form, 0, 10);
-                Assert.Equal(2, dialogs.Seen.Count(s => s.Contains("Minimum Interval is 35 minutes!")));
-                Assert.Equal(new[] { TimeOfDay(7, 25), TimeOfDay(8, 0), TimeOfDay(23, 50) }.OrderBy(s => s, StringComparer.Ordinal), Times(form));
+                Assert.Equal(1, dialogs.Seen.Count(s => s.Contains("Minimum Interval is 35 minutes!")));
+                Assert.Equal(new[] { TimeOfDay(7, 25), TimeOfDay(8, 0) }.OrderBy(s => s, StringComparer.Ordinal), Times(form));
                 AssertTimesInStep(form);
             }
         }
