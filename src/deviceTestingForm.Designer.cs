@@ -79,7 +79,6 @@ namespace SMARTONEB
             // 
             // deviceTestingForm
             // 
-            this.ClientSize = new System.Drawing.Size(424, 233);
             this.ControlBox = false;
             this.Controls.Add(this.closeButton);
             this.Controls.Add(this.testButton);
@@ -88,6 +87,8 @@ namespace SMARTONEB
             this.Name = "deviceTestingForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Device Testing";
+            // Set after the caption and border: Mono otherwise takes the caption out of this size.
+            this.ClientSize = new System.Drawing.Size(424, 233);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

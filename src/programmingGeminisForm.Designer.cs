@@ -86,7 +86,6 @@ namespace SMARTONEB
             // 
             // programmingGeminisForm
             // 
-            this.ClientSize = new System.Drawing.Size(424, 250);
             this.ControlBox = false;
             this.Controls.Add(this.closeButton);
             this.Controls.Add(this.statusLabel);
@@ -96,6 +95,8 @@ namespace SMARTONEB
             this.Name = "programmingGeminisForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Programming";
+            // Set after the caption and border: Mono otherwise takes the caption out of this size.
+            this.ClientSize = new System.Drawing.Size(424, 250);
             this.Load += new System.EventHandler(this.programmingGeminisForm_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
