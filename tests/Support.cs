@@ -142,6 +142,8 @@ namespace SMARTONEB.Tests
 
         void Answer1()
         {
+            // A window hidden again (a dialog the program keeps and shows once more) is new when shown.
+            handled.RemoveWhere(f => !f.Visible);
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
             {
                 if (known.Contains(f) || handled.Contains(f) || !f.Visible || f is geminiConfigToolForm) continue;
@@ -178,7 +180,7 @@ namespace SMARTONEB.Tests
     public sealed class StandIn : IDisposable
     {
         public const uint B = 2100123, C = 2600123, Solar = 2370123;
-        public readonly string Dir = Path.Combine(Path.GetTempPath(), "standin-tests");
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "standin-tests-" + Process.GetCurrentProcess().Id);
 
         public StandIn()
         {
