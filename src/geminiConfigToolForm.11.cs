@@ -523,8 +523,9 @@ namespace SMARTONEB
                 string szComPort = theCOMPorts[i];
                 logWrite.generalLogWriting("-------------------------------------------------Working with com port " + szComPort + "---------------------------------------------------------------");
                 // Only one port is ever checked, since the array holds just comPort. An empty or
-                // null reply throws instead of returning false.
-                RXBuffer = SerialUtil.runSerialCommand(txBuffer, szComPort, 4, 2000, "Running Query ESN Command", false);
+                // null reply throws instead of returning false. The reply is kept apart from the
+                // form's shared RXBuffer, which a failed query would otherwise leave null.
+                byte[] RXBuffer = SerialUtil.runSerialCommand(txBuffer, szComPort, 4, 2000, "Running Query ESN Command", false);
 
 
                 if (RXBuffer == null || RXBuffer.Length == 0)
