@@ -55,6 +55,8 @@ namespace SMARTONEB.Tests
                     Assert.Contains(StandIn.B + " 4.12.0.0 /dev/ttyACM0 CONNECTABLE", rows);
                     Assert.Contains(StandIn.C + " 18.14.2.1 /dev/ttyACM0 CONNECTABLE", rows);
                     Assert.Contains(StandIn.Solar + " 2.3.4.5 /dev/ttyACM0 BEACONING", rows);
+                    Assert.Equal(new[] { StandIn.Solar.ToString() }, Ui.Get<ListView>(form, "firmwareESNListView").Items.Cast<ListViewItem>()
+                        .Where(i => i.ForeColor == System.Drawing.Color.Gray).Select(i => i.Text));
                     Assert.Equal("ESN - (3)", Ui.Get<ColumnHeader>(form, "ESNColumnHeader").Text);
                     Assert.Empty(dialogs.Seen);
                 }
