@@ -255,7 +255,7 @@ namespace Bluetooth
                     // silent device costs up to 20 seconds.
                     DataRetrieved.WaitOne(new TimeSpan(0, 0, 10));
                     FirmwareVersionRetrieved.WaitOne(new TimeSpan(0, 0, 10));
-                    bglib.SendCommand(serialPort, bglib.BLECommandConnectionDisconnect(connectionHandle));
+                    disconnect(serialPort);
                     logger.generalLogWriting("connectedDeviceESN: " + connectedDeviceESN);
                     System.Windows.Forms.ListViewItem lvwDevice = new System.Windows.Forms.ListViewItem(new string[] {
                         "" + item.Key,
