@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -57,24 +56,6 @@ namespace SMARTONEB.Tests
         }
 
         // Clicks Firmware Update and works the modal dialog it opens with body, then closes it.
-        static void InDialog(geminiConfigToolForm form, Dialogs dialogs, Action<Form> body)
-        {
-            ExceptionDispatchInfo failure = null;
-            dialogs.Handle = f =>
-            {
-                if (!(f is dfuProgrammingDialog)) return false;
-                f.BeginInvoke((Action)(() =>
-                {
-                    try { body(f); }
-                    catch (Exception e) { failure = ExceptionDispatchInfo.Capture(e); }
-                    f.Close();
-                }));
-                return true;
-            };
-            Ui.Click(form, "dfuButton");
-            failure?.Throw();
-        }
-
         static string[] Rows(Form dialog, string list)
         {
             return Ui.Get<ListView>(dialog, list).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
@@ -117,7 +98,7 @@ namespace SMARTONEB.Tests
                 using (geminiConfigToolForm form = Listed("serialPortRadioButton",
                     new[] { StandIn.B.ToString(), "41200", "/dev/ttyUSB0", "9600" }, new[] { StandIn.C.ToString(), "1814", "/dev/ttyUSB1", "9600" }))
                 {
-                    InDialog(form, dialogs, dialog => Upload(dialog, dialogs, StandIn.B, 30));
+                    dialogs.Work<dfuProgrammingDialog>(() => Ui.Click(form, "dfuButton"), dialog => Upload(dialog, dialogs, StandIn.B, 30));
                     Assert.DoesNotContain("Error", dialogs.Text);
                 }
                 AssertReceived(StandIn.B, image, log());
@@ -138,7 +119,7 @@ namespace SMARTONEB.Tests
                 using (Dialogs dialogs = new Dialogs())
                 using (geminiConfigToolForm form = Listed("bluetoothRadioButton", new[] { StandIn.C.ToString(), "18.14.2.1", "/dev/ttyACM0", "CONNECTABLE" }))
                 {
-                    InDialog(form, dialogs, dialog => Upload(dialog, dialogs, StandIn.C, 60));
+                    dialogs.Work<dfuProgrammingDialog>(() => Ui.Click(form, "dfuButton"), dialog => Upload(dialog, dialogs, StandIn.C, 60));
                     Assert.DoesNotContain("Error", dialogs.Text);
                 }
                 Assert.Contains("unit " + StandIn.C + " reboots into its bootloader", log());
@@ -159,7 +140,7 @@ namespace SMARTONEB.Tests
                 new[] { StandIn.B.ToString(), "41200", "/dev/ttyUSB0", "9600" }, new[] { StandIn.C.ToString(), "1814", "/dev/ttyUSB1", "9600" }))
             {
                 const string missing = "make sure that your iris_app_dfu_release file is at";
-                InDialog(form, dialogs, dialog =>
+                dialogs.Work<dfuProgrammingDialog>(() => Ui.Click(form, "dfuButton"), dialog =>
                 {
                     ListView pending = Ui.Get<ListView>(dialog, "preFirmwareESNListView");
                     Ui.Click(dialog, "programButton");
@@ -176,7 +157,7 @@ namespace SMARTONEB.Tests
                 // Over Bluetooth, in a second dialog: each missing file is reported once.
                 Ui.Click(form, "bluetoothRadioButton");
                 dialogs.Seen.Clear();
-                InDialog(form, dialogs, dialog =>
+                dialogs.Work<dfuProgrammingDialog>(() => Ui.Click(form, "dfuButton"), dialog =>
                 {
                     Ui.Get<ListView>(dialog, "preFirmwareESNListView").Items[0].Selected = true;
                     Ui.Click(dialog, "programButton");

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -52,26 +51,6 @@ namespace SMARTONEB.Tests
             Ui.Click(form, "input1OpensRadioButton");
         }
 
-        // Runs open, which shows a modal window of type T, and body on that window once shown;
-        // then closes it.
-        static void Work<T>(Dialogs dialogs, Action open, Action<T> body) where T : Form
-        {
-            ExceptionDispatchInfo failure = null;
-            dialogs.Handle = f =>
-            {
-                if (!(f is T)) return false;
-                f.BeginInvoke((Action)(() =>
-                {
-                    try { body((T)f); }
-                    catch (Exception e) { failure = ExceptionDispatchInfo.Capture(e); }
-                    f.Close();
-                }));
-                return true;
-            };
-            open();
-            failure?.Throw();
-        }
-
         static string[] Rows(Form f)
         {
             return Ui.Get<ListView>(f, "unitsListView").Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[3].Text).ToArray();
@@ -81,7 +60,7 @@ namespace SMARTONEB.Tests
         static string[] Program(geminiConfigToolForm form, Dialogs dialogs, Action<Form> whileOpen = null)
         {
             string[] rows = null;
-            Work<programmingGeminisForm>(dialogs, () => Ui.Click(form, "programButton"), dialog =>
+            dialogs.Work<programmingGeminisForm>(() => Ui.Click(form, "programButton"), dialog =>
             {
                 whileOpen?.Invoke(dialog);
                 Assert.True(Ui.Until(() => Ui.Get<Button>(dialog, "closeButton").Enabled, 90), string.Join("\n", Rows(dialog)));
@@ -186,7 +165,7 @@ namespace SMARTONEB.Tests
                 Assert.False(Ui.Get<RadioButton>(form, "wMotionReportingRadioButton").Checked);
 
                 string[] listed = null;
-                Work<programmingHistoryForm>(dialogs, () => Ui.Click(form, "openProgrammingHistoryToolStripMenuItem"), history =>
+                dialogs.Work<programmingHistoryForm>(() => Ui.Click(form, "openProgrammingHistoryToolStripMenuItem"), history =>
                 {
                     ListView list = Ui.Get<ListView>(history, "programmingHistoryListView");
                     listed = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
@@ -217,7 +196,7 @@ namespace SMARTONEB.Tests
                     units.Send("mute " + StandIn.B + " on");
                     string[] results = null;
                     bool mainHidden = false;
-                    Work<deviceTestingForm>(dialogs, () => Ui.Click(form, "deviceTestingToolStripMenuItem"), testing =>
+                    dialogs.Work<deviceTestingForm>(() => Ui.Click(form, "deviceTestingToolStripMenuItem"), testing =>
                     {
                         mainHidden = !form.Visible;
                         Ui.Click(testing, "testButton");

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -157,6 +158,28 @@ namespace SMARTONEB.Tests
                 if (f.Modal) f.DialogResult = Answer;
                 else f.Close();
             }
+        }
+
+        /// <summary>
+        /// Runs open, which shows a modal window of type T, works on that window with body from
+        /// inside its own message loop, then closes it; a failure in body fails the test.
+        /// </summary>
+        public void Work<T>(Action open, Action<T> body) where T : Form
+        {
+            ExceptionDispatchInfo failure = null;
+            Handle = f =>
+            {
+                if (!(f is T)) return false;
+                f.BeginInvoke((Action)(() =>
+                {
+                    try { body((T)f); }
+                    catch (Exception e) { failure = ExceptionDispatchInfo.Capture(e); }
+                    f.Close();
+                }));
+                return true;
+            };
+            open();
+            failure?.Throw();
         }
 
         /// <summary>Waits until a window whose line contains the text was seen.</summary>
