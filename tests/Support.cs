@@ -113,6 +113,7 @@ namespace SMARTONEB.Tests
         public Func<Form, bool> Handle = f => false;
         readonly HashSet<Form> known;
         readonly HashSet<Form> handled = new HashSet<Form>();
+        readonly List<Form> opened = new List<Form>();
         readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
 
         public Dialogs()
@@ -148,6 +149,7 @@ namespace SMARTONEB.Tests
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
             {
                 if (known.Contains(f) || handled.Contains(f) || !f.Visible || f is geminiConfigToolForm) continue;
+                if (!opened.Contains(f)) opened.Add(f);
                 if (Handle(f))
                 {
                     handled.Add(f);
@@ -192,6 +194,9 @@ namespace SMARTONEB.Tests
         {
             timer.Stop();
             timer.Dispose();
+            // The program shows its dialogs with ShowDialog and never disposes them; under Mono the
+            // finalizer of a window its owner still lists crashes the runner, so they go here.
+            foreach (Form f in opened) f.Dispose();
         }
     }
 
