@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -426,14 +425,12 @@ namespace SMARTONEB.Tests
         [Fact]
         public void The_airfinder_and_continuous_gps_prompts_refuse_a_wrong_password()
         {
-            List<Form> prompts = new List<Form>();
             using (Dialogs dialogs = new Dialogs())
             using (geminiConfigToolForm form = Ui.MainWindow())
             {
                 dialogs.Handle = f =>
                 {
                     if (!f.Text.StartsWith("Unlock")) return false;
-                    prompts.Add(f);
                     f.Controls.OfType<TextBox>().Single().Text = "12345678";
                     Press(f, f.Controls.OfType<Button>().Single(b => b.Name == "okButton"));
                     return true;
@@ -446,14 +443,6 @@ namespace SMARTONEB.Tests
                 Assert.Contains("Activation Failed: Please enter the correct password and try again.", dialogs.Text);
                 Assert.False(Ui.Get<GroupBox>(form, "groupBox3").Visible);
                 Assert.True(Ui.Get<ToolStripMenuItem>(form, "continousGPSMode").Enabled);
-            }
-            // The program keeps its prompts (they share one text box). Left to Mono's finalizer, a
-            // prompt that owns the refusal box lays itself out at exit with freed fonts and ends
-            // the process: they are disposed here, without the shared text box.
-            foreach (Form prompt in prompts)
-            {
-                prompt.Controls.Clear();
-                prompt.Dispose();
             }
         }
 
