@@ -252,6 +252,7 @@ namespace SMARTONEB.Tests
             FileInfo pdf = null;
             Ui.Until(() =>
             {
+                if (!Directory.Exists(Printed)) return false;
                 pdf = new DirectoryInfo(Printed).GetFiles("*.pdf").Where(f => f.LastWriteTimeUtc >= since).OrderBy(f => f.LastWriteTimeUtc).LastOrDefault();
                 if (pdf == null) return false;
                 using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + pdf.FullName + "\" -")
