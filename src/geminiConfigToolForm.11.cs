@@ -1064,8 +1064,8 @@ namespace SMARTONEB
                                                 progressCounter = progressCounter - 3;
                                                 if (progressCounter <= 0)
                                                     progressCounter = 1;
+                                                count++;
                                             }
-                                            count++;
                                             progressBarIncrement(1, Convert.ToInt32(progress));
                                         }
                                         else

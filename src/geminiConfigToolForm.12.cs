@@ -31,8 +31,8 @@ namespace SMARTONEB
 
             try
             {
-                ManagementObjectSearcher searcherUsb = new ManagementObjectSearcher
-                                    (@"root\WMI", "SELECT * FROM MSSerial_PortName");
+                using (ManagementObjectSearcher searcherUsb = new ManagementObjectSearcher
+                                    (@"root\WMI", "SELECT * FROM MSSerial_PortName"))
                 foreach (ManagementObject queryObj in searcherUsb.Get())
                 {
                     string portName = queryObj["InstanceName"].ToString();
@@ -446,7 +446,7 @@ namespace SMARTONEB
 
                                                     if (isAuthenticatedForGPS)
                                                     {
-                                                        this.groupBox3.Enabled = true;
+                                                        this.Invoke((Action)(() => this.groupBox3.Enabled = true));
                                                     }
                                                 }
                                                 else if (HW_Version == 4)
@@ -1016,9 +1016,9 @@ namespace SMARTONEB
                                                                     gotESNCheck = true;
                                                                     _areAnySmartOneC = true;
                                                                     logWrite.generalLogWriting("SmartOneC Detected");
-                                                                    if (this.groupBox3.InvokeRequired || isAuthenticatedForGPS)
+                                                                    if (isAuthenticatedForGPS)
                                                                     {
-                                                                        this.groupBox3.Enabled = true;
+                                                                        this.Invoke((Action)(() => this.groupBox3.Enabled = true));
                                                                     }
                                                                 }
                                                                 else if (HW_Version == 4)
@@ -1065,7 +1065,7 @@ namespace SMARTONEB
                                             if (!sCOMSError.sCRCErrorFlag)
                                             {
                                                 ListViewItem esnConfigLVitem = new ListViewItem
-                                                    (new[] { myESNVariable.ToString(), (TI_FW_Ver_Major.ToString() + TI_FW_Ver_Minor.ToString() + ARM_FW_Ver_Major.ToString() + ARM_FW_Ver_Minor.ToString()), esnSerialPort.PortName });
+                                                    (new[] { myESNVariable.ToString(), (TI_FW_Ver_Major.ToString() + TI_FW_Ver_Minor.ToString() + ARM_FW_Ver_Major.ToString() + ARM_FW_Ver_Minor.ToString()), esnSerialPort.PortName, baudRate.ToString() });
                                                 if (gotESNCheck == true)
                                                 {
                                                     if (TI_FW_Ver_RC == 0)
@@ -1090,6 +1090,7 @@ namespace SMARTONEB
                                                 {
                                                     progressExec = 1;
                                                 }
+                                                counter++;
                                                 if (gotESNCheck)
                                                 {
                                                     logWrite.generalLogWriting("ListViewItem C| " + myESNVariable + " :: " + TI_FW_Ver_Major + "." + TI_FW_Ver_Minor + "." + TI_FW_Ver_RC + " - " + esnSerialPort.PortName + " -- " + baudRate);
@@ -1099,7 +1100,6 @@ namespace SMARTONEB
                                                     logWrite.generalLogWriting("ListViewItem B| " + myESNVariable + " :: " + TI_FW_Ver_Major + "." + TI_FW_Ver_Minor + ARM_FW_Ver_Major + ARM_FW_Ver_Minor + " - " + esnSerialPort.PortName + " -- " + baudRate);
                                                 }
                                             }
-                                            counter++;
                                             progressBarIncrement(1, (int)compareVal);
                                         }
                                         else

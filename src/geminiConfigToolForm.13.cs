@@ -213,6 +213,7 @@ namespace SMARTONEB
             {
                 SetDeviceCallback d = new SetDeviceCallback(talkToDeviceEnable);
                 this.Invoke(d, new object[] { myBool });
+                return;
             }
             else
             {
@@ -294,7 +295,7 @@ namespace SMARTONEB
                 
                 this.firmwareESNListView.Refresh();
                 progressBar1.Value = 0;
-                this.programButton.Enabled = true;
+                this.programButton.Enabled = firmwareESNListView.Items.Count > 0;
                 talkToDeviceEnable(true);
                 // Clearing _shouldStop lets the next scan run.
                 _shouldStop = false;

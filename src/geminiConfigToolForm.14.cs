@@ -274,8 +274,9 @@ namespace SMARTONEB
                         {
                             diff = buffer[1] - 5;
                         }
-                        // A length above 50 would overrun the buffer, so reading stops here.
-                        if (diff > 45)
+                        // A length above 50 would overrun the buffer, and a length of 0 never
+                        // completes a frame, so reading stops here.
+                        if (diff > 45 || buffer[1] == 0)
                         {
                             i = 0;
                             found = true;  //give up - look like a bad length value.

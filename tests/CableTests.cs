@@ -308,6 +308,43 @@ namespace SMARTONEB.Tests
         }
 
         [Fact]
+        public void Refresh_retry_pass_lists_a_late_C_without_unlocking_GPS_and_counts_no_unit_that_keeps_failing()
+        {
+            // A C whose first reply is garbled is listed by the retry pass: the continuous GPS
+            // group stays locked (shown and disabled, as opening a file with the mode on leaves it
+            // without the code). A C whose replies stay garbled is not counted as found.
+            units.Start(StandIn.C + ":C");
+            try
+            {
+                using (Dialogs dialogs = new Dialogs())
+                using (geminiConfigToolForm form = Ui.MainWindow())
+                {
+                    Ui.Get<TabControl>(form, "MineControl1").SelectedTab = Ui.Get<TabPage>(form, "optionsTabPage");
+                    GroupBox gps = Ui.Get<GroupBox>(form, "groupBox3");
+                    gps.Visible = true;
+                    gps.Enabled = false;
+                    Func<string> log = units.LogFromNow();
+                    units.Send("corrupt " + StandIn.C + " on");
+                    Ui.Click(form, "serialPortRadioButton");
+                    Ui.Click(form, "refreshESNButton");
+                    Assert.True(Ui.Until(() => log().Contains("unit " + StandIn.C + ": <- AA 05 01 50 D5"), 30));
+                    units.Send("corrupt " + StandIn.C + " off");
+                    Assert.True(Ui.Until(() => Ui.Get<Button>(form, "refreshESNButton").Visible, 120));
+                    Assert.Equal(new[] { StandIn.C + " 1814 /dev/ttyUSB0 9600" }, Rows(form));
+                    Assert.False(gps.Enabled);
+                    units.Send("corrupt " + StandIn.C + " on");
+                    Refresh(form);
+                    Assert.Empty(Rows(form));
+                    Assert.True(dialogs.WaitFor("No connected SMARTONEs found", 5), dialogs.Text);
+                }
+            }
+            finally
+            {
+                units.Start("--empty");
+            }
+        }
+
+        [Fact]
         public void Esn_ranges_give_the_families()
         {
             using (geminiConfigToolForm form = new geminiConfigToolForm())
