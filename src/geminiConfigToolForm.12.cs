@@ -291,7 +291,7 @@ namespace SMARTONEB
                                     }
                                     if (RXBuffer[1] == 11)
                                     {
-                                        setFirmwareVersionForSmartOneSolar(RXBuffer, esnQueryBytes2, sOErrorCtr, COMS, y);
+                                        setFirmwareVersionForSmartOneSolar(RXBuffer, esnQueryBytes2, ref sOErrorCtr, COMS, y);
                                     }
                                     else if (RXBuffer[1] == 9)
                                     {
@@ -864,7 +864,7 @@ namespace SMARTONEB
 
                                                     if (RXBuffer[1] == 11)
                                                     {
-                                                        setFirmwareVersionForSmartOneSolar(RXBuffer, esnQueryBytes2, sOErrorCtr, COMS, y);
+                                                        setFirmwareVersionForSmartOneSolar(RXBuffer, esnQueryBytes2, ref sOErrorCtr, COMS, y);
                                                     }
                                                     else if (RXBuffer[1] == 9)
                                                     {

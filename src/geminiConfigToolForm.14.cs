@@ -173,7 +173,7 @@ namespace SMARTONEB
             this.displayMessage(this.mixedProductAlertTextWelcome, "Mixed Products Welcome", this.LEFTJ);
         }
 
-        private void setFirmwareVersionForSmartOneSolar(byte[] rxBuffer, byte[] queryFWMessage, byte thisErrorCOMsArrayIndex, String[] COMSArray, int COMSIndex)
+        private void setFirmwareVersionForSmartOneSolar(byte[] rxBuffer, byte[] queryFWMessage, ref byte thisErrorCOMsArrayIndex, String[] COMSArray, int COMSIndex)
         {
             // The CRC must pass and byte 2 must echo the query's message byte. Otherwise a reply
             // to some other command could be read as version numbers.
