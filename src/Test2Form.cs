@@ -83,7 +83,7 @@ namespace SMARTONEB
         internal string myCOMSTExt = "COM";
         /// <summary>
         /// Counts failed exchanges across all queries and all ticks. Each query stops the test once
-        /// it reaches 3. Nothing in this form resets it, so it carries over between Start presses.
+        /// it reaches 3. Start resets it, so each test begins with no errors.
         /// </summary>
         internal byte errorCount;
 
@@ -408,8 +408,8 @@ namespace SMARTONEB
 
         /// <summary>
         /// Start runs the first query set directly and then stays inside this handler. It pumps
-        /// messages until Stop, the time limit or the error limit ends the test, so the timer ticks
-        /// run while this method is still on the stack.
+        /// messages until Stop, the time limit, the error limit or closing the window ends the test,
+        /// so the timer ticks run while this method is still on the stack.
         /// </summary>
         private void startTestButton_Click(object sender, System.EventArgs e)
         {
@@ -417,6 +417,7 @@ namespace SMARTONEB
             // Reset before the wait loop further down; Stop and the error handlers clear it to end
             // that loop.
             testNotDone = true;
+            errorCount = 0;
 
             bool portDoesExist = false;
             byte x = 0;
@@ -466,8 +467,8 @@ namespace SMARTONEB
                 // query that follows.
                 myCOMSTExt = myListViewItem.SubItems [ 2 ].Text;
 
-                // Unit choice and timing mode are locked for the run and unlocked again only by
-                // Stop.
+                // Unit choice and timing mode are locked for the run and unlocked again when it
+                // ends or does not start.
                 SMARTONE_ComboBox.Enabled = false;
                 timedTestingCheckBox.Enabled = false;
             }
@@ -482,10 +483,12 @@ namespace SMARTONEB
                 }
             }
 
-            // Returning here leaves the combo box and checkbox disabled until Stop is pressed.
+            // Returning here unlocks the combo box and checkbox again.
             if ( portDoesExist == false )
             {
                 MessageBox.Show( "Unit is no longer attached or driver\nis no longer recognized by Windows.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error );
+                SMARTONE_ComboBox.Enabled = true;
+                timedTestingCheckBox.Enabled = true;
                 return;
             }
 
@@ -503,11 +506,13 @@ namespace SMARTONEB
                 timeoutMinutes = 0x0FFFFFFF;
             }
 
-            // Cancel returns without sending anything. The controls stay locked as above.
+            // Cancel returns without sending anything, with the controls unlocked as above.
             DialogResult mDR = MessageBox.Show( "Updates will occur every 30 seconds. \nTo stop this test, simply press\nthe Stop button.", "Engineering Queries", MessageBoxButtons.OKCancel, MessageBoxIcon.Information );
 
             if ( mDR != DialogResult.OK )
             {
+                SMARTONE_ComboBox.Enabled = true;
+                timedTestingCheckBox.Enabled = true;
                 return;
             }
 
@@ -526,8 +531,8 @@ namespace SMARTONEB
             this.Refresh( );
             Thread.Sleep( 300 );
 
-            // This initial ADC query uses try/finally with no catch. A port or timeout exception
-            // here leaves the handler with the cursor still waiting and Start still disabled.
+            // A port or timeout exception in this initial ADC query counts as a failed exchange,
+            // as in the queries of each tick, and the test goes on.
             using ( SerialPort thisSerialPort = new SerialPort( myCOMSTExt, 9600, Parity.None, 8, StopBits.One ) )
             {
                 thisSerialPort.DtrEnable = false;
@@ -704,6 +709,12 @@ namespace SMARTONEB
                 }
 
                 }
+                catch ( System.Exception ex )
+                {
+                    errorCount++;
+                    myErrorString = ex.Message;
+                    logWrite.generalLogWriting("myErrorString.ToString() catch" + myErrorString.ToString());
+                }
                 finally
                 {
                     // Closed before _query12 and _query18 open the same port name again. Two
@@ -726,8 +737,9 @@ namespace SMARTONEB
             this.Cursor = Cursors.Default;
 
             // Busy loop that keeps this handler alive while timer ticks and button clicks are
-            // processed. With a 5-minute limit it exits once timerCount reaches 10.
-            while ( testNotDone && ( timerCount / 2 ) < timeoutMinutes )
+            // processed. With a 5-minute limit it exits once timerCount reaches 10. Closing the
+            // window sets its DialogResult, which ends the loop too.
+            while ( testNotDone && DialogResult == DialogResult.None && ( timerCount / 2 ) < timeoutMinutes )
             {
                 Application.DoEvents( );
             }
@@ -739,15 +751,18 @@ namespace SMARTONEB
             }
 
             vibOutRichTextBox.SelectionFont = new Font( vibOutRichTextBox.SelectionFont.FontFamily, 10, FontStyle.Bold );
-            // Reached after Stop, the time limit or the error limit. All three re-enable Start.
+            // Reached after Stop, the time limit, the error limit or a close. Each re-enables Start
+            // and unlocks the unit choice and timing mode.
             vibOutRichTextBox.AppendText( "\nTest Done" );
             vibOutRichTextBox.SelectionFont = new Font( vibOutRichTextBox.SelectionFont.FontFamily, 10, FontStyle.Regular );
             startTestButton.Enabled = true;
+            SMARTONE_ComboBox.Enabled = true;
+            timedTestingCheckBox.Enabled = true;
         }
 
         /// <summary>
-        /// Tick version of the initial ADC query. Unlike the start handler, it counts failures and
-        /// ends the test after three.
+        /// Tick version of the initial ADC query. Both count failures; unlike the start handler,
+        /// this one ends the test after three.
         /// </summary>
         private void _queryADC()
         {

@@ -167,6 +167,8 @@ namespace SMARTONEB
 			{
 				MessageBox.Show("Unit is no longer attached or driver\nis no longer recognized by Windows.","Error",
 				    MessageBoxButtons.OK, MessageBoxIcon.Error);
+				SMARTONE_ComboBox.Enabled = true;
+				timedTestingCheckBox.Enabled = true;
 				return;
 			}
 
@@ -184,6 +186,8 @@ namespace SMARTONEB
 			if ( MessageBox.Show( "Updates will occur every minute. \nTo stop this test, simply press\nthe Stop button.","Vibration Testing",
 				MessageBoxButtons.OKCancel, MessageBoxIcon.Information ) != DialogResult.OK )
 			{
+				SMARTONE_ComboBox.Enabled = true;
+				timedTestingCheckBox.Enabled = true;
 				return;
 			}
 
@@ -229,7 +233,7 @@ namespace SMARTONEB
 
 			vibTimer.Start();
 			Cursor = Cursors.Default;
-			while ( ( testNotDone ) && ( ( timerCount / 2 ) < timeoutMinutes ) )
+			while ( ( testNotDone ) && ( DialogResult == DialogResult.None ) && ( ( timerCount / 2 ) < timeoutMinutes ) )
 			{
 				Application.DoEvents();
 			}
@@ -241,6 +245,8 @@ namespace SMARTONEB
 			vibOutRichTextBox.AppendText( "\nTest Done" );
 			vibOutRichTextBox.SelectionFont = ( new System.Drawing.Font( vibOutRichTextBox.SelectionFont.FontFamily, 10.0F, System.Drawing.FontStyle.Regular ) );
 			startTestButton.Enabled = true;
+			SMARTONE_ComboBox.Enabled = true;
+			timedTestingCheckBox.Enabled = true;
 			
         }
 
@@ -280,7 +286,7 @@ namespace SMARTONEB
 			int Length = 0;
 			bool return_message_complete = false;
 			byte vibrationValue = 0;
-			byte[] return_message = new byte[ 10 ];
+			byte[] return_message = new byte[ 50 ];
 
 			vibTimer.Interval = 30000;
 
@@ -517,7 +523,7 @@ namespace SMARTONEB
             isListeningBluetoothEvent = false;
         }
         /// <summary>
-        /// Releases the form's components.
+        /// Releases the form's components and stops listening for a Bluetooth reply still due.
         /// </summary>
         /// <param name="disposing">true to release managed resources.</param>
 		protected override void Dispose( bool disposing )
@@ -526,6 +532,7 @@ namespace SMARTONEB
 			{
 				components.Dispose();
 			}
+			unsubscribeBluetoothEvent();
 			base.Dispose( disposing );
 		}
         /// <summary>

@@ -76,22 +76,39 @@ namespace SMARTONEB.Tests
         }
 
         // Works a modal test window of type T the way a user does: Start (which stays in its own
-        // loop), then, once done holds (drive runs meanwhile; a minute at most), Stop and close.
-        static void Run<T>(Dialogs dialogs, Func<T, bool> done, Action<T> drive) where T : Form
+        // loop), then, once done holds (drive runs meanwhile; a minute at most), Stop and close;
+        // or, with stop false, close while the test runs. Returns a watch started at the close
+        // (Stop is pressed if the window is still open 10 s after it).
+        static Stopwatch Run<T>(Dialogs dialogs, Func<T, bool> done, Action<T> drive, bool stop = true) where T : Form
         {
             T window = null;
-            Stopwatch watch = new Stopwatch();
+            Stopwatch watch = new Stopwatch(), closing = new Stopwatch();
             Timer driver = new Timer { Interval = 200 };
             driver.Tick += delegate
             {
-                if (window == null || !window.Visible) return;
+                if (window == null) return;
+                if (closing.IsRunning)
+                {
+                    if (!window.Visible) driver.Stop();
+                    else if (closing.Elapsed.TotalSeconds >= 10)
+                    {
+                        driver.Stop();
+                        Ui.Click(window, "stopTestButton");
+                    }
+                    return;
+                }
+                if (!window.Visible) return;
                 if (!done(window) && watch.Elapsed.TotalSeconds < 60)
                 {
                     drive(window);
                     return;
                 }
-                driver.Stop();
-                Ui.Click(window, "stopTestButton");
+                if (stop)
+                {
+                    driver.Stop();
+                    Ui.Click(window, "stopTestButton");
+                }
+                closing.Start();
                 window.DialogResult = DialogResult.Cancel;
             };
             dialogs.Handle = f =>
@@ -103,6 +120,7 @@ namespace SMARTONEB.Tests
                 driver.Start();
                 return true;
             };
+            return closing;
         }
 
         [Fact]
@@ -226,6 +244,10 @@ namespace SMARTONEB.Tests
                 Ui.Click(form, "testVibrationSensorSensitivityToolStripMenuItem");
                 Assert.Matches("Test Started\n1 - 2[0-3]\n2 - 2[0-3]", text);
                 Assert.True(form.Visible);
+                // Closing the window while the (untimed) test runs ends the test and closes it.
+                Stopwatch closing = Run<vibSensorTestingForm>(dialogs, f => Ui.Get<RichTextBox>(f, "vibOutRichTextBox").Text.Contains("Test Started"), f => { }, false);
+                Ui.Click(form, "testVibrationSensorSensitivityToolStripMenuItem");
+                Assert.InRange(closing.Elapsed.TotalSeconds, 0, 5);
             }
         }
 
@@ -247,6 +269,52 @@ namespace SMARTONEB.Tests
                     + @"adc CurrentVoltage 3\.59\d*\nadc CurrentTemp 23 \*\* 17 00\n\nAA0512, AA 2A 12 00 ", text);
                 Assert.Equal(2, Regex.Matches(text, "AA0518, AA 1A 18 00 ").Count);
                 Assert.Equal(2, Regex.Matches(text, "adc CurrentTemp 23 ").Count);
+            }
+        }
+
+        [Fact]
+        public void Engineering_queries_end_on_a_silent_unit_start_again_and_end_when_the_window_is_closed()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            using (geminiConfigToolForm form = Listed(StandIn.C))
+            {
+                // The window tests the unit of its first row.
+                string unit = Ui.Get<ListView>(form, "firmwareESNListView").Items[0].Text;
+                string text = null, afterSilence = null;
+                // The first run meets a silent unit; the second, started again on a unit that
+                // answers, is run until a tick's readings show, then the window is closed.
+                Stopwatch closing = Run<Test2Form>(dialogs, f =>
+                {
+                    text = Ui.Get<RichTextBox>(f, "vibOutRichTextBox").Text;
+                    if (afterSilence == null && text.Contains("Test Done"))
+                    {
+                        afterSilence = text + "|" + (f.Cursor == Cursors.Default) + "|" + Ui.Get<Button>(f, "startTestButton").Enabled;
+                        units.Send("mute " + unit + " off");
+                        f.BeginInvoke((Action)(() => Ui.Click(f, "startTestButton")));
+                    }
+                    return text.StartsWith("Test Started\nadc") && (Regex.Matches(text, "adc CurrentTemp").Count == 2 || text.Contains("Test Done"));
+                }, f => { if (text.StartsWith("Test Started\nadc")) Tick(Ui.Get<Timer>(f, "testTimer")); }, false);
+                Func<Form, bool> start = dialogs.Handle;
+                dialogs.Handle = f =>
+                {
+                    if (!Dialogs.TextOf(f).Contains("All readings will be lost")) return start(f);
+                    f.DialogResult = DialogResult.Yes;
+                    return true;
+                };
+                units.Send("mute " + unit + " on");
+                try
+                {
+                    Ui.Call(form, "test2ToolStripMenuItem_Click", null, EventArgs.Empty);
+                }
+                finally
+                {
+                    units.Send("mute " + unit + " off");
+                }
+                Assert.True(afterSilence != null, dialogs.Text + "\n" + text);
+                Assert.Equal("Test Started\n\nTest Done|True|True", afterSilence);
+                Assert.Single(dialogs.Seen, s => s.StartsWith("MessageBoxForm: Error"));
+                Assert.Equal(2, Regex.Matches(text, "adc CurrentTemp 23 ").Count);
+                Assert.InRange(closing.Elapsed.TotalSeconds, 0, 5);
             }
         }
 
