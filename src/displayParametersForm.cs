@@ -151,17 +151,21 @@ namespace SMARTONEB
                     parametersDisplayRichTextBox.AppendText("   SmartOne B: Vibration Sensor Sensitivity - " + ((passedMotionCOLParameters.MotionBitFlags & 0x7C) >> 2) + "\n");
                     parametersDisplayRichTextBox.AppendText("   SmartOne C/Solar: Accelerometer Sensor Sensitivity - " + ((passedS1CMotionCOLParameters.MotionBitFlagsC & 0x7C) >> 2) + "\n");
                     parametersDisplayRichTextBox.AppendText("   Time to be in a State of Vibration - " + passedMotionCOLParameters.Attack + " min(s)\n");
-                    parametersDisplayRichTextBox.AppendText("   Time to be in a State of Lacking Vibration - " + passedS1CMotionCOLParameters.Decay + " min(s)\n");
+                    parametersDisplayRichTextBox.AppendText("   Time to be in a State of Lacking Vibration - " + passedMotionCOLParameters.Decay + " min(s)\n");
                     if (passedMotionCOLParameters.InMotionInterval > 0 || passedS1CMotionCOLParameters.InMotionInterval > 0)
                     {
                         days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) / 1440));
                         hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) -
                                 (days * 1440)) / 60)));
                         minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) - (days * 1440) - (hours * 60));
-                        days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) / 1440));
-                        hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) -
-                                (days * 1440)) / 60)));
-                        minutes = Convert.ToInt32(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) - (days * 1440) - (hours * 60));
+                        // The C/Solar interval, when it is set, replaces the B split above.
+                        if (passedS1CMotionCOLParameters.InMotionInterval > 0)
+                        {
+                            days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) / 1440));
+                            hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) -
+                                    (days * 1440)) / 60)));
+                            minutes = Convert.ToInt32(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) - (days * 1440) - (hours * 60));
+                        }
                         parametersDisplayRichTextBox.AppendText("   In Motion Interval - " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                     }
                     else
@@ -257,12 +261,12 @@ namespace SMARTONEB
                 // In reduced messaging, mode 2 means no re-centering message and mode 3 means one
                 // is sent. The sentence is built around the word inserted here.
                 if ((passedMotionCOLParameters.MotionBitFlags & 0x03) == 0x02 ||
-                    (passedMotionCOLParameters.MotionBitFlagsC & 0x03) == 0x02)
+                    (passedS1CMotionCOLParameters.MotionBitFlagsC & 0x03) == 0x02)
                 {
                     parametersDisplayRichTextBox.AppendText(" will not ");
                 }
                 else if ((passedMotionCOLParameters.MotionBitFlags & 0x03) == 0x03 ||
-                         (passedMotionCOLParameters.MotionBitFlagsC & 0x03) == 0x03)
+                         (passedS1CMotionCOLParameters.MotionBitFlagsC & 0x03) == 0x03)
                 {
                     parametersDisplayRichTextBox.AppendText(" will ");
                 }
@@ -866,10 +870,9 @@ namespace SMARTONEB
             // Drawing starts at the top-left of the margin bounds on every page.
             int x = e.MarginBounds.Left;
             int y = e.MarginBounds.Top;
-            Brush brush = new SolidBrush(parametersDisplayRichTextBox.ForeColor);
-
             // linesPrinted persists between PrintPage calls, so each page resumes where the
-            // previous one stopped.
+            // previous one stopped. The brush is released when the page is done.
+            using (Brush brush = new SolidBrush(parametersDisplayRichTextBox.ForeColor))
             while (linesPrinted < lines.Length)
             {
                 e.Graphics.DrawString(lines[linesPrinted++],

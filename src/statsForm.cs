@@ -244,9 +244,8 @@ namespace SMARTONEB
             int x = e.MarginBounds.Left;
             int y = e.MarginBounds.Top;
             // Lines advance a fixed 15 units, whatever the font height, starting at the top-left
-            // margin.
-            Brush b = new SolidBrush(statsRichTextBox.ForeColor);
-
+            // margin. The brush is released when the page is done.
+            using (Brush b = new SolidBrush(statsRichTextBox.ForeColor))
             while (linesPrinted < lines.Length)
             {
                 e.Graphics.DrawString(lines[linesPrinted++], statsRichTextBox.Font, b, x, y);

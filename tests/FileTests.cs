@@ -294,6 +294,21 @@ namespace SMARTONEB.Tests
                 Assert.Contains("Interval Reporting", saved);
                 Assert.Contains("0 day(s), 6 hour(s), 0 min(s)", PrintedText(start, "Standard Messaging"));
             }
+            // Standard messaging with motion: a B in-motion interval of 90 minutes and none for
+            // C/Solar, and a B lacking-vibration time of 7 minutes.
+            cGeminiConfigParameters op = new cGeminiConfigParameters();
+            cMotionCOLParameters b = new cMotionCOLParameters();
+            cS1CMotionCOLParameters c = new cS1CMotionCOLParameters();
+            op.initParameters(); b.initParameters(); c.initParameters();
+            b.MotionBitFlags = 0xB0;
+            b.InMotionInterval = 90;
+            b.Decay = 7;
+            using (displayParametersForm summary = new displayParametersForm(op, new string[12], b, c, new cAccumCountParameters(),
+                new cSmartOneCAccelerometerParameters(), false, false, false, false, false, false, false, false, false))
+            {
+                string text = Ui.Get<RichTextBox>(summary, "parametersDisplayRichTextBox").Text;
+                Assert.Contains("Lacking Vibration - 7 min(s)\n   In Motion Interval - 0 day(s), 1 hour(s), 30 min(s)", text);
+            }
         }
 
         [Fact]
