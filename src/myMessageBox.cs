@@ -63,12 +63,11 @@ namespace SMARTONEB {
         }
 
         /// <summary>
-        /// Activation resets the window to exactly the label's size, dropping the extra 100 pixels
-        /// of height set in the constructor.
+        /// Activation sizes the inside of the window to exactly the label, dropping the extra 100
+        /// pixels of height set in the constructor; the title bar comes on top of it.
         /// </summary>
         private void myMessageBox_Activated(object sender, EventArgs e) {
-            Width = myMessageBoxLabel.Width;
-            Height = myMessageBoxLabel.Height;
+            ClientSize = myMessageBoxLabel.Size;
         }
     }
 }

@@ -423,6 +423,30 @@ namespace SMARTONEB.Tests
         }
 
         [Fact]
+        public void A_message_box_shows_its_whole_text_and_its_ok_button()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            using (geminiConfigToolForm form = Ui.MainWindow())
+            {
+                Rectangle shown = Rectangle.Empty, needed = Rectangle.Empty;
+                dialogs.Handle = f =>
+                {
+                    if (!(f is myMessageBox box)) return false;
+                    // With no window manager under Xvfb the shown box is not activated: as then.
+                    Ui.Call(box, "OnActivated", EventArgs.Empty);
+                    shown = box.ClientRectangle;
+                    needed = Rectangle.Union(box.myMessageBoxLabel.Bounds, Ui.Get<Button>(box, "OKButton").Bounds);
+                    box.DialogResult = DialogResult.OK;
+                    return true;
+                };
+                // "Please Refresh ESNs", as no unit is listed.
+                Ui.Call(form, "testVibrationSensorSensitivityToolStripMenuItem_Click", null, EventArgs.Empty);
+                Assert.False(needed.IsEmpty);
+                Assert.True(shown.Contains(needed), shown + " does not hold " + needed);
+            }
+        }
+
+        [Fact]
         public void The_airfinder_and_continuous_gps_prompts_refuse_a_wrong_password()
         {
             using (Dialogs dialogs = new Dialogs())
