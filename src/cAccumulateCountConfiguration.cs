@@ -54,10 +54,12 @@ namespace SMARTONEB {
         }
 
         /// <summary>
-        /// A shallow copy, so the clone and the original share one buffer.
+        /// A copy with its own buffer, so updating the clone leaves the original's frame.
         /// </summary>
         public  object Clone() {
-            return this.MemberwiseClone();
+            cAccumulateCountConfiguration copy = (cAccumulateCountConfiguration)this.MemberwiseClone();
+            copy.accumulateCountConfiguration = (byte[])accumulateCountConfiguration.Clone();
+            return copy;
         }
     }
 }

@@ -63,12 +63,14 @@ namespace SMARTONEB
 
         }
         /// <summary>
-        /// MemberwiseClone is shallow, so the clone shares the same byte array and lock object with
-        /// the source instance.
+        /// The clone gets its own byte array (and so its own lock), so updating it leaves the
+        /// source instance's frame.
         /// </summary>
         public object Clone()
         {
-            return this.MemberwiseClone();
+            cMotionCOLConfiguration copy = (cMotionCOLConfiguration)this.MemberwiseClone();
+            copy.motionCOLConfiguration = (byte[])motionCOLConfiguration.Clone();
+            return copy;
         }
         private byte[] motionCOLConfiguration = new byte[22];
     }
@@ -128,8 +130,10 @@ namespace SMARTONEB
         }
         public object Clone()
         {
-            // This is a shallow copy, so the buffer is shared with the original.
-            return this.MemberwiseClone();
+            // The copy gets its own buffer, so updating it leaves the original's frame.
+            cS1CMotionCOLConfiguration copy = (cS1CMotionCOLConfiguration)this.MemberwiseClone();
+            copy.s1CmotionCOLConfiguration = (byte[])s1CmotionCOLConfiguration.Clone();
+            return copy;
         }
         private byte[] s1CmotionCOLConfiguration = new byte[22];
     }
@@ -176,8 +180,10 @@ namespace SMARTONEB
         }
         public object Clone()
         {
-            // This is a shallow copy, so the buffer is shared.
-            return this.MemberwiseClone();
+            // The copy gets its own buffer, so updating it leaves the original's frame.
+            cSmartOneCAccelerometerConfiguration copy = (cSmartOneCAccelerometerConfiguration)this.MemberwiseClone();
+            copy.smartOneCAccelerometerConfiguration = (byte[])smartOneCAccelerometerConfiguration.Clone();
+            return copy;
         }
         private byte[] smartOneCAccelerometerConfiguration = new byte[9];
     }

@@ -78,10 +78,12 @@ namespace SMARTONEB {
         }
 
         /// <summary>
-        /// A shallow copy, so the clone shares the same 41-byte buffer as the original.
+        /// A copy with its own 41-byte buffer, so updating the clone leaves the original's frame.
         /// </summary>
         public object Clone() {
-            return this.MemberwiseClone();
+            cOperationalConfiguration copy = (cOperationalConfiguration)this.MemberwiseClone();
+            copy.geminiOperationalConfiguration = (byte[])geminiOperationalConfiguration.Clone();
+            return copy;
         }
     }
 }

@@ -22,6 +22,13 @@ namespace SMARTONEB.Tests
             Assert.Equal(new byte[] { 0x01, 0x02 }, f.Skip(11).Take(13 - 11));
             Assert.Equal(new byte[] { 0x05, 0xA0, 0x03, 0x84 }, f.Skip(15).Take(19 - 15));
             Assert.True(CRCFunctions.Check16CRC(f));
+            // A clone updated with other parameters leaves the original's frame as it was.
+            byte[] before = f.ToArray();
+            cOperationalConfiguration copy = (cOperationalConfiguration)c.Clone();
+            p.Interval1 = 0x0102;
+            copy.updateOperationalConfigParameters(p);
+            Assert.Equal(before, c.Get());
+            Assert.Equal(new byte[] { 0x01, 0x02 }, copy.Get().Skip(15).Take(2));
         }
 
         [Fact]
