@@ -50,8 +50,10 @@ namespace SMARTONEB
                 using (StreamWriter w = new StreamWriter(@"C:/Taltevia/Files/Error.Log2", true))
                 {
                     string NL = w.NewLine;
-                    w.Write(DateTime.Now.Date.ToShortDateString() + ",");
-                    w.Write(DateTime.Now.ToLocalTime().ToString("HH:mm:ss") + ",");
+                    // One clock reading gives both the date and the time.
+                    DateTime now = DateTime.Now;
+                    w.Write(now.Date.ToShortDateString() + ",");
+                    w.Write(now.ToLocalTime().ToString("HH:mm:ss") + ",");
                     w.Write(Message+NL);
                        
                 }

@@ -46,6 +46,7 @@ namespace SMARTONEB
             {
                 MessageBox.Show("There are no valid entries.", "Info", MessageBoxButtons.OK, 
                                                    MessageBoxIcon.Information);
+                noneMsg.Dispose();
                 return;
             } else if (programmingHistoryListView.Items.Count == 1) {
                 // When there is only one entry, it is selected for the user, so no prompt is
@@ -60,6 +61,7 @@ namespace SMARTONEB
             // Rows are added in file order, so this index is also the line's position in the
             // history file.
             count = programmingHistoryListView.SelectedItems[0].Index;
+            noneMsg.Dispose();
             
             this.DialogResult = DialogResult.OK;
             // The form is hidden rather than disposed, so the caller can still read count.
