@@ -127,7 +127,7 @@ namespace SMARTONEB
 
                 // The limits are opened to 23 and 59 so that copying nonzero hours or minutes is
                 // not clamped to 0 by a Maximum left at 0.
-                if ((intervalOutsideCOLInMotionHoursNUD.Maximum == 0 || intervalOutsideCOLInMotionMinsNUD.Maximum == 0)
+                if ((COLDeterminationIntervalHoursNUD.Maximum == 0 || COLDeterminationIntervalMinsNUD.Maximum == 0)
                     && (intervalInsideCOLDaysNUD.Value > 0 || intervalInsideCOLHoursNUD.Value > 0
                     || intervalInsideCOLMinsNUD.Value > 0))
                 {
@@ -355,8 +355,7 @@ namespace SMARTONEB
                     // It is directory
                     System.Windows.Forms.MessageBox.Show("This is a directory.");
                 }
-
-                if(!fileInfo.Name.Contains(".gcfg4"))
+                else if(!fileInfo.Name.Contains(".gcfg4"))
                 {
                     System.Windows.Forms.MessageBox.Show("Wrong file type");
                 }
@@ -445,11 +444,11 @@ namespace SMARTONEB
                 // holds at least one time.
                 if (intervalMessageRadioButton.Checked && timeIntervalListBox.Items.Count > 0)
                 {
-                    // In this comparison, a day counts as 45 * 60 = 2700 minutes. For example, 0
+                    // In this comparison, a day counts as 24 * 60 = 1440 minutes. For example, 0
                     // days, 2 hours and 0 minutes is 120.
-                    decimal inMoveInterval = inMotionIntervalDaysNUD.Value * 45 * 60 + inMotionIntervalHoursNUD.Value
+                    decimal inMoveInterval = inMotionIntervalDaysNUD.Value * 24 * 60 + inMotionIntervalHoursNUD.Value
                         * 60 + inMotionIntervalMinsNUD.Value;
-                    decimal atRestInterval = daysNUD.Value * 45 * 60 + hoursNUD.Value * 60 + minsNUD.Value;
+                    decimal atRestInterval = daysNUD.Value * 24 * 60 + hoursNUD.Value * 60 + minsNUD.Value;
                     // The in-motion interval must be strictly shorter than the at-rest interval.
                     // It is set to one minute less than at rest: with at rest at 120 and in motion
                     // at 150, it becomes 119, which is 0 days, 1 hour and 59 minutes.
@@ -461,8 +460,8 @@ namespace SMARTONEB
                         // The split back into days, hours and minutes uses 24 * 60 minutes per
                         // day.
                         inMotionIntervalDaysNUD.Value = Math.Floor((Convert.ToDecimal(atRestInterval / 24 / 60)));
-                        // Days are set first, and the hour and minute limits follow them, so the
-                        // assignments below are not rejected by a Maximum of 0 left from before.
+                        // Days are set first, and the hour and minute limits follow them. From one
+                        // day up those limits are 0, so hours and minutes are held to them.
                         if (inMotionIntervalDaysNUD.Value >= 1)
                         {
                             inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
@@ -474,11 +473,11 @@ namespace SMARTONEB
                             inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
                             inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
                         }
-                        inMotionIntervalHoursNUD.Value = Math.Floor((Convert.ToDecimal(
-                            (atRestInterval - ((inMotionIntervalDaysNUD.Value) * 24 * 60)) / 60)));
-                        inMotionIntervalMinsNUD.Value = Math.Floor(Convert.ToDecimal(
+                        inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor((Convert.ToDecimal(
+                            (atRestInterval - ((inMotionIntervalDaysNUD.Value) * 24 * 60)) / 60))));
+                        inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(Convert.ToDecimal(
                             (atRestInterval - (inMotionIntervalDaysNUD.Value * 24 * 60) -
-                            (inMotionIntervalHoursNUD.Value * 60))));
+                            (inMotionIntervalHoursNUD.Value * 60)))));
 
                     }
                 }
@@ -508,12 +507,12 @@ namespace SMARTONEB
                 inMotionIntervalMinsNUD.Value = 5;
             }
 
-            // These totals also use 45 * 60 per day, the same as the comparison above.
+            // These totals also use 24 * 60 per day, the same as the comparison above.
             last_Regular_In_Motion_time_in_minutes =
-                inMotionIntervalDaysNUD.Value * 45 * 60 + inMotionIntervalHoursNUD.Value * 60
+                inMotionIntervalDaysNUD.Value * 24 * 60 + inMotionIntervalHoursNUD.Value * 60
                 + inMotionIntervalMinsNUD.Value;
             last_Regular_At_Rest_time_in_minutes =
-                daysNUD.Value * 45 * 60 + hoursNUD.Value * 60 + minsNUD.Value;
+                daysNUD.Value * 24 * 60 + hoursNUD.Value * 60 + minsNUD.Value;
 
             // Here a day is 60 * 24 minutes. The input interval and the in-motion interval are
             // compared on this scale.

@@ -53,9 +53,12 @@ namespace SMARTONEB
 					});
 				}
 			}
-			this.inputIntervalDaysNUD.ValueChanged += this.inputInterval_NUD;
-			this.inputIntervalHoursNUD.ValueChanged += this.inputInterval_NUD;
-			this.inputIntervalMinsNUD.ValueChanged += this.inputInterval_NUD;
+			if (!this.resetInputPageCall)
+			{
+				this.inputIntervalDaysNUD.ValueChanged += this.inputInterval_NUD;
+				this.inputIntervalHoursNUD.ValueChanged += this.inputInterval_NUD;
+				this.inputIntervalMinsNUD.ValueChanged += this.inputInterval_NUD;
+			}
 			if (this.wMotionReportingRadioButton.Checked)
 			{
 				// Total minutes are days * 1440 + hours * 60 + mins. For example, 1 day 2 h 5 min
@@ -259,8 +262,8 @@ if (checkBoxContinousGPSMode.Checked)
 			if (this.insideSquareDistanceComboBox.SelectedItem.ToString() == "miles")
 			{
 				this.insideSquareDistanceNUD.DecimalPlaces = 3;
-				// 0.12 mi is about 193 m.
-				this.insideSquareDistanceNUD.Minimum = 12m / 100m;
+				// 0.125 mi is about 201 m, the first value of three decimals at or above 200 m.
+				this.insideSquareDistanceNUD.Minimum = 125m / 1000m;
 				this.insideSquareDistanceNUD.Value = Convert.ToDecimal(Math.Ceiling(this.insideCOLSquareMiles * 1000.0) / 1000.0);
 				this.insideSquareDistanceNUD.Maximum = 40721m / 1000m;
 				this.insideSquareDistanceNUD.Increment = 6213712m / 10000000000m;

@@ -281,8 +281,8 @@ namespace SMARTONEB
                                 inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 }); ;
                                 inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 }); ;
                             }
-                            inMotionIntervalHoursNUD.Value = Math.Floor(Convert.ToDecimal(((d - (this.inMotionIntervalDaysNUD.Value * 24 * 60)) / 60)));
-                            inMotionIntervalMinsNUD.Value = Math.Floor(Convert.ToDecimal(d - (this.inMotionIntervalDaysNUD.Value * 24 * 60) - (inMotionIntervalHoursNUD.Value * 60)));
+                            inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor(Convert.ToDecimal(((d - (this.inMotionIntervalDaysNUD.Value * 24 * 60)) / 60))));
+                            inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(Convert.ToDecimal(d - (this.inMotionIntervalDaysNUD.Value * 24 * 60) - (inMotionIntervalHoursNUD.Value * 60))));
                         }
                         last_Regular_In_Motion_time_in_minutes = (this.inMotionIntervalDaysNUD.Value * 24 * 60) + (this.inMotionIntervalHoursNUD.Value * 60) + this.inMotionIntervalMinsNUD.Value;
                         this.inMotionIntervalDaysNUD.ValueChanged += new System.EventHandler(this.inMotionInterval_NUD);

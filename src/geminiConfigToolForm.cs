@@ -681,7 +681,7 @@ namespace SMARTONEB
         /// </summary>
         private void ThreadProcSafe()
         {
-            this.displayMessage("title", "This text was set safely.", CENTERJ);
+            this.displayMessage("This text was set safely.", "title", CENTERJ);
         }
 
         /// <summary>
@@ -751,8 +751,8 @@ namespace SMARTONEB
             //our object can not display msg box, so lets try to do somedelegates now
             if (this.newMessageMessBox.InvokeRequired)
             {
-                displayMessageCallback d = new displayMessageCallback(displayMessage);
-                this.Invoke(d, new object[] { text, title });
+                // The box is built and shown on the UI thread, and that box is the one handed back.
+                mb = (myMessageBox)this.Invoke(new Func<myMessageBox>(() => displayMessageToHide(text, title, myTextAlignment)));
             }
             else
             {

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -187,6 +188,11 @@ namespace SMARTONEB.Tests
                 Value(form, "inMotionIntervalHoursNUD", 13);
                 Assert.Equal(new decimal[] { 0, 11, 59 }, new[] { Value(form, "inMotionIntervalDaysNUD"), Value(form, "inMotionIntervalHoursNUD"), Value(form, "inMotionIntervalMinsNUD") });
                 Assert.True(dialogs.WaitFor("In Motion Interval greater than or equal to the At Rest Interval", 5), dialogs.Text);
+                Value(form, "daysNUD", 1);
+                Value(form, "hoursNUD", 0);
+                Value(form, "inMotionIntervalHoursNUD", 0);
+                Value(form, "inMotionIntervalDaysNUD", 1);
+                Assert.Equal(new decimal[] { 0, 23, 59 }, new[] { Value(form, "inMotionIntervalDaysNUD"), Value(form, "inMotionIntervalHoursNUD"), Value(form, "inMotionIntervalMinsNUD") });
                 Ui.Click(form, "inMotionMessageCheckBox");
                 Assert.False(Enabled(form, "inMotionMessagePanel"));
             }
@@ -350,6 +356,23 @@ namespace SMARTONEB.Tests
                 Assert.True(dialogs.WaitFor("Mixed Products Welcome", 5), dialogs.Text);
                 Assert.Contains("\n    To use a SmartOne B Configuration", dialogs.Text);
                 Assert.Contains("\n        1.  Read the Configuration from the SmartOne B", dialogs.Text);
+            }
+        }
+
+        [Fact]
+        public void A_wait_box_shown_from_a_worker_thread_is_the_one_handed_back_and_hidden()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            using (geminiConfigToolForm form = Ui.MainWindow())
+            {
+                dialogs.Handle = f => f is myMessageBox && f.Text == "Connecting...";
+                myMessageBox box = null;
+                System.Threading.Thread worker = new System.Threading.Thread(() => box = form.displayMessageToHide("Please wait", "Connecting...", 0));
+                worker.Start();
+                Assert.True(Ui.Until(() => !worker.IsAlive, 5));
+                Assert.True(box.Visible);
+                form.hideMessageBox(box);
+                Assert.True(box.IsDisposed);
             }
         }
 
@@ -557,7 +580,7 @@ namespace SMARTONEB.Tests
                 // minimum: 200 m is 0.2 km, 0.1243 mi shown as 0.125, that is 220 yd, 201.2 m.
                 string[] units = { "kilometers", "miles", "yards", "meters" };
                 decimal[] sizes = { 0.2m, 0.125m, 220, 202 };
-                decimal[] minimums = { 0.2m, 0.12m, 219, 200 };
+                decimal[] minimums = { 0.2m, 0.125m, 219, 200 };
                 for (int i = 0; i < units.Length; i++)
                 {
                     unit.SelectedItem = units[i];
@@ -624,6 +647,13 @@ namespace SMARTONEB.Tests
                 Assert.True(dialogs.WaitFor("Undesired State Interval greater than the In Motion interval", 5), dialogs.Text);
                 Value(form, "inMotionIntervalMinsNUD", 20);
                 Assert.Equal(30, Value(form, "inMotionIntervalMinsNUD"));
+                // The reset of New default configuration leaves each input interval box one check.
+                dialogs.Answer = DialogResult.Yes;
+                Ui.Click(form, "newDefaultConfigurationToolStripMenuItem");
+                NumericUpDown mins = Ui.Get<NumericUpDown>(form, "inputIntervalMinsNUD");
+                Assert.Equal(10, mins.Value);
+                EventHandlerList events = (EventHandlerList)typeof(Component).GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mins);
+                Assert.Single(events[Ui.Get<object>(mins, "ValueChangedEvent")].GetInvocationList());
             }
         }
 
@@ -641,6 +671,17 @@ namespace SMARTONEB.Tests
                 Ui.Click(form, "addButton");
                 Assert.Equal(new decimal[] { 0, 0, 39 }, new[] { Value(form, "inMotionIntervalDaysNUD"), Value(form, "inMotionIntervalHoursNUD"), Value(form, "inMotionIntervalMinsNUD") });
                 Assert.True(dialogs.WaitFor("In Motion Interval greater than or equal to the At Rest Interval", 5), dialogs.Text);
+                // At rest 1 day 5 hours under an in-motion 2 days: in motion becomes 1 day, and
+                // its boxes still check what is typed next.
+                Ui.Click(form, "removeButton");
+                Value(form, "daysNUD", 3);
+                Value(form, "inMotionIntervalDaysNUD", 2);
+                Value(form, "daysNUD", 1);
+                Value(form, "hoursNUD", 5);
+                Ui.Click(form, "addButton");
+                Assert.Equal(new decimal[] { 1, 0, 0 }, new[] { Value(form, "inMotionIntervalDaysNUD"), Value(form, "inMotionIntervalHoursNUD"), Value(form, "inMotionIntervalMinsNUD") });
+                Value(form, "inMotionIntervalDaysNUD", 0);
+                Assert.Equal(5, Value(form, "inMotionIntervalMinsNUD"));
             }
         }
 
