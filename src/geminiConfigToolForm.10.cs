@@ -172,9 +172,6 @@ namespace SMARTONEB
             byte[] geminiOperationalConfigParamsByteArray = new byte[36];
             Array.ConstrainedCopy(fileReadBuffer, 1, geminiOperationalConfigParamsByteArray, 0,
                                   geminiOperationalConfigParamsByteArray.Length);
-            // Channel_Interval is assigned before validation, so it changes even when the check
-            // below rejects the rest.
-            geminiOperationalConfigParameters.Channel_Interval = RXBuffer[3];
             // The fileReadBuffer bytes copied above are cleared here, so only RXBuffer bytes are
             // checked.
             Array.Clear(geminiOperationalConfigParamsByteArray, 0, geminiOperationalConfigParamsByteArray.Length);
@@ -192,6 +189,7 @@ namespace SMARTONEB
                 return;
             }
 
+            geminiOperationalConfigParameters.Channel_Interval = RXBuffer[3];
             geminiOperationalConfigParameters.NumTries = RXBuffer[4];
             geminiOperationalConfigParameters.MinInterval = RXBuffer[5];
             geminiOperationalConfigParameters.MaxInterval = RXBuffer[6];

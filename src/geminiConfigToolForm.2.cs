@@ -89,11 +89,13 @@ namespace SMARTONEB
 
 
             // loadOrReset is raised while the file is loaded so that handlers fired by the form
-            // updates below can tell a load from a user edit. The caller's value is put back at
-            // the end.
+            // updates below can tell a load from a user edit. The caller's value is put back on
+            // every exit.
             tempFileLoadVariable = loadOrReset;
 
             loadOrReset = true;
+            IsOldParameter = false;
+            IsOldParameter1 = false;
 
             using (FileStream myFileStream = File.OpenRead(fileName))
             using (BinaryReader myBinaryReader = new BinaryReader(myFileStream))
@@ -103,7 +105,7 @@ namespace SMARTONEB
 
                 // The first byte selects the record length: 67, 95 or 98 bytes in total. That byte
                 // is written back at index 0 so the CRC and the later offsets cover the whole
-                // record. Any other first byte leaves fileReadBuffer unresized.
+                // record. Any other first byte clears fileReadBuffer, so the type check refuses it.
                 if (myMessageType == 170)
                 {
                     Array.Resize(ref fileReadBuffer, 67);
@@ -122,6 +124,10 @@ namespace SMARTONEB
                     fileReadBuffer[0] = 172;
                     myFileStream.Read(fileReadBuffer, 1, 97);
                 }
+                else
+                {
+                    Array.Clear(fileReadBuffer, 0, fileReadBuffer.Length);
+                }
             }
 
             // The wait box is centred on this form and shown before the checks, so it has to be
@@ -137,8 +143,8 @@ namespace SMARTONEB
             // This short pause gives the wait box time to paint before the work that follows.
             Thread.Sleep(100);
 
-            // The header byte is checked again on the buffer because an unrecognised type never
-            // resized or refilled it. The 24-bit CRC is computed over the full buffer length,
+            // The header byte is checked again on the buffer because an unrecognised type left
+            // it cleared. The 24-bit CRC is computed over the full buffer length,
             // header included.
             if ((fileReadBuffer[0] != 170 &&
                  fileReadBuffer[0] != 171 &&
@@ -149,6 +155,7 @@ namespace SMARTONEB
                 displayMessage("Configuration file" + "\n" + "has been incorrectly modified" + "\n" + "and/or damaged or the profile was built for different ESN Range", "Error 101");
                 newMessageMessBox.Hide();
                 this.Refresh();
+                loadOrReset = tempFileLoadVariable;
                 return;
             }
 
@@ -160,6 +167,7 @@ namespace SMARTONEB
                 displayMessage("Configuration file" + "\n" + "has invalid parameters", "Error");
                 newMessageMessBox.Hide();
                 this.Refresh();
+                loadOrReset = tempFileLoadVariable;
                 return;
             }
 
@@ -168,8 +176,9 @@ namespace SMARTONEB
 
             
             Array.Resize(ref myArray, 27);
-            // The Motion group is 27 bytes starting at file offset 54.
-            Array.ConstrainedCopy(fileReadBuffer, 54, myArray, 0, myArray.Length);
+            // The Motion group checked is the SmartOne B one at file offset 37, whose offsets 50
+            // and 52 parameterChecking patches.
+            Array.ConstrainedCopy(fileReadBuffer, 37, myArray, 0, myArray.Length);
 
             // parameterChecking("Motion") also writes into fileReadBuffer and sets IsOldParameter
             // and IsOldParameter1. Those side effects must happen before the buffer is cloned into
@@ -184,6 +193,7 @@ namespace SMARTONEB
                 displayMessage("Configuration file" + "\n" + "has invalid parameters", "Error");
                 newMessageMessBox.Hide();
                 this.Refresh();
+                loadOrReset = tempFileLoadVariable;
                 return;
             }
 
@@ -200,6 +210,7 @@ namespace SMARTONEB
                     displayMessage("Configuration file" + "\n" + "has invalid parameters", "Error");
                     newMessageMessBox.Hide();
                     this.Refresh();
+                    loadOrReset = tempFileLoadVariable;
                     return;
                 }
 
@@ -224,6 +235,7 @@ namespace SMARTONEB
                                         MessageBoxIcon.Error);
                     newMessageMessBox.Hide();
                     this.Refresh();
+                    loadOrReset = tempFileLoadVariable;
                     return;
                 }
             }
@@ -239,6 +251,7 @@ namespace SMARTONEB
                                     MessageBoxIcon.Error);
                 newMessageMessBox.Hide();
                 this.Refresh();
+                loadOrReset = tempFileLoadVariable;
                 return;
             }
 
@@ -256,6 +269,7 @@ namespace SMARTONEB
                                         MessageBoxIcon.Error);
                     newMessageMessBox.Hide();
                     this.Refresh();
+                    loadOrReset = tempFileLoadVariable;
                     return;
                 }
 

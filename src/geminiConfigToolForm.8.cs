@@ -371,6 +371,8 @@ namespace SMARTONEB
             // back the value saved here, including cancel and each parameter failure.
             bool tempLoadOrReset = loadOrReset;
             loadOrReset = true;
+            IsOldParameter = false;
+            IsOldParameter1 = false;
             Refresh();
             Thread.Sleep(100);
             bool crcChecking, crcCheckMinus1;
@@ -384,8 +386,7 @@ namespace SMARTONEB
 
                         // The first byte selects the profile layout: 0xAA reads 67 bytes into a
                         // 71-byte buffer, 0xAB reads 95 and 0xAC reads 98. For any other leading
-                        // byte the buffer is left as it was, and the type check after the CRC
-                        // rejects it only if that stale first byte is also not a known type.
+                        // byte the buffer is cleared, and the type check after the CRC rejects it.
                         if (fileTypeCheck == 0xAA) //0xAA || 67 bytes
                         {
                             Array.Resize(ref this.fileReadBuffer, 71);
@@ -403,6 +404,10 @@ namespace SMARTONEB
                             Array.Resize(ref this.fileReadBuffer, 98);
                             fileReadBuffer[0] = 0xAC;
                             fileStream.Read(fileReadBuffer, 1, 97);
+                        }
+                        else
+                        {
+                            Array.Clear(fileReadBuffer, 0, fileReadBuffer.Length);
                         }
                     }
                 }

@@ -169,6 +169,8 @@ namespace SMARTONEB.Tests
             {
                 Open(form, dialogs, older);
                 Assert.Equal(olderSettings, Settings(form));
+                Open(form, dialogs, Record("unknown.gcfg4", r => r[0] = 0xAD));
+                Assert.True(dialogs.WaitFor("Error 102", 5), dialogs.Text);
             }
             using (Dialogs dialogs = new Dialogs())
             using (geminiConfigToolForm form = Ui.MainWindow())
@@ -177,6 +179,9 @@ namespace SMARTONEB.Tests
                 Assert.True(dialogs.WaitFor("Error 101", 5), dialogs.Text);
                 Drop(form, dialogs, older);
                 Assert.Equal(olderSettings, Settings(form));
+                int seen = dialogs.Seen.Count;
+                Drop(form, dialogs, Record("unknown.gcfg4", r => r[0] = 0xAD));
+                Assert.True(Ui.Until(() => dialogs.Seen.Skip(seen).Any(l => l.Contains("Error 101")), 5), dialogs.Text);
             }
         }
 
@@ -221,7 +226,16 @@ namespace SMARTONEB.Tests
                     Open(form, dialogs, Record(c.Key + ".gcfg4", c.Value));
                     Assert.True(Ui.Until(() => dialogs.Seen.Skip(seen).Any(l => l.Contains("has invalid parameters")), 5), c.Key + ": " + dialogs.Text);
                 }
+                // A drop checks the SmartOne B motion group too, and once refused the form takes
+                // edits as the user's own again.
+                int dropped = dialogs.Seen.Count;
+                Drop(form, dialogs, Record("attack-dropped.gcfg4", outOfRange["attack"]));
+                Assert.True(Ui.Until(() => dialogs.Seen.Skip(dropped).Any(l => l.Contains("has invalid parameters")), 5), dialogs.Text);
                 Assert.Equal(Defaults, Settings(form));
+                Ui.Click(form, "accumulateInput1CheckBox");
+                Ui.Click(form, "input2Interval_EnabledCheckBox");
+                Ui.Click(form, "TimeOfDay_CB");
+                Assert.True(dialogs.WaitFor("Accumulate Time of Day Messages cannot be combined", 5), dialogs.Text);
 
                 Open(form, dialogs, Record("60m.gcfg4", r => { r[51] = 0; r[52] = 60; }));
                 Assert.True(dialogs.WaitFor("Motion Distance of < 100 meters is no longer valid", 5), dialogs.Text);
