@@ -530,11 +530,12 @@ namespace SMARTONEB
         private void programButton_Click(object sender, EventArgs e)
         {
             bool cmBooIsSmartOneSolar = false;
-            bool cmBooSmartOneC = isSmartOneC(myESNVariable);
+            bool cmBooSmartOneC;
             // Every connected ESN is checked against the selected features before anything is
             // sent. The first conflict returns without programming.
             foreach (ListViewItem smeItem in firmwareESNListView.Items)
             {
+                cmBooSmartOneC = isSmartOneC(System.Convert.ToUInt32(smeItem.Text));
                 if (!isSmartOneSolar(System.Convert.ToUInt32(smeItem.Text)))
                 {
                     cmBooIsSmartOneSolar = true;

@@ -126,6 +126,23 @@ namespace SMARTONEB.Tests
         }
 
         [Fact]
+        public void Continuous_gps_is_refused_while_a_listed_unit_is_not_a_smartone_c()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            using (geminiConfigToolForm form = Listed(RowB, RowC))
+            {
+                // The refresh probed the SmartOne C last; a file with continuous GPS on was opened
+                // and its Options tab is shown.
+                Ui.Set(form, "myESNVariable", StandIn.C);
+                Ui.Get<TabControl>(form, "MineControl1").SelectedTab = Ui.Get<TabPage>(form, "optionsTabPage");
+                Ui.Get<GroupBox>(form, "groupBox3").Visible = true;
+                Ui.Get<CheckBox>(form, "checkBoxContinousGPSMode").Checked = true;
+                Ui.Click(form, "programButton");
+                Assert.True(dialogs.WaitFor("Please disconnect all Non-SmartOne C devices", 5), dialogs.Text);
+            }
+        }
+
+        [Fact]
         public void A_unit_that_stops_answering_is_reported_failed_and_the_next_is_still_programmed()
         {
             Func<string> log = units.LogFromNow();
