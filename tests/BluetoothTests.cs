@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Bluegiga.BLE.Events.ATTClient;
 using Bluegiga.BLE.Events.GAP;
 using Xunit;
 
@@ -113,9 +114,10 @@ namespace SMARTONEB.Tests
         [Fact]
         public void Read_configuration_shows_the_units_stored_configuration()
         {
-            // Tracking with motion (vibration sensor motion bits 5), reports at two times of day,
-            // the second in the second 20-byte piece of the reply.
-            units.Send("set " + StandIn.C + " 42 91033C780A14000000000000 003C" + new string('0', 40) + "02D0");
+            // Tracking with motion (vibration sensor motion bits 5), reports at three times of day,
+            // the others in the second 20-byte piece of the reply, whose third byte (01) is also
+            // the tag of an ESN reply.
+            units.Send("set " + StandIn.C + " 42 91033C780A14000000000000 003C 00000000 0201" + new string('0', 28) + "02D0");
             units.Send("set " + StandIn.C + " 45 0000A8C005A000000000 94 0505C800C801");
             try
             {
@@ -130,7 +132,7 @@ namespace SMARTONEB.Tests
                     Assert.Contains("unit " + StandIn.C + ": <- AA 05 CD 30 D9", log());
                     Assert.True(Ui.Get<RadioButton>(form, "wMotionReportingRadioButton").Checked);
                     Assert.True(Ui.Get<RadioButton>(form, "timesOfDayMessageRadioButton").Checked);
-                    Assert.Equal(2, Ui.Get<ListBox>(form, "timeIntervalListBox").Items.Count);
+                    Assert.Equal(3, Ui.Get<ListBox>(form, "timeIntervalListBox").Items.Count);
                     // Read from a SmartOne C, the SmartOne B's vibration sensor gets its factory default.
                     Assert.Equal("12", Ui.Get<string>(form, "myGemFormVibSensorMotion"));
                     Assert.DoesNotContain("Error", dialogs.Text);
@@ -231,7 +233,7 @@ namespace SMARTONEB.Tests
         {
             object bluetooth = typeof(geminiConfigToolForm).Assembly.GetType("Bluetooth.BluetoothCommand").GetMethod("getInstance").Invoke(null, null);
             Ui.Call(bluetooth, "init");
-            byte[] first = { 1, 2, 3, 4, 5, 0 }, second = { 6, 7, 8, 9, 10, 0 };
+            byte[] first = { 1, 2, 3, 4, 5, 0 }, second = { 6, 7, 8, 9, 10, 0 }, third = { 0x81, 2, 3, 4, 5, 0 }, fourth = { 0x82, 2, 3, 4, 5, 0 };
             Action<byte, byte[], string> scan = (type, sender, hex) => Ui.Call(bluetooth, "GAPScanResponseEvent", null,
                 new ScanResponseEventArgs { packet_type = type, sender = sender, data = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray() });
             // company 0x0576, ESN, feature bytes, firmware
@@ -241,9 +243,23 @@ namespace SMARTONEB.Tests
             scan(4, first, "0EFF7605002047A700FF00090807FF");  // features set but bit 8: connectable
             scan(4, first, "0EFF7605002047A7000001010203FF");  // heard again
             scan(4, second, "0EFF7605002047A7000001010203FF"); // never advertised
+            // two units whose addresses differ only in a byte of 0x80 or more
+            scan(0, third, "0201061309536D6172744F6E6520302D32313030393938"); // "SmartOne 0-2100998"
+            scan(0, fourth, "0201061309536D6172744F6E6520302D32313030393937"); // "SmartOne 0-2100997"
+            scan(4, third, "0EFF7605002047A7000001010203FF");
+            scan(4, fourth, "0EFF7605002047A7000001010203FF");
             var units = Ui.Get<System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<string>>>(bluetooth, "esnFirmwareDictionary");
-            Assert.Equal(new[] { 2100999 }, units.Keys);
+            Assert.Equal(new[] { 2100999, 2100998, 2100997 }, units.Keys);
             Assert.Equal(new[] { "9.8.7.255", "CONNECTABLE" }, units[2100999]);
+        }
+
+        [Fact]
+        public void An_esn_reply_is_read_whatever_its_first_byte()
+        {
+            object bluetooth = typeof(geminiConfigToolForm).Assembly.GetType("Bluetooth.BluetoothCommand").GetMethod("getInstance").Invoke(null, null);
+            Ui.Call(bluetooth, "init");
+            Ui.Call(bluetooth, "ATTClientAttributeValueEvent", null, new AttributeValueEventArgs { value = new byte[] { 0xAA, 0x09, 0x01, 0x90, 0x00, 0x00, 0x01, 0x00, 0x00 } });
+            Assert.Equal(0x90000001u, Ui.Get<uint>(bluetooth, "connectedDeviceESN"));
         }
 
         [Fact]
@@ -264,18 +280,21 @@ namespace SMARTONEB.Tests
                     string historyFile = "C:/Taltevia/Files/History.thist2";
                     int before = File.ReadAllLines(historyFile).Length;
                     string[] rows = null;
+                    Form programming = null;
+                    watch.Tick += delegate
+                    {
+                        if (programming == null || Ui.Get<Label>(programming, "statusLabel").Text != "Done")
+                            return;
+                        watch.Stop();
+                        rows = Rows(Ui.Get<ListView>(programming, "unitsListView"));
+                        Ui.Click(programming, "closeButton");
+                        programming = null;
+                    };
                     dialogs.Handle = f =>
                     {
                         if (!(f is programmingGeminisForm))
                             return false;
-                        watch.Tick += delegate
-                        {
-                            if (Ui.Get<Label>(f, "statusLabel").Text != "Done")
-                                return;
-                            watch.Stop();
-                            rows = Rows(Ui.Get<ListView>(f, "unitsListView"));
-                            Ui.Click(f, "closeButton");
-                        };
+                        programming = f;
                         watch.Start();
                         return true;
                     };
@@ -289,12 +308,20 @@ namespace SMARTONEB.Tests
                     Assert.StartsWith(StandIn.Solar + ",", history);
                     Assert.Contains(",2.3.4.5,/dev/ttyACM0,AC11033C780A14", history);
                     Assert.Empty(dialogs.Seen);
+
+                    // The Solar takes every frame but the last (power/pin flags): not programmed.
+                    units.Send("deaf " + StandIn.Solar + " CC");
+                    Ui.Click(form, "programButton");
+                    Assert.Equal(new[] { StandIn.C + " 18.14.2.1 /dev/ttyACM0 Failed", StandIn.Solar + " 2.3.4.5 /dev/ttyACM0 Failed" }, rows);
+                    Assert.Contains("unit " + StandIn.Solar + ": <- AA 06 CC", log());
+                    Assert.Single(File.ReadAllLines(historyFile).Skip(before));
                 }
             }
             finally
             {
                 units.Send("mute " + StandIn.B + " off");
                 units.Send("mute " + StandIn.C + " off");
+                units.Send("deaf " + StandIn.Solar + " off");
                 units.Send("set " + StandIn.Solar + " 42 11033C780A14000000000000 05A0" + new string('0', 44));
                 units.Send("set " + StandIn.Solar + " 45 0000A8C005A000000000 30 0505C800C801");
                 units.Send("set " + StandIn.Solar + " 47 FFFFFFFFFFFFFFFFFFFF 000000000000 20");

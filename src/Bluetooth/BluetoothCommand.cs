@@ -74,7 +74,7 @@ namespace Bluetooth
         private Dictionary<int, ScanResponseEventArgs> discoveredDevicesDictionary = new Dictionary<int, ScanResponseEventArgs>();
         private Queue<AttributeWriteParam> attrWriteCommandQueue = new Queue<AttributeWriteParam>();
         /// <summary>
-        /// Keyed by the sender address bytes read as ASCII. The inner dictionary holds a single
+        /// Keyed by the sender address bytes in hex. The inner dictionary holds a single
         /// "d-digits" name taken from the advertisement.
         /// </summary>
         Dictionary<string, Dictionary<string, string>> masterDictionary = new Dictionary<string, Dictionary<string, string>>();
@@ -665,7 +665,7 @@ namespace Bluetooth
             // The name is found by treating the whole advertisement payload as ASCII and searching
             // it. Non-text bytes become '?' and do not affect the match.
             string str = Encoding.ASCII.GetString(e.data).Trim();
-            string str2 = Encoding.ASCII.GetString(e.sender);
+            string str2 = BitConverter.ToString(e.sender);
 
             // is advertisement or beaconing
             if (e.packet_type == PACKET_TYPE_ADVERTISEMENT || e.packet_type == PACKET_TYPE_BEACONING) //advertisement
@@ -693,7 +693,7 @@ namespace Bluetooth
                     e.data[2] == RenleDexCompanyID[1] && e.data[3] == RenleDexCompanyID[0])
                 {
                     Console.WriteLine("Scan Response Data: " + ByteArrayToHexString(e.data));
-                    string str3 = Encoding.ASCII.GetString(e.sender);
+                    string str3 = BitConverter.ToString(e.sender);
 
                     // check dictionary
                     Dictionary<string, string> sensorDict = new Dictionary<string, string>();
@@ -819,16 +819,16 @@ namespace Bluetooth
             // Replies are told apart by their third byte and their length. The order of the
             // branches matters: a length-only continuation check catches a packet before any later
             // tag check.
-            if (e.value.Length > 6 && e.value[2] == 0x01)
+            if (e.value.Length > 6 && e.value[2] == 0x01 && !this.isDeviceGeneralConfigurationRespond)
             {
                 // [blegate] ble_rsp_attclient_attribute_read
                 // Read ESN
-                this.connectedDeviceESN = Convert.ToUInt32((e.value[3] << 24) + (e.value[4] << 16) + (e.value[5] << 8) + e.value[6]);
+                this.connectedDeviceESN = Convert.ToUInt32(((UInt32)e.value[3] << 24) + (e.value[4] << 16) + (e.value[5] << 8) + e.value[6]);
                 success = true;
                 DataRetrieved.Set();
                 CommandQueueUtil.runNextAttrWriteCommand(serialPort, attrWriteCommandQueue);
             }
-            else if (e.value.Length > 8 && e.value[2] == 0x05)
+            else if (e.value.Length > 8 && e.value[2] == 0x05 && !this.isDeviceGeneralConfigurationRespond)
             {
                 // [blegate] ble_rsp_attclient_attribute_read
                 // Read firmware version
@@ -836,7 +836,7 @@ namespace Bluetooth
                 FirmwareVersionRetrieved.Set();
                 CommandQueueUtil.runNextAttrWriteCommand(serialPort, attrWriteCommandQueue);
             }
-            else if (e.value.Length >= 20 && e.value.Length <= deviceGeneralConfiguration.Length && e.value[2] == 0x43)
+            else if (e.value.Length >= 20 && e.value.Length <= deviceGeneralConfiguration.Length && e.value[2] == 0x43 && !this.isDeviceGeneralConfigurationRespond)
             {
                 // [blegate] The first 20 bytes of Device General Configuration
                 this.isDeviceGeneralConfigurationRespond = true;
@@ -890,13 +890,13 @@ namespace Bluetooth
                 e.value.CopyTo(accelerometerSensitivity, 0);
                 CommandQueueUtil.runNextAttrWriteCommand(serialPort, attrWriteCommandQueue);
             }
-            else if (e.value.Length == 6 && e.value[2] == 0xCF)
+            else if (e.value.Length == 6 && e.value[2] == 0xCF && !isStateInformation)
             {
                 // [blegate] Speed And Heading Configuration
                 e.value.CopyTo(speedAndHeadingConfig, 0);
                 CommandQueueUtil.runNextAttrWriteCommand(serialPort, attrWriteCommandQueue);
             }
-            else if (e.value.Length == 6 && e.value[2] == 0xCD)
+            else if (e.value.Length == 6 && e.value[2] == 0xCD && !isStateInformation)
             {
                 // [blegate] Power On/Off Configuration
                 e.value.CopyTo(powerOnOffConfig, 0);
@@ -910,14 +910,14 @@ namespace Bluetooth
                                               || e.value[2] == 0xD1 || e.value[2] == 0xCE || e.value[2] == 0xCC))
             {
                 onUpdateSaveConfigProgressBar(1);
-                CommandQueueUtil.runNextAttrWriteCommand(serialPort, attrWriteCommandQueue);
                 // Each write is acknowledged with a 5-byte reply. Success is signalled only when
-                // no queued writes remain.
+                // no queued writes remain, that is on the reply to the last one.
                 if (attrWriteCommandQueue.Count() == 0)
                 {
                     success = true;
                     DataRetrieved.Set();
                 }
+                CommandQueueUtil.runNextAttrWriteCommand(serialPort, attrWriteCommandQueue);
             }
             else if (e.value.Length == 5 && (e.value[2] == 0x2A || e.value[2] == 0x29 || e.value[2] == 0x26 || e.value[2] == 0x27))
             {

@@ -303,7 +303,6 @@ public class Dongle : PtyEnd
     }
 
     // bd_addr (little-endian): the ESN in 7-bit pieces, then 0 (application) or 1 (bootloader).
-    // Every byte stays below 0x80 as the program keys devices by the address read as ASCII.
     static byte[] Address(Unit u, bool bootloader)
     {
         return Enumerable.Range(0, 5).Select(i => (byte)(u.Esn >> 7 * i & 0x7F)).Concat(new[] { (byte)(bootloader ? 1 : 0) }).ToArray();

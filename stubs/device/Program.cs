@@ -47,7 +47,7 @@ public static class Program
     }
 
     // Reads control lines: set <esn> <cmd-hex> <payload-hex> | mute <esn> on|off |
-    // corrupt <esn> on|off | remove <esn>.
+    // corrupt <esn> on|off | deaf <esn> <cmd-hex>|off | remove <esn>.
     static void Control(string fifo, List<Unit> units)
     {
         if (!File.Exists(fifo))
@@ -80,6 +80,8 @@ public static class Program
                     u.Muted = w[2] == "on";
                 else if (w[0] == "corrupt")
                     u.Corrupt = w[2] == "on";
+                else if (w[0] == "deaf")
+                    u.Deaf = w[2] == "off" ? -1 : Convert.ToByte(w[2], 16);
                 else if (w[0] == "remove")
                 {
                     u.Muted = true;

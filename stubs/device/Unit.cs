@@ -12,6 +12,7 @@ public class Unit
     public byte[] Firmware; // version numbers as given: 2 → 7-byte reply, 3 → 8, 4 → 9, 6 → 11
     public bool Muted;
     public bool Corrupt; // replies carry a bad CRC
+    public int Deaf = -1; // a command the unit neither acts on nor answers
     public bool Beaconing; // bit 1 of the power/pin byte (0xCC)
     public byte[] BleFirmware; /* 4 bytes a.b.c.d for the scan response */
     public DfuTarget Dfu;
@@ -83,7 +84,7 @@ public class Unit
         {
             string me = "unit " + Esn + ": ";
             Log.Line(me + "<- " + Log.Hex(frame) + (Muted ? " (muted, no reply)" : ""));
-            if (Muted)
+            if (Muted || frame.Length > 2 && frame[2] == Deaf)
                 return null;
             if (frame.Length < 5 || frame[1] != frame.Length || Crc16(frame, frame.Length - 2) != frame[frame.Length - 2] + (frame[frame.Length - 1] << 8))
             {
