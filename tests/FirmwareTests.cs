@@ -165,6 +165,22 @@ namespace SMARTONEB.Tests
                     Ui.Pump(1);
                     Assert.Equal(2, dialogs.Seen.Count);
                     Assert.True(Ui.Get<Button>(dialog, "programButton").Enabled);
+                    // With the files but no dongle plugged in: reported once, and it can be tried again.
+                    WriteFirmware();
+                    File.Move("/dev/ttyACM0", "/dev/unplugged-ttyACM0");
+                    try
+                    {
+                        Ui.Click(dialog, "programButton");
+                        Assert.True(dialogs.WaitFor("Failed to Open Bluegiga BLE Dongle COM Port", 10), dialogs.Text);
+                        Ui.Pump(1);
+                        Assert.Equal(3, dialogs.Seen.Count);
+                        Assert.True(Ui.Get<Button>(dialog, "programButton").Enabled);
+                    }
+                    finally
+                    {
+                        File.Move("/dev/unplugged-ttyACM0", "/dev/ttyACM0");
+                        DeleteFirmware();
+                    }
                 });
             }
         }

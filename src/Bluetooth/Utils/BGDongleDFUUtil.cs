@@ -337,6 +337,11 @@ namespace SMARTONEB.Bluetooth.Utils
             {
                 currentESN = esn;
                 Init();
+                if (serialPort == null)
+                {
+                    onErrorDialog("Failed to Open Bluegiga BLE Dongle COM Port, please try again");
+                    return;
+                }
                 onUpdateStatusText("Starting Scan...");
                 RunScan();
                 // Devices are collected for 5 s before the scan stops. Only ESNs seen in that
@@ -457,6 +462,7 @@ namespace SMARTONEB.Bluetooth.Utils
                     Thread.Sleep(1000);
                     onUpdateStatusText("Found SmartOneDFU");
                     currentProcess = ProcessType.CONNECTING_SMARTONEDFU;
+                    isCurrentCommandSuccessful = false;
                     if (!serialPort.IsOpen)
                     {
                         serialPort.Open();
@@ -546,6 +552,7 @@ namespace SMARTONEB.Bluetooth.Utils
             }
 
             initStream = ReadFully(initReadFile);
+            initReadFile.Dispose();
 
             Console.WriteLine("Init Byte Stream Length: " + initStream.Length);
 
@@ -590,6 +597,7 @@ namespace SMARTONEB.Bluetooth.Utils
             }
 
             firmwareStream = ReadFully(firmwareReadFile);
+            firmwareReadFile.Dispose();
 
             // An offset past the end of the file would make the later slicing fail, so the run
             // stops here.
@@ -598,6 +606,11 @@ namespace SMARTONEB.Bluetooth.Utils
                 onErrorDialog("The device reported an offset of " + offsetFirmware + " bytes, which is beyond the size of " + FirmwareFilePath);
                 return;
             }
+
+            // The transfer resumes at the start of the object the device was receiving, as creating
+            // an object drops what the device holds of an object not executed.
+            offsetFirmware -= offsetFirmware % maxSizeFirmware;
+            previousSuccessfullySentOffsetFirmware = offsetFirmware;
 
             // Files under 1000 bytes give a total of 0 for the progress bar.
             ProgressBarConstant = firmwareStream.Length / 1000;
@@ -621,7 +634,7 @@ namespace SMARTONEB.Bluetooth.Utils
         {
             bglib = new Bluegiga.BGLib();
             discoveredDevicesDictionary = new Dictionary<int, ScanResponseEventArgs>();
-            // Null when no dongle is found, and later sends through it are not guarded.
+            // Null when no dongle is found: startDFUProcess then stops before sending.
             serialPort = getBLEDonglePort();
             if (serialPort != null && !serialPort.IsOpen)
             {
@@ -788,7 +801,7 @@ namespace SMARTONEB.Bluetooth.Utils
         private static void GAPScanResponseEvent(object sender, ScanResponseEventArgs e)
         {
             string deviceData = Encoding.ASCII.GetString(e.data).Trim();
-            String device = Encoding.ASCII.GetString(e.sender);
+            String device = BitConverter.ToString(e.sender);
             // This valid only for Server Device
             if (e.data.Length > 10)
             {
@@ -826,7 +839,7 @@ namespace SMARTONEB.Bluetooth.Utils
                     // hold it low byte first.
                     if (e.data.Length > 10 && e.data[2] == RenleDexCompanyID[1] && e.data[3] == RenleDexCompanyID[0])
                     {
-                        string senderName = Encoding.ASCII.GetString(e.sender);
+                        string senderName = BitConverter.ToString(e.sender);
                         Dictionary<string, string> intermidiateDictionary = new Dictionary<string, string>();
                         if (masterDictionary.TryGetValue(senderName, out intermidiateDictionary) == true)
                         {
@@ -1200,6 +1213,9 @@ namespace SMARTONEB.Bluetooth.Utils
                                 // offset.
                                 CRC_FIRMWARE = 0;
                                 firmwareCommandQueue.Clear(); // always keep this, to clear it out of any lingering attribute writes
+                                // Back to UPLOAD_FIRMWARE, also after the last object, so that the
+                                // create reply is handled.
+                                currentProcess = ProcessType.UPLOAD_FIRMWARE;
                                 writeMaxObjectSize((int)(maxPageSize));
                             }
                         }
