@@ -634,7 +634,8 @@ namespace SMARTONEB.Bluetooth.Utils
         {
             bglib = new Bluegiga.BGLib();
             discoveredDevicesDictionary = new Dictionary<int, ScanResponseEventArgs>();
-            // Null when no dongle is found: startDFUProcess then stops before sending.
+            // Null when no dongle is found. startDFUProcess then stops before sending; the later
+            // calls in a run do not check it.
             serialPort = getBLEDonglePort();
             if (serialPort != null && !serialPort.IsOpen)
             {
