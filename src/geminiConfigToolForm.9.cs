@@ -279,6 +279,8 @@ namespace SMARTONEB
             string location = "C:/Taltevia/Files/History.thist2";
 
             bool old = loadOrReset;
+            IsOldParameter = false;
+            IsOldParameter1 = false;
             // An empty history file is created when none exists, so the read below always has a
             // file to open.
             if (!System.IO.File.Exists(location)) { System.IO.File.Create(location).Dispose(); }
