@@ -751,7 +751,9 @@ namespace SMARTONEB
             //our object can not display msg box, so lets try to do somedelegates now
             if (this.newMessageMessBox.InvokeRequired)
             {
-                // The box is built and shown on the UI thread, and that box is the one handed back.
+                // The box is built and shown on the UI thread, and that box is the one handed back;
+                // the one built on this thread is released.
+                mb.Dispose();
                 mb = (myMessageBox)this.Invoke(new Func<myMessageBox>(() => displayMessageToHide(text, title, myTextAlignment)));
             }
             else
