@@ -63,11 +63,11 @@ namespace SMARTONEB
 			{
 				// Total minutes are days * 1440 + hours * 60 + mins. For example, 1 day 2 h 5 min
 				// is 1565. Convert.ToUInt16 throws above 65535, which is about 45.5 days.
-				ushort num = Convert.ToUInt16(this.inputIntervalDaysNUD.Value * 60m * 24m + this.inputIntervalHoursNUD.Value * 60m + this.inputIntervalMinsNUD.Value);
-				ushort num2 = Convert.ToUInt16(this.inMotionIntervalDaysNUD.Value * 60m * 24m + this.inMotionIntervalHoursNUD.Value * 60m + this.inMotionIntervalMinsNUD.Value);
+				ushort undesiredStateMinutes = Convert.ToUInt16(this.inputIntervalDaysNUD.Value * 60m * 24m + this.inputIntervalHoursNUD.Value * 60m + this.inputIntervalMinsNUD.Value);
+				ushort inMotionMinutes = Convert.ToUInt16(this.inMotionIntervalDaysNUD.Value * 60m * 24m + this.inMotionIntervalHoursNUD.Value * 60m + this.inMotionIntervalMinsNUD.Value);
 				// If this interval is longer than the in-motion interval, it is pulled back to the
 				// in-motion value, and the flag marks that a warning is due.
-				if (num > num2)
+				if (undesiredStateMinutes > inMotionMinutes)
 				{
 					this.errorFlaggedInMotLessThanUndState = true;
 					this.logWrite.generalLogWriting("*102************************INVALID WARNING***********************************");
@@ -78,11 +78,11 @@ namespace SMARTONEB
 			}
 			if (this.relocationModeRadioButton.Checked || this.changeOfLocationModeRadioButton.Checked)
 			{
-				ushort num3 = Convert.ToUInt16(this.inputIntervalDaysNUD.Value * 60m * 24m + this.inputIntervalHoursNUD.Value * 60m + this.inputIntervalMinsNUD.Value);
+				ushort undesiredStateMinutes = Convert.ToUInt16(this.inputIntervalDaysNUD.Value * 60m * 24m + this.inputIntervalHoursNUD.Value * 60m + this.inputIntervalMinsNUD.Value);
 				// In relocation and change-of-location modes, the limit is the outside in-motion
 				// interval of the change-of-location area.
-				ushort num4 = Convert.ToUInt16(this.intervalOutsideCOLInMotionDaysNUD.Value * 60m * 24m + this.intervalOutsideCOLInMotionHoursNUD.Value * 60m + this.intervalOutsideCOLInMotionMinsNUD.Value);
-				if (num3 > num4)
+				ushort outsideInMotionMinutes = Convert.ToUInt16(this.intervalOutsideCOLInMotionDaysNUD.Value * 60m * 24m + this.intervalOutsideCOLInMotionHoursNUD.Value * 60m + this.intervalOutsideCOLInMotionMinsNUD.Value);
+				if (undesiredStateMinutes > outsideInMotionMinutes)
 				{
 					this.errorFlaggedInMotLessThanUndState = true;
 					this.inputIntervalDaysNUD.Value = this.intervalOutsideCOLInMotionDaysNUD.Value;
@@ -429,17 +429,17 @@ if (checkBoxContinousGPSMode.Checked)
 				{
                     this.intervalInsideCOLMinsNUD.Value = 35m;
 				}
-				decimal num = this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m + this.intervalOutsideCOLInMotionHoursNUD.Value * 60m + this.intervalOutsideCOLInMotionMinsNUD.Value;
-				decimal num2 = this.intervalOutsideCOLAtRestDaysNUD.Value * 24m * 60m + this.intervalOutsideCOLAtRestHoursNUD.Value * 60m + this.intervalOutsideCOLAtRestMinsNUD.Value;
-				decimal num3 = this.COLDeterminationIntervalDaysNUD.Value * 24m * 60m + this.COLDeterminationIntervalHoursNUD.Value * 60m + this.COLDeterminationIntervalMinsNUD.Value;
-				decimal num4 = this.intervalInsideCOLDaysNUD.Value * 24m * 60m + this.intervalInsideCOLHoursNUD.Value * 60m + this.intervalInsideCOLMinsNUD.Value;
+				decimal outsideInMotionMinutes = this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m + this.intervalOutsideCOLInMotionHoursNUD.Value * 60m + this.intervalOutsideCOLInMotionMinsNUD.Value;
+				decimal outsideAtRestMinutes = this.intervalOutsideCOLAtRestDaysNUD.Value * 24m * 60m + this.intervalOutsideCOLAtRestHoursNUD.Value * 60m + this.intervalOutsideCOLAtRestMinsNUD.Value;
+				decimal positionCheckMinutes = this.COLDeterminationIntervalDaysNUD.Value * 24m * 60m + this.COLDeterminationIntervalHoursNUD.Value * 60m + this.COLDeterminationIntervalMinsNUD.Value;
+				decimal insideIntervalMinutes = this.intervalInsideCOLDaysNUD.Value * 24m * 60m + this.intervalInsideCOLHoursNUD.Value * 60m + this.intervalInsideCOLMinsNUD.Value;
 				// A zero inside interval is treated as 1440 minutes, one day, when the others are
 				// compared against it.
-				if (num4 == 0m)
+				if (insideIntervalMinutes == 0m)
 				{
-					num4 = 1440m;
+					insideIntervalMinutes = 1440m;
 				}
-				if (this.modeOfOperation == Mode_Of_Operation.Reduced && num > num4)
+				if (this.modeOfOperation == Mode_Of_Operation.Reduced && outsideInMotionMinutes > insideIntervalMinutes)
 				{
 					stringBuilder.AppendLine("It is invalid to have the In Motion Interval larger than the Message Interval inside Change of Location Area.");
 					this.intervalOutsideCOLInMotionDaysNUD.Value = this.intervalInsideCOLDaysNUD.Value;
@@ -459,19 +459,19 @@ if (checkBoxContinousGPSMode.Checked)
 				// In Theft mode, in-motion must be shorter than at-rest when at-rest is enabled.
 				// It must also be no longer than the inside interval. The at-rest rule is checked
 				// first.
-				if (this.modeOfOperation == Mode_Of_Operation.Theft && ((num >= num2 && this.outsideCOLAtRestIntervalCheckBox.Checked) || num > num4))
+				if (this.modeOfOperation == Mode_Of_Operation.Theft && ((outsideInMotionMinutes >= outsideAtRestMinutes && this.outsideCOLAtRestIntervalCheckBox.Checked) || outsideInMotionMinutes > insideIntervalMinutes))
 				{
-					if (num >= num2 && this.outsideCOLAtRestIntervalCheckBox.Checked)
+					if (outsideInMotionMinutes >= outsideAtRestMinutes && this.outsideCOLAtRestIntervalCheckBox.Checked)
 					{
 						stringBuilder.AppendLine("It is invalid to have the In Motion Interval greater than or equal to the At Rest Interval.");
-						if (num2 > 0m)
+						if (outsideAtRestMinutes > 0m)
 						{
 							// One minute is taken off so in-motion ends up strictly below at-rest.
 							// For example, an at-rest of 1440 gives 1439, which is 0 days 23 h 59
 							// min.
-							num2 -= 1m;
+							outsideAtRestMinutes -= 1m;
 						}
-						this.intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(Convert.ToDecimal(num2 / 24m / 60m));
+						this.intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(outsideAtRestMinutes / 24m / 60m);
 						if (this.intervalOutsideCOLInMotionHoursNUD.Maximum == 0m || this.intervalOutsideCOLInMotionMinsNUD.Maximum == 0m)
 						{
 							if (this.intervalOutsideCOLAtRestDaysNUD.Value > 0m || this.intervalOutsideCOLAtRestHoursNUD.Value > 0m || this.intervalOutsideCOLAtRestMinsNUD.Value > 0m)
@@ -480,8 +480,8 @@ if (checkBoxContinousGPSMode.Checked)
 								this.intervalOutsideCOLInMotionMinsNUD.Maximum = 59m;
 							}
 						}
-						this.intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor(Convert.ToDecimal((num2 - this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m) / 60m));
-						this.intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(Convert.ToDecimal(num2 - this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m - this.intervalOutsideCOLInMotionHoursNUD.Value * 60m));
+						this.intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor((outsideAtRestMinutes - this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m) / 60m);
+						this.intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(outsideAtRestMinutes - this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m - this.intervalOutsideCOLInMotionHoursNUD.Value * 60m);
 					}
 					else
 					{
@@ -499,7 +499,7 @@ if (checkBoxContinousGPSMode.Checked)
 						this.intervalOutsideCOLInMotionMinsNUD.Value = this.intervalInsideCOLMinsNUD.Value;
 					}
 				}
-				if (num3 > num4)
+				if (positionCheckMinutes > insideIntervalMinutes)
 				{
 					stringBuilder.AppendLine("It is invalid to have the Position Check Interval larger than the Message Interval inside Change of Location Area.");
 					this.COLDeterminationIntervalDaysNUD.Value = this.intervalInsideCOLDaysNUD.Value;
