@@ -225,15 +225,15 @@ namespace SMARTONEB
         private string mixedProductsWithMotion = "Configuration settings were requested from chosen device.\nBoth SmartOne Bs and SmartOne Cs/Solars were detected.\nFACTORY DEFAULT vibration detection settings for alternate device will be loaded onto form.\nIf using motion, please verify desired motion detection settings before programming devices.";
         private string mixedProductsWithMotionTitle = "Mixed Products Alert";
         // Indents of the welcome text: the header line and the step lines.
-        private static int num = 4;
-        private static int num2 = 8;
+        private static int welcomeHeaderIndent = 4;
+        private static int welcomeStepIndent = 8;
         /// <summary>
         /// This text is built once, when the form object is created. The Indent calls put spaces in
         /// front of the step lines so they line up in the message box, and the step continuation
         /// line gets six more spaces than the step numbers.
         /// </summary>
-        private string mixedProductAlertTextWelcome = "The SmartOne Configuration Software has been updated to handle using SmartOne Bs,\n SmartOne Cs and SmartOne Solars for programming.\nThis software can also read the configuration from a SmartOne B for use in programming a \nSmartOne C. \n\n" + Indent(num) + "To use a SmartOne B Configuration, please perform the following steps:\n\n" + Indent(num2) + "1.  Read the Configuration from the SmartOne B and save it to the new \n"
-                                                                    + Indent(num2 + 6) + "compatible format. (.gcfg4)\n" + Indent(num2) + "2.  Save the Configuration File for later use. \n" + Indent(num2) + "3.  Program all devices as needed.";
+        private string mixedProductAlertTextWelcome = "The SmartOne Configuration Software has been updated to handle using SmartOne Bs,\n SmartOne Cs and SmartOne Solars for programming.\nThis software can also read the configuration from a SmartOne B for use in programming a \nSmartOne C. \n\n" + Indent(welcomeHeaderIndent) + "To use a SmartOne B Configuration, please perform the following steps:\n\n" + Indent(welcomeStepIndent) + "1.  Read the Configuration from the SmartOne B and save it to the new \n"
+                                                                    + Indent(welcomeStepIndent + 6) + "compatible format. (.gcfg4)\n" + Indent(welcomeStepIndent) + "2.  Save the Configuration File for later use. \n" + Indent(welcomeStepIndent) + "3.  Program all devices as needed.";
         /// <summary>
         /// This lets the welcome message be shown only on the first display.
         /// </summary>
