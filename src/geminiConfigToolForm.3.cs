@@ -341,12 +341,12 @@ namespace SMARTONEB
                 {
                     // The sensitivity is multiplied by 4 to shift it into bit 2 and above, so 3
                     // packs to 12. The result must stay at or below 255, or Convert.ToByte throws.
-                    smartOneCMotionCOLParameters.MotionBitFlagsC = (byte)(smartOneCMotionCOLParameters.MotionBitFlagsC | Convert.ToByte((int)(Convert.ToInt32(this.myGemFormS1CMotion) * 4)));
+                    smartOneCMotionCOLParameters.MotionBitFlagsC = (byte)(smartOneCMotionCOLParameters.MotionBitFlagsC | Convert.ToByte(Convert.ToInt32(this.myGemFormS1CMotion) * 4));
                     // The gemini flags skip this step when the setting is an empty string. That
                     // avoids a FormatException from Convert.ToInt32.
                     if (!this.myGemFormVibSensorMotion.Equals(""))
                     {
-                        geminiMotionCOLParameters.MotionBitFlags = (byte)(geminiMotionCOLParameters.MotionBitFlags | Convert.ToByte((int)(Convert.ToInt32(this.myGemFormVibSensorMotion) * 4)));
+                        geminiMotionCOLParameters.MotionBitFlags = (byte)(geminiMotionCOLParameters.MotionBitFlags | Convert.ToByte(Convert.ToInt32(this.myGemFormVibSensorMotion) * 4));
                     }
                 }
                 else

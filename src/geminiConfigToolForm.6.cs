@@ -361,7 +361,7 @@ namespace SMARTONEB
                 }
                 else
                 {
-                    handleDragedFile((string)fileInfo.FullName);
+                    handleDragedFile(fileInfo.FullName);
 
                 } 
             }
