@@ -254,12 +254,12 @@ namespace SMARTONEB
             decimal localIntervalOutsideCOLAtRest = intervalOutsideCOLAtRestDaysNUD.Value * 24 * 60 + intervalOutsideCOLAtRestHoursNUD.Value * 60 + intervalOutsideCOLAtRestMinsNUD.Value;
             decimal localCOLDeterminationInterval = COLDeterminationIntervalDaysNUD.Value * 24 * 60 + COLDeterminationIntervalHoursNUD.Value * 60 + COLDeterminationIntervalMinsNUD.Value;
             decimal localIntervalInsideCOL = intervalInsideCOLDaysNUD.Value * 24 * 60 + intervalInsideCOLHoursNUD.Value * 60 + intervalInsideCOLMinsNUD.Value;
-            decimal locinputIntervalOutsideCOLInMotion = inputIntervalDaysNUD.Value * 60 * 24 + inputIntervalHoursNUD.Value * 60 + inputIntervalMinsNUD.Value;
+            decimal localInputInterval = inputIntervalDaysNUD.Value * 60 * 24 + inputIntervalHoursNUD.Value * 60 + inputIntervalMinsNUD.Value;
             // Zero or anything above 1440 minutes is compared as 1440, which is one day and the
             // top of this interval.
-            if (localIntervalOutsideCOLInMotion == decimal.Zero || localIntervalOutsideCOLInMotion > 1440)
+            if (localIntervalOutsideCOLInMotion == decimal.Zero || localIntervalOutsideCOLInMotion > CONST_Int.MINUTE_DAY)
             {
-                localIntervalOutsideCOLInMotion = 1440;
+                localIntervalOutsideCOLInMotion = CONST_Int.MINUTE_DAY;
             }
 
             if (input1Interval_EnabledCheckBox.Checked || input2Interval_EnabledCheckBox.Checked ||vibInterval_EnabledCheckBox.Checked)
@@ -267,7 +267,7 @@ namespace SMARTONEB
                 // While any input or the vibration interval is enabled, In Motion may not be
                 // shorter than the input interval and is raised to match it. This is logged rather
                 // than shown to the user.
-                if (localIntervalOutsideCOLInMotion < locinputIntervalOutsideCOLInMotion)
+                if (localIntervalOutsideCOLInMotion < localInputInterval)
                 {
                     errorFlaggedInMotLessThanUndState = true;
                     logWrite.generalLogWriting("*105************************INVALID WARNING***********************************");
