@@ -266,7 +266,7 @@ namespace SMARTONEB
                         // GMT_Calc2 takes the field by ref, which means the stored device
                         // parameter itself is rewritten. Loading from the same parameter object a
                         // second time works on the already adjusted value.
-                        if(geminiOperationalConfigParameters.Interval1 == 1440)
+                        if(geminiOperationalConfigParameters.Interval1 == CONST_Int.MINUTE_DAY)
                             geminiOperationalConfigParameters.Interval1 = 0;
                         GMT_Calc2(ref geminiOperationalConfigParameters.Interval1);
 
@@ -301,7 +301,7 @@ namespace SMARTONEB
                         // 1440 to 0, apply GMT_Calc2, split into days, hours and minutes, pick the
                         // message type from the matching nibble, then add the entry.
                         if(geminiOperationalConfigParameters.Interval2 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval2 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval2 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval2 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval2);
 
@@ -323,7 +323,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval3 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval3 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval3 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval3 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval3);
 
@@ -343,7 +343,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval4 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval4 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval4 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval4 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval4);
 
@@ -363,7 +363,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval5 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval5 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval5 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval5 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval5);
 
@@ -383,7 +383,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval6 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval6 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval6 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval6 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval6);
 
@@ -403,7 +403,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval7 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval7 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval7 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval7 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval7);
 
@@ -423,7 +423,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval8 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval8 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval8 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval8 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval8);
 
@@ -443,7 +443,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval9 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval9 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval9 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval9 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval9);
 
@@ -463,7 +463,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval10 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval10 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval10 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval10 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval10);
 
@@ -483,7 +483,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval11 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval11 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval11 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval11 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval11);
 
@@ -503,7 +503,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval12 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval12 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval12 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval12 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval12);
 

@@ -46,13 +46,13 @@ namespace SMARTONEB
 
             // One wrap in either direction is enough because an offset is always less than a day
             // and OldTime is expected to be below 1440.
-            if (MinutesInTime >= 1440)
+            if (MinutesInTime >= CONST_Int.MINUTE_DAY)
             {
-                MinutesInTime = MinutesInTime - 1440;
+                MinutesInTime = MinutesInTime - CONST_Int.MINUTE_DAY;
             }
             else if (MinutesInTime < 0)
             {
-                MinutesInTime = MinutesInTime + 1440;
+                MinutesInTime = MinutesInTime + CONST_Int.MINUTE_DAY;
             }
 
             // After the wrap the value lies in 0..1439, so the conversion to UInt16 cannot

@@ -667,7 +667,7 @@ namespace SMARTONEB
                     {
                         if (this.timeIntervalArray[i] == 0)
                         {
-                            this.timeIntervalArray[i] = 1440;
+                            this.timeIntervalArray[i] = CONST_Int.MINUTE_DAY;
                         }
                     }
                     // This is a bubble sort in ascending time order. The accumulate flags are

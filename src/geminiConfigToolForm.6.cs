@@ -95,9 +95,9 @@ namespace SMARTONEB
                     + intervalInsideCOLMinsNUD.Value;
             // A total of zero or more than one day is treated as 1440 minutes (one day) for this
             // check, so 0 is compared as 1440, and 2000 is compared as 1440.
-            if (minDetermination == 0 || minDetermination > 1440)
+            if (minDetermination == 0 || minDetermination > CONST_Int.MINUTE_DAY)
             {
-                minDetermination = 1440;
+                minDetermination = CONST_Int.MINUTE_DAY;
             }
             // The position check must not be longer than the message interval inside the area.
             // When it is, the inside interval's days, hours and minutes are copied over it field

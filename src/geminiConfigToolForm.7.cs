@@ -437,7 +437,7 @@ if (checkBoxContinousGPSMode.Checked)
 				// compared against it.
 				if (insideIntervalMinutes == 0m)
 				{
-					insideIntervalMinutes = 1440m;
+					insideIntervalMinutes = CONST_Int.MINUTE_DAY;
 				}
 				if (this.modeOfOperation == Mode_Of_Operation.Reduced && outsideInMotionMinutes > insideIntervalMinutes)
 				{
