@@ -39,16 +39,16 @@ namespace SMARTONEB
                 // can only be given in whole days.
                 if(COLDeterminationIntervalDaysNUD.Value>=1)
                 {
-                    COLDeterminationIntervalHoursNUD.Maximum = new decimal(new int[] {0,0,0,0});
-                    COLDeterminationIntervalMinsNUD.Maximum = new decimal(new int[] {0,0,0,0});
+                    COLDeterminationIntervalHoursNUD.Maximum = 0;
+                    COLDeterminationIntervalMinsNUD.Maximum = 0;
                 }
                 else
                 {
 
                     // Below one day, the hours and minutes return to their normal 0-23 and 0-59
                     // ranges.
-                    COLDeterminationIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
-                    COLDeterminationIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
+                    COLDeterminationIntervalHoursNUD.Maximum = 23;
+                    COLDeterminationIntervalMinsNUD.Maximum = 59;
 
 
                 }
@@ -131,8 +131,8 @@ namespace SMARTONEB
                     && (intervalInsideCOLDaysNUD.Value > 0 || intervalInsideCOLHoursNUD.Value > 0
                     || intervalInsideCOLMinsNUD.Value > 0))
                 {
-                    COLDeterminationIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
-                    COLDeterminationIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
+                    COLDeterminationIntervalHoursNUD.Maximum = 23;
+                    COLDeterminationIntervalMinsNUD.Maximum = 59;
                 }
 
                 COLDeterminationIntervalHoursNUD.Value = intervalInsideCOLHoursNUD.Value;
@@ -219,9 +219,7 @@ namespace SMARTONEB
                 Point toScreen = this.PointToScreen(temp_point); // Position on screen
                 // The window moves so that the grab point stays under the cursor. Grabbing at
                 // (10,5) with the cursor at screen (300,200) gives a Location of (290,195).
-                Point temp = new Point(toScreen.X - start_point.X, toScreen.Y - start_point.Y);
-
-                Location = temp;
+                Location = new Point(toScreen.X - start_point.X, toScreen.Y - start_point.Y);
             }
         }
 
@@ -464,14 +462,14 @@ namespace SMARTONEB
                         // day up those limits are 0, so hours and minutes are held to them.
                         if (inMotionIntervalDaysNUD.Value >= 1)
                         {
-                            inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
-                            inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
+                            inMotionIntervalHoursNUD.Maximum = 0;
+                            inMotionIntervalMinsNUD.Maximum = 0;
                         }
                         else
                         {
 
-                            inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
-                            inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
+                            inMotionIntervalHoursNUD.Maximum = 23;
+                            inMotionIntervalMinsNUD.Maximum = 59;
                         }
                         inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor((Convert.ToDecimal(
                             (atRestInterval - ((inMotionIntervalDaysNUD.Value) * 24 * 60)) / 60))));
@@ -489,14 +487,14 @@ namespace SMARTONEB
             {
                 if (inMotionIntervalDaysNUD.Value >= 1)
                 {
-                    inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
-                    inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
+                    inMotionIntervalHoursNUD.Maximum = 0;
+                    inMotionIntervalMinsNUD.Maximum = 0;
                 }
                 else
                 {
 
-                    inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
-                    inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
+                    inMotionIntervalHoursNUD.Maximum = 23;
+                    inMotionIntervalMinsNUD.Maximum = 59;
                 }
             }
             // The smallest allowed in-motion interval is 5 minutes.

@@ -28,29 +28,15 @@ namespace SMARTONEB
 			{
 				if (this.inputIntervalDaysNUD.Value >= 45m)
 				{
-					// new decimal(new int[4]) is zero. From 45 days up, hours and minutes are
-					// capped at 0, so 45 days is the largest total this field can hold.
-					this.inputIntervalHoursNUD.Maximum = new decimal(new int[4]);
-					this.inputIntervalMinsNUD.Maximum = new decimal(new int[4]);
+					// From 45 days up, hours and minutes are capped at 0, so 45 days is the largest
+					// total this field can hold.
+					this.inputIntervalHoursNUD.Maximum = 0m;
+					this.inputIntervalMinsNUD.Maximum = 0m;
 				}
 				else
 				{
-					// The int[] decimal constructor takes the low, mid and high words and then the
-					// flags, so { 23, 0, 0, 0 } is 23.
-					this.inputIntervalHoursNUD.Maximum = new decimal(new int[]
-					{
-						23,
-						0,
-						0,
-						0
-					});
-					this.inputIntervalMinsNUD.Maximum = new decimal(new int[]
-					{
-						59,
-						0,
-						0,
-						0
-					});
+					this.inputIntervalHoursNUD.Maximum = 23m;
+					this.inputIntervalMinsNUD.Maximum = 59m;
 				}
 			}
 			if (!this.resetInputPageCall)
@@ -150,7 +136,7 @@ if (checkBoxContinousGPSMode.Checked)
 				{
 					// Minimum is raised before Value is set. The stored size is also clamped to
 					// 18, so the value written is never below the new minimum.
-					this.insideSquareDistanceNUD.Minimum = new decimal(18);
+					this.insideSquareDistanceNUD.Minimum = 18m;
                     if (this.insideCOLSquareMeters < 18d)    
                     {
                         this.insideCOLSquareMeters = 18.0;
@@ -229,7 +215,7 @@ if (checkBoxContinousGPSMode.Checked)
 				{
 					// Without continuous GPS mode, 200 m is the minimum, and the stored size is
 					// clamped up to it before the value is shown.
-					this.insideSquareDistanceNUD.Minimum = new decimal(200);
+					this.insideSquareDistanceNUD.Minimum = 200m;
 					if (this.insideCOLSquareMeters < 200.0)
 					{
 						this.insideCOLSquareMeters = 200.0;
@@ -241,7 +227,7 @@ if (checkBoxContinousGPSMode.Checked)
 				{
 					this.insideSquareDistanceNUD.Maximum = 65535m;
 					this.insideSquareDistanceNUD.Value = Convert.ToDecimal(Math.Floor(this.insideCOLSquareMeters));
-					this.insideSquareDistanceNUD.Minimum = new decimal(200);
+					this.insideSquareDistanceNUD.Minimum = 200m;
 				}
 				this.insideSquareDistanceNUD.Increment = decimal.One;
 				this.insideSquareDistanceNUD.DecimalPlaces = 0;
@@ -253,7 +239,7 @@ if (checkBoxContinousGPSMode.Checked)
 				this.insideSquareDistanceNUD.Maximum = 71669m;
 				this.insideSquareDistanceNUD.Value = Convert.ToDecimal(Math.Floor(this.insideCOLSquareYards));
 				// 219 yards is about 200.3 m, the first whole yard value at or above 200 m.
-				this.insideSquareDistanceNUD.Minimum = new decimal(219);
+				this.insideSquareDistanceNUD.Minimum = 219m;
 				this.insideSquareDistanceNUD.DecimalPlaces = 0;
 				this.insideSquareDistanceNUD.Increment = decimal.One;
 				this.previousUnits = this.insideSquareDistanceComboBox.SelectedItem.ToString();
@@ -402,25 +388,13 @@ if (checkBoxContinousGPSMode.Checked)
 				{
 					if (this.intervalInsideCOLDaysNUD.Value >= 45m)
 					{
-						this.intervalInsideCOLHoursNUD.Maximum = new decimal(new int[4]);
-						this.intervalInsideCOLMinsNUD.Maximum = new decimal(new int[4]);
+						this.intervalInsideCOLHoursNUD.Maximum = 0m;
+						this.intervalInsideCOLMinsNUD.Maximum = 0m;
 					}
 					else
 					{
-						this.intervalInsideCOLHoursNUD.Maximum = new decimal(new int[]
-						{
-							23,
-							0,
-							0,
-							0
-						});
-						this.intervalInsideCOLMinsNUD.Maximum = new decimal(new int[]
-						{
-							59,
-							0,
-							0,
-							0
-						});
+						this.intervalInsideCOLHoursNUD.Maximum = 23m;
+						this.intervalInsideCOLMinsNUD.Maximum = 59m;
 					}
 				}
                 // The inside-area interval has a floor of 35 minutes when days and hours are both
