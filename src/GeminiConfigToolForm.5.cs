@@ -771,8 +771,8 @@ namespace SMARTONEB
                         // boxes, all filled from ContactNotNormalInterval. Whichever of them is
                         // loaded last sets the boxes, and all three show the same value.
                         inputIntervalDaysNUD.Value = Convert.ToDecimal(geminiOperationalConfigParameters.ContactNotNormalInterval / 24 / 60);
-                        inputIntervalHoursNUD.Value = Math.Floor(Convert.ToDecimal((geminiOperationalConfigParameters.ContactNotNormalInterval - inputIntervalDaysNUD.Value * 24 * 60) / 60));
-                        inputIntervalMinsNUD.Value = Math.Floor(Convert.ToDecimal(geminiOperationalConfigParameters.ContactNotNormalInterval - inputIntervalDaysNUD.Value * 24 * 60 - inputIntervalHoursNUD.Value * 60));
+                        inputIntervalHoursNUD.Value = Math.Floor((geminiOperationalConfigParameters.ContactNotNormalInterval - inputIntervalDaysNUD.Value * 24 * 60) / 60);
+                        inputIntervalMinsNUD.Value = Math.Floor(geminiOperationalConfigParameters.ContactNotNormalInterval - inputIntervalDaysNUD.Value * 24 * 60 - inputIntervalHoursNUD.Value * 60);
 
                         if((geminiOperationalConfigParameters.Input1Setup & 128) > 0) //128 = 0b1000_0000 = IsIntervalOpenedDetrmD
                             input1IntervalOpenedRadioButton.Checked = true;
@@ -1035,8 +1035,8 @@ namespace SMARTONEB
                        // and time of day is unchecked. With time of day checked, the message
                        // interval check box keeps whatever state the input steps left.
                        accumulateCountDaysNUD.Value = Convert.ToDecimal(geminiAccumCountParameters.AccumTXRate / 24 / 60);
-                       accumulateCountHoursNUD.Value = Math.Floor(Convert.ToDecimal((geminiAccumCountParameters.AccumTXRate - accumulateCountDaysNUD.Value * 24 * 60) / 60));
-                       accumulateCountMinsNUD.Value = Math.Floor(Convert.ToDecimal(geminiAccumCountParameters.AccumTXRate - accumulateCountDaysNUD.Value * 24 * 60 - accumulateCountHoursNUD.Value * 60));
+                       accumulateCountHoursNUD.Value = Math.Floor((geminiAccumCountParameters.AccumTXRate - accumulateCountDaysNUD.Value * 24 * 60) / 60);
+                       accumulateCountMinsNUD.Value = Math.Floor(geminiAccumCountParameters.AccumTXRate - accumulateCountDaysNUD.Value * 24 * 60 - accumulateCountHoursNUD.Value * 60);
                        
                      
                     }
@@ -1050,8 +1050,8 @@ namespace SMARTONEB
                     // Days are taken from the divided value with no Floor, so the days box relies
                     // on the division already giving a whole number.
                     replaceBatteryIntervalDaysNUD.Value = Convert.ToDecimal(geminiMotionCOLParameters.ReplaceBatteryInterval / 24 / 60);
-                    replaceBatteryIntervalHoursNUD.Value = Math.Floor(Convert.ToDecimal((geminiMotionCOLParameters.ReplaceBatteryInterval - replaceBatteryIntervalDaysNUD.Value * 24 * 60) / 60));
-                    replaceBatteryIntervalMinsNUD.Value = Math.Floor(Convert.ToDecimal(geminiMotionCOLParameters.ReplaceBatteryInterval - replaceBatteryIntervalDaysNUD.Value * 24 * 60 - replaceBatteryIntervalHoursNUD.Value * 60));
+                    replaceBatteryIntervalHoursNUD.Value = Math.Floor((geminiMotionCOLParameters.ReplaceBatteryInterval - replaceBatteryIntervalDaysNUD.Value * 24 * 60) / 60);
+                    replaceBatteryIntervalMinsNUD.Value = Math.Floor(geminiMotionCOLParameters.ReplaceBatteryInterval - replaceBatteryIntervalDaysNUD.Value * 24 * 60 - replaceBatteryIntervalHoursNUD.Value * 60);
                 }
                 else
                     replaceBatteryIntervalCheckBox.Checked = false;
@@ -1062,8 +1062,8 @@ namespace SMARTONEB
                     // A StatisticsInterval of 0 unchecks the box and leaves the previous values in
                     // its NumericUpDowns.
                     statisticsIntervalDaysNUD.Value = Convert.ToDecimal(geminiMotionCOLParameters.StatisticsInterval / 24 / 60);
-                    statisticsIntervalHoursNUD.Value = Math.Floor(Convert.ToDecimal((geminiMotionCOLParameters.StatisticsInterval - statisticsIntervalDaysNUD.Value * 24 * 60) / 60));
-                    statisticsIntervalMinsNUD.Value = Math.Floor(Convert.ToDecimal(geminiMotionCOLParameters.StatisticsInterval - statisticsIntervalDaysNUD.Value * 24 * 60 - statisticsIntervalHoursNUD.Value * 60));
+                    statisticsIntervalHoursNUD.Value = Math.Floor((geminiMotionCOLParameters.StatisticsInterval - statisticsIntervalDaysNUD.Value * 24 * 60) / 60);
+                    statisticsIntervalMinsNUD.Value = Math.Floor(geminiMotionCOLParameters.StatisticsInterval - statisticsIntervalDaysNUD.Value * 24 * 60 - statisticsIntervalHoursNUD.Value * 60);
                 }
                 else
                     statisticsIntervalCheckBox.Checked = false;

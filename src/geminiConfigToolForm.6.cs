@@ -457,7 +457,7 @@ namespace SMARTONEB
                             atRestInterval -= 1;
                         // The split back into days, hours and minutes uses 24 * 60 minutes per
                         // day.
-                        inMotionIntervalDaysNUD.Value = Math.Floor((Convert.ToDecimal(atRestInterval / 24 / 60)));
+                        inMotionIntervalDaysNUD.Value = Math.Floor(atRestInterval / 24 / 60);
                         // Days are set first, and the hour and minute limits follow them. From one
                         // day up those limits are 0, so hours and minutes are held to them.
                         if (inMotionIntervalDaysNUD.Value >= 1)
@@ -471,11 +471,11 @@ namespace SMARTONEB
                             inMotionIntervalHoursNUD.Maximum = 23;
                             inMotionIntervalMinsNUD.Maximum = 59;
                         }
-                        inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor((Convert.ToDecimal(
-                            (atRestInterval - ((inMotionIntervalDaysNUD.Value) * 24 * 60)) / 60))));
-                        inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(Convert.ToDecimal(
-                            (atRestInterval - (inMotionIntervalDaysNUD.Value * 24 * 60) -
-                            (inMotionIntervalHoursNUD.Value * 60)))));
+                        inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor(
+                            (atRestInterval - ((inMotionIntervalDaysNUD.Value) * 24 * 60)) / 60));
+                        inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(
+                            atRestInterval - (inMotionIntervalDaysNUD.Value * 24 * 60) -
+                            (inMotionIntervalHoursNUD.Value * 60)));
 
                     }
                 }

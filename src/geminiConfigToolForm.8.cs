@@ -67,7 +67,7 @@ namespace SMARTONEB
                             {
                                 localIntervalOutsideCOLAtRest -= decimal.One;
                             }
-                            intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(Convert.ToDecimal(localIntervalOutsideCOLAtRest / 24 / 60));
+                            intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(localIntervalOutsideCOLAtRest / 24 / 60);
                             // A Maximum of zero on the hours or minutes field means a large day
                             // count has locked those fields. The limits are reopened so that the
                             // hours and minutes values set next are not out of range.
@@ -79,8 +79,8 @@ namespace SMARTONEB
                                     intervalOutsideCOLInMotionMinsNUD.Maximum = 59;
                                 }
                             }
-                            intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor(Convert.ToDecimal((localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60) / 60));
-                            intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(Convert.ToDecimal(localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60 - intervalOutsideCOLInMotionHoursNUD.Value * 60));
+                            intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor((localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60) / 60);
+                            intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60 - intervalOutsideCOLInMotionHoursNUD.Value * 60);
                         }
                         if (localIntervalOutsideCOLInMotion > localIntervalInsideCOL)
                         {
@@ -307,7 +307,7 @@ namespace SMARTONEB
                         {
                             localIntervalOutsideCOLAtRest -= decimal.One;
                         }
-                        intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(Convert.ToDecimal(localIntervalOutsideCOLAtRest / 24 / 60));
+                        intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(localIntervalOutsideCOLAtRest / 24 / 60);
                         if (intervalOutsideCOLInMotionHoursNUD.Maximum == decimal.Zero || intervalOutsideCOLInMotionMinsNUD.Maximum == decimal.Zero)
                         {
                             if (intervalOutsideCOLAtRestDaysNUD.Value > decimal.Zero || intervalOutsideCOLAtRestHoursNUD.Value > decimal.Zero || intervalOutsideCOLAtRestMinsNUD.Value > decimal.Zero)
@@ -316,8 +316,8 @@ namespace SMARTONEB
                                 intervalOutsideCOLInMotionMinsNUD.Maximum = 59;
                             }
                         }
-                        intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor(Convert.ToDecimal((localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60) / 60));
-                        intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(Convert.ToDecimal(localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60 - intervalOutsideCOLInMotionHoursNUD.Value * 60));
+                        intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor((localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60) / 60);
+                        intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60 - intervalOutsideCOLInMotionHoursNUD.Value * 60);
                     }
                     if (localIntervalOutsideCOLInMotion > localIntervalInsideCOL)
                     {
