@@ -11,7 +11,7 @@ using System.Threading;
 namespace SMARTONEB
 {   public partial class geminiConfigToolForm : System.Windows.Forms.Form
     {   private void updateFormParametersFromDevice(uint myESNVariable)
-        {   bool temp = loadOrReset; //We don't want to run the 
+        {   bool tempLoadOrReset = loadOrReset; //We don't want to run the 
                                      //initializeParameters() method
                                      //whenever we change the MineControl
                                      //SelectedIndex in this method.
@@ -1078,7 +1078,7 @@ namespace SMARTONEB
             MineControl1.SelectedIndex = 0;
             // loadOrReset goes back to the caller's value. It was forced to true so that changing
             // the tab during the load would not run initializeParameters().
-            loadOrReset = temp;
+            loadOrReset = tempLoadOrReset;
         }
     }
 }

@@ -85,13 +85,13 @@ namespace SMARTONEB
         {
             Int32 myMessageType;
             byte[] myArray = new byte[32];
-            Boolean tempFileLoadVariable;
+            Boolean tempLoadOrReset;
 
 
             // loadOrReset is raised while the file is loaded so that handlers fired by the form
             // updates below can tell a load from a user edit. The caller's value is put back on
             // every exit.
-            tempFileLoadVariable = loadOrReset;
+            tempLoadOrReset = loadOrReset;
 
             loadOrReset = true;
             IsOldParameter = false;
@@ -155,7 +155,7 @@ namespace SMARTONEB
                 displayMessage("Configuration file" + "\n" + "has been incorrectly modified" + "\n" + "and/or damaged or the profile was built for different ESN Range", "Error 101");
                 newMessageMessBox.Hide();
                 this.Refresh();
-                loadOrReset = tempFileLoadVariable;
+                loadOrReset = tempLoadOrReset;
                 return;
             }
 
@@ -167,7 +167,7 @@ namespace SMARTONEB
                 displayMessage("Configuration file" + "\n" + "has invalid parameters", "Error");
                 newMessageMessBox.Hide();
                 this.Refresh();
-                loadOrReset = tempFileLoadVariable;
+                loadOrReset = tempLoadOrReset;
                 return;
             }
 
@@ -193,7 +193,7 @@ namespace SMARTONEB
                 displayMessage("Configuration file" + "\n" + "has invalid parameters", "Error");
                 newMessageMessBox.Hide();
                 this.Refresh();
-                loadOrReset = tempFileLoadVariable;
+                loadOrReset = tempLoadOrReset;
                 return;
             }
 
@@ -210,7 +210,7 @@ namespace SMARTONEB
                     displayMessage("Configuration file" + "\n" + "has invalid parameters", "Error");
                     newMessageMessBox.Hide();
                     this.Refresh();
-                    loadOrReset = tempFileLoadVariable;
+                    loadOrReset = tempLoadOrReset;
                     return;
                 }
 
@@ -235,7 +235,7 @@ namespace SMARTONEB
                                         MessageBoxIcon.Error);
                     newMessageMessBox.Hide();
                     this.Refresh();
-                    loadOrReset = tempFileLoadVariable;
+                    loadOrReset = tempLoadOrReset;
                     return;
                 }
             }
@@ -251,7 +251,7 @@ namespace SMARTONEB
                                     MessageBoxIcon.Error);
                 newMessageMessBox.Hide();
                 this.Refresh();
-                loadOrReset = tempFileLoadVariable;
+                loadOrReset = tempLoadOrReset;
                 return;
             }
 
@@ -269,7 +269,7 @@ namespace SMARTONEB
                                         MessageBoxIcon.Error);
                     newMessageMessBox.Hide();
                     this.Refresh();
-                    loadOrReset = tempFileLoadVariable;
+                    loadOrReset = tempLoadOrReset;
                     return;
                 }
 
@@ -326,7 +326,7 @@ namespace SMARTONEB
             IsOldParameter = false;
             IsOldParameter1 = false;
 
-            loadOrReset = tempFileLoadVariable;
+            loadOrReset = tempLoadOrReset;
         }
 
         //
