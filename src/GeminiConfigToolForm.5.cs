@@ -11,7 +11,7 @@ using System.Threading;
 namespace SMARTONEB
 {   public partial class geminiConfigToolForm : System.Windows.Forms.Form
     {   private void updateFormParametersFromDevice(uint myESNVariable)
-        {   bool temp = loadOrReset; //We don't want to run the 
+        {   bool tempLoadOrReset = loadOrReset; //We don't want to run the 
                                      //initializeParameters() method
                                      //whenever we change the MineControl
                                      //SelectedIndex in this method.
@@ -266,7 +266,7 @@ namespace SMARTONEB
                         // GMT_Calc2 takes the field by ref, which means the stored device
                         // parameter itself is rewritten. Loading from the same parameter object a
                         // second time works on the already adjusted value.
-                        if(geminiOperationalConfigParameters.Interval1 == 1440)
+                        if(geminiOperationalConfigParameters.Interval1 == CONST_Int.MINUTE_DAY)
                             geminiOperationalConfigParameters.Interval1 = 0;
                         GMT_Calc2(ref geminiOperationalConfigParameters.Interval1);
 
@@ -301,7 +301,7 @@ namespace SMARTONEB
                         // 1440 to 0, apply GMT_Calc2, split into days, hours and minutes, pick the
                         // message type from the matching nibble, then add the entry.
                         if(geminiOperationalConfigParameters.Interval2 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval2 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval2 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval2 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval2);
 
@@ -323,7 +323,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval3 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval3 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval3 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval3 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval3);
 
@@ -343,7 +343,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval4 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval4 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval4 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval4 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval4);
 
@@ -363,7 +363,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval5 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval5 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval5 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval5 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval5);
 
@@ -383,7 +383,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval6 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval6 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval6 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval6 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval6);
 
@@ -403,7 +403,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval7 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval7 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval7 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval7 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval7);
 
@@ -423,7 +423,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval8 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval8 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval8 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval8 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval8);
 
@@ -443,7 +443,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval9 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval9 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval9 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval9 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval9);
 
@@ -463,7 +463,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval10 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval10 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval10 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval10 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval10);
 
@@ -483,7 +483,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval11 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval11 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval11 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval11 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval11);
 
@@ -503,7 +503,7 @@ namespace SMARTONEB
 
 
                         if(geminiOperationalConfigParameters.Interval12 != 0)
-                        {   if(geminiOperationalConfigParameters.Interval12 == 1440)
+                        {   if(geminiOperationalConfigParameters.Interval12 == CONST_Int.MINUTE_DAY)
                                 geminiOperationalConfigParameters.Interval12 = 0;
                             GMT_Calc2(ref geminiOperationalConfigParameters.Interval12);
 
@@ -771,8 +771,8 @@ namespace SMARTONEB
                         // boxes, all filled from ContactNotNormalInterval. Whichever of them is
                         // loaded last sets the boxes, and all three show the same value.
                         inputIntervalDaysNUD.Value = Convert.ToDecimal(geminiOperationalConfigParameters.ContactNotNormalInterval / 24 / 60);
-                        inputIntervalHoursNUD.Value = Math.Floor(Convert.ToDecimal((geminiOperationalConfigParameters.ContactNotNormalInterval - inputIntervalDaysNUD.Value * 24 * 60) / 60));
-                        inputIntervalMinsNUD.Value = Math.Floor(Convert.ToDecimal(geminiOperationalConfigParameters.ContactNotNormalInterval - inputIntervalDaysNUD.Value * 24 * 60 - inputIntervalHoursNUD.Value * 60));
+                        inputIntervalHoursNUD.Value = Math.Floor((geminiOperationalConfigParameters.ContactNotNormalInterval - inputIntervalDaysNUD.Value * 24 * 60) / 60);
+                        inputIntervalMinsNUD.Value = Math.Floor(geminiOperationalConfigParameters.ContactNotNormalInterval - inputIntervalDaysNUD.Value * 24 * 60 - inputIntervalHoursNUD.Value * 60);
 
                         if((geminiOperationalConfigParameters.Input1Setup & 128) > 0) //128 = 0b1000_0000 = IsIntervalOpenedDetrmD
                             input1IntervalOpenedRadioButton.Checked = true;
@@ -1035,8 +1035,8 @@ namespace SMARTONEB
                        // and time of day is unchecked. With time of day checked, the message
                        // interval check box keeps whatever state the input steps left.
                        accumulateCountDaysNUD.Value = Convert.ToDecimal(geminiAccumCountParameters.AccumTXRate / 24 / 60);
-                       accumulateCountHoursNUD.Value = Math.Floor(Convert.ToDecimal((geminiAccumCountParameters.AccumTXRate - accumulateCountDaysNUD.Value * 24 * 60) / 60));
-                       accumulateCountMinsNUD.Value = Math.Floor(Convert.ToDecimal(geminiAccumCountParameters.AccumTXRate - accumulateCountDaysNUD.Value * 24 * 60 - accumulateCountHoursNUD.Value * 60));
+                       accumulateCountHoursNUD.Value = Math.Floor((geminiAccumCountParameters.AccumTXRate - accumulateCountDaysNUD.Value * 24 * 60) / 60);
+                       accumulateCountMinsNUD.Value = Math.Floor(geminiAccumCountParameters.AccumTXRate - accumulateCountDaysNUD.Value * 24 * 60 - accumulateCountHoursNUD.Value * 60);
                        
                      
                     }
@@ -1050,8 +1050,8 @@ namespace SMARTONEB
                     // Days are taken from the divided value with no Floor, so the days box relies
                     // on the division already giving a whole number.
                     replaceBatteryIntervalDaysNUD.Value = Convert.ToDecimal(geminiMotionCOLParameters.ReplaceBatteryInterval / 24 / 60);
-                    replaceBatteryIntervalHoursNUD.Value = Math.Floor(Convert.ToDecimal((geminiMotionCOLParameters.ReplaceBatteryInterval - replaceBatteryIntervalDaysNUD.Value * 24 * 60) / 60));
-                    replaceBatteryIntervalMinsNUD.Value = Math.Floor(Convert.ToDecimal(geminiMotionCOLParameters.ReplaceBatteryInterval - replaceBatteryIntervalDaysNUD.Value * 24 * 60 - replaceBatteryIntervalHoursNUD.Value * 60));
+                    replaceBatteryIntervalHoursNUD.Value = Math.Floor((geminiMotionCOLParameters.ReplaceBatteryInterval - replaceBatteryIntervalDaysNUD.Value * 24 * 60) / 60);
+                    replaceBatteryIntervalMinsNUD.Value = Math.Floor(geminiMotionCOLParameters.ReplaceBatteryInterval - replaceBatteryIntervalDaysNUD.Value * 24 * 60 - replaceBatteryIntervalHoursNUD.Value * 60);
                 }
                 else
                     replaceBatteryIntervalCheckBox.Checked = false;
@@ -1062,8 +1062,8 @@ namespace SMARTONEB
                     // A StatisticsInterval of 0 unchecks the box and leaves the previous values in
                     // its NumericUpDowns.
                     statisticsIntervalDaysNUD.Value = Convert.ToDecimal(geminiMotionCOLParameters.StatisticsInterval / 24 / 60);
-                    statisticsIntervalHoursNUD.Value = Math.Floor(Convert.ToDecimal((geminiMotionCOLParameters.StatisticsInterval - statisticsIntervalDaysNUD.Value * 24 * 60) / 60));
-                    statisticsIntervalMinsNUD.Value = Math.Floor(Convert.ToDecimal(geminiMotionCOLParameters.StatisticsInterval - statisticsIntervalDaysNUD.Value * 24 * 60 - statisticsIntervalHoursNUD.Value * 60));
+                    statisticsIntervalHoursNUD.Value = Math.Floor((geminiMotionCOLParameters.StatisticsInterval - statisticsIntervalDaysNUD.Value * 24 * 60) / 60);
+                    statisticsIntervalMinsNUD.Value = Math.Floor(geminiMotionCOLParameters.StatisticsInterval - statisticsIntervalDaysNUD.Value * 24 * 60 - statisticsIntervalHoursNUD.Value * 60);
                 }
                 else
                     statisticsIntervalCheckBox.Checked = false;
@@ -1078,7 +1078,7 @@ namespace SMARTONEB
             MineControl1.SelectedIndex = 0;
             // loadOrReset goes back to the caller's value. It was forced to true so that changing
             // the tab during the load would not run initializeParameters().
-            loadOrReset = temp;
+            loadOrReset = tempLoadOrReset;
         }
     }
 }

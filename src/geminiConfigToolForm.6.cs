@@ -39,16 +39,16 @@ namespace SMARTONEB
                 // can only be given in whole days.
                 if(COLDeterminationIntervalDaysNUD.Value>=1)
                 {
-                    COLDeterminationIntervalHoursNUD.Maximum = new decimal(new int[] {0,0,0,0});
-                    COLDeterminationIntervalMinsNUD.Maximum = new decimal(new int[] {0,0,0,0});
+                    COLDeterminationIntervalHoursNUD.Maximum = 0;
+                    COLDeterminationIntervalMinsNUD.Maximum = 0;
                 }
                 else
                 {
 
                     // Below one day, the hours and minutes return to their normal 0-23 and 0-59
                     // ranges.
-                    COLDeterminationIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
-                    COLDeterminationIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
+                    COLDeterminationIntervalHoursNUD.Maximum = 23;
+                    COLDeterminationIntervalMinsNUD.Maximum = 59;
 
 
                 }
@@ -95,9 +95,9 @@ namespace SMARTONEB
                     + intervalInsideCOLMinsNUD.Value;
             // A total of zero or more than one day is treated as 1440 minutes (one day) for this
             // check, so 0 is compared as 1440, and 2000 is compared as 1440.
-            if (minDetermination == 0 || minDetermination > 1440)
+            if (minDetermination == 0 || minDetermination > CONST_Int.MINUTE_DAY)
             {
-                minDetermination = 1440;
+                minDetermination = CONST_Int.MINUTE_DAY;
             }
             // The position check must not be longer than the message interval inside the area.
             // When it is, the inside interval's days, hours and minutes are copied over it field
@@ -131,8 +131,8 @@ namespace SMARTONEB
                     && (intervalInsideCOLDaysNUD.Value > 0 || intervalInsideCOLHoursNUD.Value > 0
                     || intervalInsideCOLMinsNUD.Value > 0))
                 {
-                    COLDeterminationIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
-                    COLDeterminationIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
+                    COLDeterminationIntervalHoursNUD.Maximum = 23;
+                    COLDeterminationIntervalMinsNUD.Maximum = 59;
                 }
 
                 COLDeterminationIntervalHoursNUD.Value = intervalInsideCOLHoursNUD.Value;
@@ -219,9 +219,7 @@ namespace SMARTONEB
                 Point toScreen = this.PointToScreen(temp_point); // Position on screen
                 // The window moves so that the grab point stays under the cursor. Grabbing at
                 // (10,5) with the cursor at screen (300,200) gives a Location of (290,195).
-                Point temp = new Point(toScreen.X - start_point.X, toScreen.Y - start_point.Y);
-
-                Location = temp;
+                Location = new Point(toScreen.X - start_point.X, toScreen.Y - start_point.Y);
             }
         }
 
@@ -361,7 +359,7 @@ namespace SMARTONEB
                 }
                 else
                 {
-                    handleDragedFile((string)fileInfo.FullName);
+                    handleDragedFile(fileInfo.FullName);
 
                 } 
             }
@@ -459,25 +457,25 @@ namespace SMARTONEB
                             atRestInterval -= 1;
                         // The split back into days, hours and minutes uses 24 * 60 minutes per
                         // day.
-                        inMotionIntervalDaysNUD.Value = Math.Floor((Convert.ToDecimal(atRestInterval / 24 / 60)));
+                        inMotionIntervalDaysNUD.Value = Math.Floor(atRestInterval / 24 / 60);
                         // Days are set first, and the hour and minute limits follow them. From one
                         // day up those limits are 0, so hours and minutes are held to them.
                         if (inMotionIntervalDaysNUD.Value >= 1)
                         {
-                            inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
-                            inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
+                            inMotionIntervalHoursNUD.Maximum = 0;
+                            inMotionIntervalMinsNUD.Maximum = 0;
                         }
                         else
                         {
 
-                            inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
-                            inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
+                            inMotionIntervalHoursNUD.Maximum = 23;
+                            inMotionIntervalMinsNUD.Maximum = 59;
                         }
-                        inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor((Convert.ToDecimal(
-                            (atRestInterval - ((inMotionIntervalDaysNUD.Value) * 24 * 60)) / 60))));
-                        inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(Convert.ToDecimal(
-                            (atRestInterval - (inMotionIntervalDaysNUD.Value * 24 * 60) -
-                            (inMotionIntervalHoursNUD.Value * 60)))));
+                        inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor(
+                            (atRestInterval - ((inMotionIntervalDaysNUD.Value) * 24 * 60)) / 60));
+                        inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(
+                            atRestInterval - (inMotionIntervalDaysNUD.Value * 24 * 60) -
+                            (inMotionIntervalHoursNUD.Value * 60)));
 
                     }
                 }
@@ -489,14 +487,14 @@ namespace SMARTONEB
             {
                 if (inMotionIntervalDaysNUD.Value >= 1)
                 {
-                    inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
-                    inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
+                    inMotionIntervalHoursNUD.Maximum = 0;
+                    inMotionIntervalMinsNUD.Maximum = 0;
                 }
                 else
                 {
 
-                    inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
-                    inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
+                    inMotionIntervalHoursNUD.Maximum = 23;
+                    inMotionIntervalMinsNUD.Maximum = 59;
                 }
             }
             // The smallest allowed in-motion interval is 5 minutes.

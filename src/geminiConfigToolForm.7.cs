@@ -28,29 +28,15 @@ namespace SMARTONEB
 			{
 				if (this.inputIntervalDaysNUD.Value >= 45m)
 				{
-					// new decimal(new int[4]) is zero. From 45 days up, hours and minutes are
-					// capped at 0, so 45 days is the largest total this field can hold.
-					this.inputIntervalHoursNUD.Maximum = new decimal(new int[4]);
-					this.inputIntervalMinsNUD.Maximum = new decimal(new int[4]);
+					// From 45 days up, hours and minutes are capped at 0, so 45 days is the largest
+					// total this field can hold.
+					this.inputIntervalHoursNUD.Maximum = 0m;
+					this.inputIntervalMinsNUD.Maximum = 0m;
 				}
 				else
 				{
-					// The int[] decimal constructor takes the low, mid and high words and then the
-					// flags, so { 23, 0, 0, 0 } is 23.
-					this.inputIntervalHoursNUD.Maximum = new decimal(new int[]
-					{
-						23,
-						0,
-						0,
-						0
-					});
-					this.inputIntervalMinsNUD.Maximum = new decimal(new int[]
-					{
-						59,
-						0,
-						0,
-						0
-					});
+					this.inputIntervalHoursNUD.Maximum = 23m;
+					this.inputIntervalMinsNUD.Maximum = 59m;
 				}
 			}
 			if (!this.resetInputPageCall)
@@ -63,11 +49,11 @@ namespace SMARTONEB
 			{
 				// Total minutes are days * 1440 + hours * 60 + mins. For example, 1 day 2 h 5 min
 				// is 1565. Convert.ToUInt16 throws above 65535, which is about 45.5 days.
-				ushort num = Convert.ToUInt16(this.inputIntervalDaysNUD.Value * 60m * 24m + this.inputIntervalHoursNUD.Value * 60m + this.inputIntervalMinsNUD.Value);
-				ushort num2 = Convert.ToUInt16(this.inMotionIntervalDaysNUD.Value * 60m * 24m + this.inMotionIntervalHoursNUD.Value * 60m + this.inMotionIntervalMinsNUD.Value);
+				ushort undesiredStateMinutes = Convert.ToUInt16(this.inputIntervalDaysNUD.Value * 60m * 24m + this.inputIntervalHoursNUD.Value * 60m + this.inputIntervalMinsNUD.Value);
+				ushort inMotionMinutes = Convert.ToUInt16(this.inMotionIntervalDaysNUD.Value * 60m * 24m + this.inMotionIntervalHoursNUD.Value * 60m + this.inMotionIntervalMinsNUD.Value);
 				// If this interval is longer than the in-motion interval, it is pulled back to the
 				// in-motion value, and the flag marks that a warning is due.
-				if (num > num2)
+				if (undesiredStateMinutes > inMotionMinutes)
 				{
 					this.errorFlaggedInMotLessThanUndState = true;
 					this.logWrite.generalLogWriting("*102************************INVALID WARNING***********************************");
@@ -78,11 +64,11 @@ namespace SMARTONEB
 			}
 			if (this.relocationModeRadioButton.Checked || this.changeOfLocationModeRadioButton.Checked)
 			{
-				ushort num3 = Convert.ToUInt16(this.inputIntervalDaysNUD.Value * 60m * 24m + this.inputIntervalHoursNUD.Value * 60m + this.inputIntervalMinsNUD.Value);
+				ushort undesiredStateMinutes = Convert.ToUInt16(this.inputIntervalDaysNUD.Value * 60m * 24m + this.inputIntervalHoursNUD.Value * 60m + this.inputIntervalMinsNUD.Value);
 				// In relocation and change-of-location modes, the limit is the outside in-motion
 				// interval of the change-of-location area.
-				ushort num4 = Convert.ToUInt16(this.intervalOutsideCOLInMotionDaysNUD.Value * 60m * 24m + this.intervalOutsideCOLInMotionHoursNUD.Value * 60m + this.intervalOutsideCOLInMotionMinsNUD.Value);
-				if (num3 > num4)
+				ushort outsideInMotionMinutes = Convert.ToUInt16(this.intervalOutsideCOLInMotionDaysNUD.Value * 60m * 24m + this.intervalOutsideCOLInMotionHoursNUD.Value * 60m + this.intervalOutsideCOLInMotionMinsNUD.Value);
+				if (undesiredStateMinutes > outsideInMotionMinutes)
 				{
 					this.errorFlaggedInMotLessThanUndState = true;
 					this.inputIntervalDaysNUD.Value = this.intervalOutsideCOLInMotionDaysNUD.Value;
@@ -150,7 +136,7 @@ if (checkBoxContinousGPSMode.Checked)
 				{
 					// Minimum is raised before Value is set. The stored size is also clamped to
 					// 18, so the value written is never below the new minimum.
-					this.insideSquareDistanceNUD.Minimum = new decimal(18);
+					this.insideSquareDistanceNUD.Minimum = 18m;
                     if (this.insideCOLSquareMeters < 18d)    
                     {
                         this.insideCOLSquareMeters = 18.0;
@@ -229,7 +215,7 @@ if (checkBoxContinousGPSMode.Checked)
 				{
 					// Without continuous GPS mode, 200 m is the minimum, and the stored size is
 					// clamped up to it before the value is shown.
-					this.insideSquareDistanceNUD.Minimum = new decimal(200);
+					this.insideSquareDistanceNUD.Minimum = 200m;
 					if (this.insideCOLSquareMeters < 200.0)
 					{
 						this.insideCOLSquareMeters = 200.0;
@@ -241,7 +227,7 @@ if (checkBoxContinousGPSMode.Checked)
 				{
 					this.insideSquareDistanceNUD.Maximum = 65535m;
 					this.insideSquareDistanceNUD.Value = Convert.ToDecimal(Math.Floor(this.insideCOLSquareMeters));
-					this.insideSquareDistanceNUD.Minimum = new decimal(200);
+					this.insideSquareDistanceNUD.Minimum = 200m;
 				}
 				this.insideSquareDistanceNUD.Increment = decimal.One;
 				this.insideSquareDistanceNUD.DecimalPlaces = 0;
@@ -253,7 +239,7 @@ if (checkBoxContinousGPSMode.Checked)
 				this.insideSquareDistanceNUD.Maximum = 71669m;
 				this.insideSquareDistanceNUD.Value = Convert.ToDecimal(Math.Floor(this.insideCOLSquareYards));
 				// 219 yards is about 200.3 m, the first whole yard value at or above 200 m.
-				this.insideSquareDistanceNUD.Minimum = new decimal(219);
+				this.insideSquareDistanceNUD.Minimum = 219m;
 				this.insideSquareDistanceNUD.DecimalPlaces = 0;
 				this.insideSquareDistanceNUD.Increment = decimal.One;
 				this.previousUnits = this.insideSquareDistanceComboBox.SelectedItem.ToString();
@@ -402,25 +388,13 @@ if (checkBoxContinousGPSMode.Checked)
 				{
 					if (this.intervalInsideCOLDaysNUD.Value >= 45m)
 					{
-						this.intervalInsideCOLHoursNUD.Maximum = new decimal(new int[4]);
-						this.intervalInsideCOLMinsNUD.Maximum = new decimal(new int[4]);
+						this.intervalInsideCOLHoursNUD.Maximum = 0m;
+						this.intervalInsideCOLMinsNUD.Maximum = 0m;
 					}
 					else
 					{
-						this.intervalInsideCOLHoursNUD.Maximum = new decimal(new int[]
-						{
-							23,
-							0,
-							0,
-							0
-						});
-						this.intervalInsideCOLMinsNUD.Maximum = new decimal(new int[]
-						{
-							59,
-							0,
-							0,
-							0
-						});
+						this.intervalInsideCOLHoursNUD.Maximum = 23m;
+						this.intervalInsideCOLMinsNUD.Maximum = 59m;
 					}
 				}
                 // The inside-area interval has a floor of 35 minutes when days and hours are both
@@ -429,17 +403,17 @@ if (checkBoxContinousGPSMode.Checked)
 				{
                     this.intervalInsideCOLMinsNUD.Value = 35m;
 				}
-				decimal num = this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m + this.intervalOutsideCOLInMotionHoursNUD.Value * 60m + this.intervalOutsideCOLInMotionMinsNUD.Value;
-				decimal num2 = this.intervalOutsideCOLAtRestDaysNUD.Value * 24m * 60m + this.intervalOutsideCOLAtRestHoursNUD.Value * 60m + this.intervalOutsideCOLAtRestMinsNUD.Value;
-				decimal num3 = this.COLDeterminationIntervalDaysNUD.Value * 24m * 60m + this.COLDeterminationIntervalHoursNUD.Value * 60m + this.COLDeterminationIntervalMinsNUD.Value;
-				decimal num4 = this.intervalInsideCOLDaysNUD.Value * 24m * 60m + this.intervalInsideCOLHoursNUD.Value * 60m + this.intervalInsideCOLMinsNUD.Value;
+				decimal outsideInMotionMinutes = this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m + this.intervalOutsideCOLInMotionHoursNUD.Value * 60m + this.intervalOutsideCOLInMotionMinsNUD.Value;
+				decimal outsideAtRestMinutes = this.intervalOutsideCOLAtRestDaysNUD.Value * 24m * 60m + this.intervalOutsideCOLAtRestHoursNUD.Value * 60m + this.intervalOutsideCOLAtRestMinsNUD.Value;
+				decimal positionCheckMinutes = this.COLDeterminationIntervalDaysNUD.Value * 24m * 60m + this.COLDeterminationIntervalHoursNUD.Value * 60m + this.COLDeterminationIntervalMinsNUD.Value;
+				decimal insideIntervalMinutes = this.intervalInsideCOLDaysNUD.Value * 24m * 60m + this.intervalInsideCOLHoursNUD.Value * 60m + this.intervalInsideCOLMinsNUD.Value;
 				// A zero inside interval is treated as 1440 minutes, one day, when the others are
 				// compared against it.
-				if (num4 == 0m)
+				if (insideIntervalMinutes == 0m)
 				{
-					num4 = 1440m;
+					insideIntervalMinutes = CONST_Int.MINUTE_DAY;
 				}
-				if (this.modeOfOperation == Mode_Of_Operation.Reduced && num > num4)
+				if (this.modeOfOperation == Mode_Of_Operation.Reduced && outsideInMotionMinutes > insideIntervalMinutes)
 				{
 					stringBuilder.AppendLine("It is invalid to have the In Motion Interval larger than the Message Interval inside Change of Location Area.");
 					this.intervalOutsideCOLInMotionDaysNUD.Value = this.intervalInsideCOLDaysNUD.Value;
@@ -459,19 +433,19 @@ if (checkBoxContinousGPSMode.Checked)
 				// In Theft mode, in-motion must be shorter than at-rest when at-rest is enabled.
 				// It must also be no longer than the inside interval. The at-rest rule is checked
 				// first.
-				if (this.modeOfOperation == Mode_Of_Operation.Theft && ((num >= num2 && this.outsideCOLAtRestIntervalCheckBox.Checked) || num > num4))
+				if (this.modeOfOperation == Mode_Of_Operation.Theft && ((outsideInMotionMinutes >= outsideAtRestMinutes && this.outsideCOLAtRestIntervalCheckBox.Checked) || outsideInMotionMinutes > insideIntervalMinutes))
 				{
-					if (num >= num2 && this.outsideCOLAtRestIntervalCheckBox.Checked)
+					if (outsideInMotionMinutes >= outsideAtRestMinutes && this.outsideCOLAtRestIntervalCheckBox.Checked)
 					{
 						stringBuilder.AppendLine("It is invalid to have the In Motion Interval greater than or equal to the At Rest Interval.");
-						if (num2 > 0m)
+						if (outsideAtRestMinutes > 0m)
 						{
 							// One minute is taken off so in-motion ends up strictly below at-rest.
 							// For example, an at-rest of 1440 gives 1439, which is 0 days 23 h 59
 							// min.
-							num2 -= 1m;
+							outsideAtRestMinutes -= 1m;
 						}
-						this.intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(Convert.ToDecimal(num2 / 24m / 60m));
+						this.intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(outsideAtRestMinutes / 24m / 60m);
 						if (this.intervalOutsideCOLInMotionHoursNUD.Maximum == 0m || this.intervalOutsideCOLInMotionMinsNUD.Maximum == 0m)
 						{
 							if (this.intervalOutsideCOLAtRestDaysNUD.Value > 0m || this.intervalOutsideCOLAtRestHoursNUD.Value > 0m || this.intervalOutsideCOLAtRestMinsNUD.Value > 0m)
@@ -480,8 +454,8 @@ if (checkBoxContinousGPSMode.Checked)
 								this.intervalOutsideCOLInMotionMinsNUD.Maximum = 59m;
 							}
 						}
-						this.intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor(Convert.ToDecimal((num2 - this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m) / 60m));
-						this.intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(Convert.ToDecimal(num2 - this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m - this.intervalOutsideCOLInMotionHoursNUD.Value * 60m));
+						this.intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor((outsideAtRestMinutes - this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m) / 60m);
+						this.intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(outsideAtRestMinutes - this.intervalOutsideCOLInMotionDaysNUD.Value * 24m * 60m - this.intervalOutsideCOLInMotionHoursNUD.Value * 60m);
 					}
 					else
 					{
@@ -499,7 +473,7 @@ if (checkBoxContinousGPSMode.Checked)
 						this.intervalOutsideCOLInMotionMinsNUD.Value = this.intervalInsideCOLMinsNUD.Value;
 					}
 				}
-				if (num3 > num4)
+				if (positionCheckMinutes > insideIntervalMinutes)
 				{
 					stringBuilder.AppendLine("It is invalid to have the Position Check Interval larger than the Message Interval inside Change of Location Area.");
 					this.COLDeterminationIntervalDaysNUD.Value = this.intervalInsideCOLDaysNUD.Value;

@@ -67,7 +67,7 @@ namespace SMARTONEB
                             {
                                 localIntervalOutsideCOLAtRest -= decimal.One;
                             }
-                            intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(Convert.ToDecimal(localIntervalOutsideCOLAtRest / 24 / 60));
+                            intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(localIntervalOutsideCOLAtRest / 24 / 60);
                             // A Maximum of zero on the hours or minutes field means a large day
                             // count has locked those fields. The limits are reopened so that the
                             // hours and minutes values set next are not out of range.
@@ -79,8 +79,8 @@ namespace SMARTONEB
                                     intervalOutsideCOLInMotionMinsNUD.Maximum = 59;
                                 }
                             }
-                            intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor(Convert.ToDecimal((localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60) / 60));
-                            intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(Convert.ToDecimal(localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60 - intervalOutsideCOLInMotionHoursNUD.Value * 60));
+                            intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor((localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60) / 60);
+                            intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60 - intervalOutsideCOLInMotionHoursNUD.Value * 60);
                         }
                         if (localIntervalOutsideCOLInMotion > localIntervalInsideCOL)
                         {
@@ -254,12 +254,12 @@ namespace SMARTONEB
             decimal localIntervalOutsideCOLAtRest = intervalOutsideCOLAtRestDaysNUD.Value * 24 * 60 + intervalOutsideCOLAtRestHoursNUD.Value * 60 + intervalOutsideCOLAtRestMinsNUD.Value;
             decimal localCOLDeterminationInterval = COLDeterminationIntervalDaysNUD.Value * 24 * 60 + COLDeterminationIntervalHoursNUD.Value * 60 + COLDeterminationIntervalMinsNUD.Value;
             decimal localIntervalInsideCOL = intervalInsideCOLDaysNUD.Value * 24 * 60 + intervalInsideCOLHoursNUD.Value * 60 + intervalInsideCOLMinsNUD.Value;
-            decimal locinputIntervalOutsideCOLInMotion = inputIntervalDaysNUD.Value * 60 * 24 + inputIntervalHoursNUD.Value * 60 + inputIntervalMinsNUD.Value;
+            decimal localInputInterval = inputIntervalDaysNUD.Value * 60 * 24 + inputIntervalHoursNUD.Value * 60 + inputIntervalMinsNUD.Value;
             // Zero or anything above 1440 minutes is compared as 1440, which is one day and the
             // top of this interval.
-            if (localIntervalOutsideCOLInMotion == decimal.Zero || localIntervalOutsideCOLInMotion > 1440)
+            if (localIntervalOutsideCOLInMotion == decimal.Zero || localIntervalOutsideCOLInMotion > CONST_Int.MINUTE_DAY)
             {
-                localIntervalOutsideCOLInMotion = 1440;
+                localIntervalOutsideCOLInMotion = CONST_Int.MINUTE_DAY;
             }
 
             if (input1Interval_EnabledCheckBox.Checked || input2Interval_EnabledCheckBox.Checked ||vibInterval_EnabledCheckBox.Checked)
@@ -267,7 +267,7 @@ namespace SMARTONEB
                 // While any input or the vibration interval is enabled, In Motion may not be
                 // shorter than the input interval and is raised to match it. This is logged rather
                 // than shown to the user.
-                if (localIntervalOutsideCOLInMotion < locinputIntervalOutsideCOLInMotion)
+                if (localIntervalOutsideCOLInMotion < localInputInterval)
                 {
                     errorFlaggedInMotLessThanUndState = true;
                     logWrite.generalLogWriting("*105************************INVALID WARNING***********************************");
@@ -307,7 +307,7 @@ namespace SMARTONEB
                         {
                             localIntervalOutsideCOLAtRest -= decimal.One;
                         }
-                        intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(Convert.ToDecimal(localIntervalOutsideCOLAtRest / 24 / 60));
+                        intervalOutsideCOLInMotionDaysNUD.Value = Math.Floor(localIntervalOutsideCOLAtRest / 24 / 60);
                         if (intervalOutsideCOLInMotionHoursNUD.Maximum == decimal.Zero || intervalOutsideCOLInMotionMinsNUD.Maximum == decimal.Zero)
                         {
                             if (intervalOutsideCOLAtRestDaysNUD.Value > decimal.Zero || intervalOutsideCOLAtRestHoursNUD.Value > decimal.Zero || intervalOutsideCOLAtRestMinsNUD.Value > decimal.Zero)
@@ -316,8 +316,8 @@ namespace SMARTONEB
                                 intervalOutsideCOLInMotionMinsNUD.Maximum = 59;
                             }
                         }
-                        intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor(Convert.ToDecimal((localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60) / 60));
-                        intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(Convert.ToDecimal(localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60 - intervalOutsideCOLInMotionHoursNUD.Value * 60));
+                        intervalOutsideCOLInMotionHoursNUD.Value = Math.Floor((localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60) / 60);
+                        intervalOutsideCOLInMotionMinsNUD.Value = Math.Floor(localIntervalOutsideCOLAtRest - intervalOutsideCOLInMotionDaysNUD.Value * 24 * 60 - intervalOutsideCOLInMotionHoursNUD.Value * 60);
                     }
                     if (localIntervalOutsideCOLInMotion > localIntervalInsideCOL)
                     {
