@@ -249,28 +249,28 @@ namespace SMARTONEB
 
         private void addButton_Click(object sender, System.EventArgs e)
         {
-            decimal d = 0M;
-            decimal d2 = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).Hours * 60;
+            decimal enteredMinutes = 0M;
+            decimal gmtOffSetHoursInMin = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).Hours * 60;
             decimal gmtOffSetMin = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).Minutes;
-            decimal d3 = d2 + gmtOffSetMin;
-            d = ((this.daysNUD.Value * 24 * 60) + (this.hoursNUD.Value * 60)) + this.minsNUD.Value;
+            decimal gmtOffSetTotalMin = gmtOffSetHoursInMin + gmtOffSetMin;
+            enteredMinutes = ((this.daysNUD.Value * 24 * 60) + (this.hoursNUD.Value * 60)) + this.minsNUD.Value;
             try
             {
                 if (this.modeOfOperation == Mode_Of_Operation.Motion)
                 {
                     if (this.intervalMessageRadioButton.Checked == true)
                     {
-                        decimal d5 = (this.inMotionIntervalDaysNUD.Value * 24 * 60) + (this.inMotionIntervalHoursNUD.Value * 60) + this.inMotionIntervalMinsNUD.Value;
+                        decimal inMotionMinutes = (this.inMotionIntervalDaysNUD.Value * 24 * 60) + (this.inMotionIntervalHoursNUD.Value * 60) + this.inMotionIntervalMinsNUD.Value;
                         this.inMotionIntervalDaysNUD.ValueChanged -= new System.EventHandler(this.inMotionInterval_NUD);
                         this.inMotionIntervalHoursNUD.ValueChanged -= new System.EventHandler(this.inMotionInterval_NUD);
                         this.inMotionIntervalMinsNUD.ValueChanged -= new System.EventHandler(this.inMotionInterval_NUD);
-                        if (d <= d5 && d > 0)
+                        if (enteredMinutes <= inMotionMinutes && enteredMinutes > 0)
                         {
                             this.displayMessage("It is invalid to have the In Motion Interval greater than or equal to the At Rest Interval.", "Invalid Settings Error");
                             errorFlaggedInMotGrtThanAtRest = true; //set flag showing error happened
-                            if (d > 0)
-                                d = d - 1;
-                            inMotionIntervalDaysNUD.Value = Math.Floor(Convert.ToDecimal((d / 24 / 60)));
+                            if (enteredMinutes > 0)
+                                enteredMinutes = enteredMinutes - 1;
+                            inMotionIntervalDaysNUD.Value = Math.Floor(Convert.ToDecimal((enteredMinutes / 24 / 60)));
                             if (inMotionIntervalDaysNUD.Value >= 1)
                             {
                                 inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 }); ;
@@ -281,8 +281,8 @@ namespace SMARTONEB
                                 inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 }); ;
                                 inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 }); ;
                             }
-                            inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor(Convert.ToDecimal(((d - (this.inMotionIntervalDaysNUD.Value * 24 * 60)) / 60))));
-                            inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(Convert.ToDecimal(d - (this.inMotionIntervalDaysNUD.Value * 24 * 60) - (inMotionIntervalHoursNUD.Value * 60))));
+                            inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor(Convert.ToDecimal(((enteredMinutes - (this.inMotionIntervalDaysNUD.Value * 24 * 60)) / 60))));
+                            inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(Convert.ToDecimal(enteredMinutes - (this.inMotionIntervalDaysNUD.Value * 24 * 60) - (inMotionIntervalHoursNUD.Value * 60))));
                         }
                         last_Regular_In_Motion_time_in_minutes = (this.inMotionIntervalDaysNUD.Value * 24 * 60) + (this.inMotionIntervalHoursNUD.Value * 60) + this.inMotionIntervalMinsNUD.Value;
                         this.inMotionIntervalDaysNUD.ValueChanged += new System.EventHandler(this.inMotionInterval_NUD);
@@ -308,13 +308,13 @@ namespace SMARTONEB
                 ushort[] timeIntervalArray = this.timeIntervalArray;
                 for (int i = 0; i < timeIntervalArray.Length; i++)
                 {
-                    ushort num4 = timeIntervalArray[i];
-                    if (Math.Abs((int)(d - num4)) < 35 && Math.Abs((int)(d - num4)) > 0)
+                    ushort time = timeIntervalArray[i];
+                    if (Math.Abs((int)(enteredMinutes - time)) < 35 && Math.Abs((int)(enteredMinutes - time)) > 0)
                     {
                         this.displayMessage("Minimum Interval is 35 minutes!", "Info");
                         return;
                     }
-                    if (Math.Abs((int)(d - num4)) == 0)
+                    if (Math.Abs((int)(enteredMinutes - time)) == 0)
                     {
                         this.displayMessage("You already have this time!", "Info");
                         return;
@@ -345,28 +345,28 @@ namespace SMARTONEB
                     minutes = this.minsNUD.Value.ToString();
                 }
                 this.timeIntervalListBox.Items.Add((((days + " days, ") + hours + " hours, ") + minutes + " minutes"));
-                this.timeIntervalArray[this.timeIntervalArrayIndex] = Convert.ToUInt16(d);
+                this.timeIntervalArray[this.timeIntervalArrayIndex] = Convert.ToUInt16(enteredMinutes);
                 last_Regular_At_Rest_time_in_minutes = (this.daysNUD.Value * 24 * 60) + (this.hoursNUD.Value * 60) + this.minsNUD.Value;
             }
             else
             {
-                decimal d3l = d - d3;
-                if (d3l >= 1440M)
+                decimal gmtMinutes = enteredMinutes - gmtOffSetTotalMin;
+                if (gmtMinutes >= CONST_Int.MINUTE_DAY)
                 {
-                    d3l = d3l - 1440; // every term above 1440 must minus 1440.  1600 - 1440 
+                    gmtMinutes = gmtMinutes - CONST_Int.MINUTE_DAY; // every term above 1440 must minus 1440.  1600 - 1440 
                 }
-                else if (d3l < 0)
+                else if (gmtMinutes < 0)
                 {
-                    d3l = d3l + 1440;
+                    gmtMinutes = gmtMinutes + CONST_Int.MINUTE_DAY;
                 }
-                foreach (int num in this.timeIntervalArray)
+                foreach (int time in this.timeIntervalArray)
                 {
-                    if (Math.Abs((int)(d3l - num)) < 35 && Math.Abs((int)(d3l - num)) > 0)
+                    if (Math.Abs((int)(gmtMinutes - time)) < 35 && Math.Abs((int)(gmtMinutes - time)) > 0)
                     {
                         MessageBox.Show("Minimum Interval is 35 minutes!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         return;
                     }
-                    if (Math.Abs((int)(d3l - num)) == 0)
+                    if (Math.Abs((int)(gmtMinutes - time)) == 0)
                     {
                         MessageBox.Show("You already have this time!", "Info", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         return;
@@ -388,23 +388,23 @@ namespace SMARTONEB
                 {
                     minutes = this.minsNUD.Value.ToString();
                 }
-                decimal f = Convert.ToDecimal(Math.Floor(d3l / 60));
-                decimal num5 = Convert.ToDecimal(Math.Floor(d3l - (f * 60)));
-                if (f < 10)
+                decimal gmtHour = Convert.ToDecimal(Math.Floor(gmtMinutes / 60));
+                decimal gmtMinute = Convert.ToDecimal(Math.Floor(gmtMinutes - (gmtHour * 60)));
+                if (gmtHour < 10)
                 {
-                    GMThours = "0" + f;
+                    GMThours = "0" + gmtHour;
                 }
                 else
                 {
-                    GMThours = f.ToString();
+                    GMThours = gmtHour.ToString();
                 }
-                if (num5 < 10)
+                if (gmtMinute < 10)
                 {
-                    GMTmins = "0" + num5;
+                    GMTmins = "0" + gmtMinute;
                 }
                 else
                 {
-                    GMTmins = num5.ToString();
+                    GMTmins = gmtMinute.ToString();
                 }
                 if (this.TimeOfDay_CB.Checked && this.accumulationRB.Checked)
                 {
@@ -416,7 +416,7 @@ namespace SMARTONEB
                 }
                 this.timeIntervalListBox.Items.Add(GMT_TimesArray[this.timeIntervalArrayIndex]);
                 Array.Sort(GMT_TimesArray);
-                this.timeIntervalArray[this.timeIntervalArrayIndex] = Convert.ToUInt16(d3l);
+                this.timeIntervalArray[this.timeIntervalArrayIndex] = Convert.ToUInt16(gmtMinutes);
                 Array.Sort(this.timeIntervalArray);
             }
             this.timeIntervalListBox.Refresh();
@@ -594,7 +594,7 @@ namespace SMARTONEB
         }
         private void changeOfLocationModeRadioButton_Click(object sender, System.EventArgs e)
         {
-            bool singleSelect = loadOrReset;
+            bool savedLoadOrReset = loadOrReset;
             loadOrReset = true;
             if (changeOfLocationModeRadioButton.Checked && this.modeOfOperation != Mode_Of_Operation.Theft)
             {
@@ -659,7 +659,7 @@ namespace SMARTONEB
                 insideCOLIntervalEnabledCheckBox.Checked = true;
 
             }
-            loadOrReset = singleSelect;
+            loadOrReset = savedLoadOrReset;
             gps_error_shown_once = false;
         }
 
