@@ -237,8 +237,8 @@ namespace SMARTONEB
             TalteviaTimer.Stop();
             ProgOnceAlready = false;
             int comPortsCount = SerialPort.GetPortNames().Length;
-            String method = String.Format(Assembly.GetExecutingAssembly().GetName().Version.ToString().Substring(0, 6));
-            logWrite.generalLogWriting("Program Version: " + method + "  | Serial ports: " + comPortsCount);
+            String programVersion = String.Format(Assembly.GetExecutingAssembly().GetName().Version.ToString().Substring(0, 6));
+            logWrite.generalLogWriting("Program Version: " + programVersion + "  | Serial ports: " + comPortsCount);
             if (comPortsCount == 0)
             {
                 using (myMessageBox myMsgBox = new myMessageBox("Please connect SMARTONEs to PC\n", "Info", true))
@@ -282,7 +282,7 @@ namespace SMARTONEB
         /// </summary>
         private void relocationModeRadioButton_Click(Object sender, EventArgs e)
         {
-            bool tmp = loadOrReset;
+            bool savedLoadOrReset = loadOrReset;
             loadOrReset = true;
             if (relocationModeRadioButton.Checked && modeOfOperation != Mode_Of_Operation.Reduced)
             {
@@ -335,7 +335,7 @@ namespace SMARTONEB
             }
 
             gps_error_shown_once = false;
-            loadOrReset = tmp;
+            loadOrReset = savedLoadOrReset;
         }
 
         /// <summary>
@@ -514,53 +514,53 @@ namespace SMARTONEB
 
                 // BitArray index 0 is the least significant bit. For example, power on with
                 // beaconing and AirFinder gives bits 0, 1 and 4, which is 0x13.
-                BitArray tmp = new BitArray(new byte[] { smartOneSolarPowerOnOffParameter.Enabled });
+                BitArray powerOnOffBits = new BitArray(new byte[] { smartOneSolarPowerOnOffParameter.Enabled });
                 if (powerOnOffCurrentOperation == Power_On_Off.PowerOn)
                 {
-                    tmp.Set(Power_Bit, true);
+                    powerOnOffBits.Set(Power_Bit, true);
                 }
                 else if (powerOnOffCurrentOperation == Power_On_Off.PowerOff)
                 {
-                    tmp.Set(Power_Bit, false);
+                    powerOnOffBits.Set(Power_Bit, false);
                 }
 
                 if (checkBoxBeaconingEnabled.Checked)
                 {
-                    tmp.Set(Beaconing_Bit, true);
+                    powerOnOffBits.Set(Beaconing_Bit, true);
                 }
                 else
                 {
-                    tmp.Set(Beaconing_Bit, false);
+                    powerOnOffBits.Set(Beaconing_Bit, false);
                 }
 
                 if (input1Type == Input1Type.Wet)
                 {
-                    tmp.Set(Input1_Wet_Dry_Bit, true);
+                    powerOnOffBits.Set(Input1_Wet_Dry_Bit, true);
                 }
                 else if (input1Type == Input1Type.Dry)
                 {
-                    tmp.Set(Input1_Wet_Dry_Bit, false);
+                    powerOnOffBits.Set(Input1_Wet_Dry_Bit, false);
                 }
 
                 if (input2Type == Input2Type.Wet)
                 {
-                    tmp.Set(Input2_Wet_Dry_Bit, true);
+                    powerOnOffBits.Set(Input2_Wet_Dry_Bit, true);
                 }
                 else if (input2Type == Input2Type.Dry)
                 {
-                    tmp.Set(Input2_Wet_Dry_Bit, false);
+                    powerOnOffBits.Set(Input2_Wet_Dry_Bit, false);
                 }
 
                 if (checkboxAirFinder.Checked)
                 {
-                    tmp.Set(AirFinder_Bit, true);
+                    powerOnOffBits.Set(AirFinder_Bit, true);
                 }
                 else
                 {
-                    tmp.Set(AirFinder_Bit, false);
+                    powerOnOffBits.Set(AirFinder_Bit, false);
                 }
 
-                smartOneSolarPowerOnOffParameter.Enabled = ConvertToByte(tmp);
+                smartOneSolarPowerOnOffParameter.Enabled = ConvertToByte(powerOnOffBits);
                 updateFileWriteBuffer();
 
                 using (FileStream fs = new FileStream(geminiSaveFileDialog.FileName, FileMode.CreateNew))
@@ -656,10 +656,10 @@ namespace SMARTONEB
 
             // Copies the items into an array, so the test form does not hold the live ListView
             // collection.
-            ListViewItem[] tmparray = new ListViewItem[numOfSerialPortDevices];
-            firmwareESNListView.Items.CopyTo(tmparray, 0);
+            ListViewItem[] ESN_Items = new ListViewItem[numOfSerialPortDevices];
+            firmwareESNListView.Items.CopyTo(ESN_Items, 0);
 
-            using (vibSensorTestingForm testVibSenSen = new vibSensorTestingForm(tmparray, this))
+            using (vibSensorTestingForm testVibSenSen = new vibSensorTestingForm(ESN_Items, this))
             {
                 testVibSenSen.ShowDialog();
             }
@@ -701,7 +701,7 @@ namespace SMARTONEB
         /// </summary>
         private void TimeOfDay_CB_CheckedChanged(Object sender, EventArgs e)
         {
-            CheckBox TimeOday = sender as CheckBox;
+            CheckBox timeOfDayCheckBox = sender as CheckBox;
 
             if (input1ChangeState_EnabledCheckBox.Checked || input2ChangeState_EnabledCheckBox.Checked ||
                 input1Interval_EnabledCheckBox.Checked || input2Interval_EnabledCheckBox.Checked ||
@@ -746,7 +746,7 @@ namespace SMARTONEB
                     {
                         timesOfDayMessageRadioButton.Checked = true;
 
-                        TimeOday.Checked = true;
+                        timeOfDayCheckBox.Checked = true;
                         accumCountMessageIntervalPanel.Visible = false;
                         AccumulateTimesOfDay_Label.Visible = true;
                         TimesOfDay_Panel.Visible = true;
@@ -854,7 +854,7 @@ namespace SMARTONEB
         /// Re-enables the device controls once programming has finished, and refreshes the clock
         /// displays in time-of-day mode.
         /// </summary>
-        private void timer1_Tick_1(Object sender, EventArgs e)
+        private void TalteviaTimer_Tick(Object sender, EventArgs e)
         {
             if (ProgrammingStatus.GetProgrammingStatus())
             {

@@ -684,12 +684,12 @@ namespace SMARTONEB
             uint cmESN = 0;
             // loadOrReset is held true and error display is suppressed while the UI is filled from
             // the device. Both are restored on every exit, including the early returns.
-            bool tempLoadorReset = loadOrReset;
+            bool savedLoadOrReset = loadOrReset;
             loadOrReset = true;
             readyToShowError = false;
             if (firmwareESNListView.Items.Count == 0)
             {
-                loadOrReset = tempLoadorReset;
+                loadOrReset = savedLoadOrReset;
                 readyToShowError = true;
                 using (myMessageBox mess = new myMessageBox("Please Refresh ESNs\n", "Info", true)) { mess.ShowDialog(); return; }
             }
@@ -702,7 +702,7 @@ namespace SMARTONEB
             {
                 if (firmwareESNListView.SelectedItems.Count == 0)
                 {
-                    loadOrReset = tempLoadorReset;
+                    loadOrReset = savedLoadOrReset;
                     readyToShowError = true;
                     using (myMessageBox mess = new myMessageBox("Please Select an ESN\nbefore continuing!!!", "Info", true)) { mess.ShowDialog(); return; }
                 }
@@ -893,7 +893,7 @@ namespace SMARTONEB
             setConnectBySerialRadioButton(true);
             newMessageMessBox.Hide();
             this.Refresh();
-            loadOrReset = tempLoadorReset;
+            loadOrReset = savedLoadOrReset;
             readyToShowError = true;
         }
 

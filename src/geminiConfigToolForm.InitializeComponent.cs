@@ -491,7 +491,7 @@ namespace SMARTONEB
             {
                 button.MouseLeave += Button_MouseLeave;
             }
-            this.TalteviaTimer.Tick += timer1_Tick_1;
+            this.TalteviaTimer.Tick += TalteviaTimer_Tick;
             this.toolTipTimer.Tick += toolTipTimer_Tick;
             this.geminiPanel.Paint += geminiPanel_Paint;
 
