@@ -13,13 +13,13 @@ namespace SMARTONEB
             System.Threading.Thread.Sleep(100);
 
             byte[] diagMessage = { 0xAA, 0x05, 0x44, 0xF9, 0xC0 };
-            String cmBTComPort = string.Empty;
+            String cmComPort = string.Empty;
 
             String cmESN = string.Empty;
             ListViewItem cmListViewItem = new ListViewItem();
-            byte cmARVErrCnt = 0;
-            int cmLVChecksum = 0;
-            bool cmARVCharIsNotCompleted = false;
+            byte cmRxIndex = 0;
+            int cmDataLength = 0;
+            bool cmFrameComplete = false;
             // There are three cases. With no ESNs the method stops. With exactly one, it is used
             // without selection. With several, one must be selected.
             int cmLVItemCnt = firmwareESNListView.Items.Count;
@@ -47,7 +47,7 @@ namespace SMARTONEB
             }
             cmESN = cmListViewItem.Text;
             // Sub-item 2 of the ESN row holds the COM port name used for the serial connection.
-            cmBTComPort = cmListViewItem.SubItems[2].Text;
+            cmComPort = cmListViewItem.SubItems[2].Text;
             // The row is deselected after it is chosen, so the next action needs a fresh
             // selection.
             cmListViewItem.Selected = false;
@@ -69,17 +69,17 @@ namespace SMARTONEB
             }
             else if (serialPortRadioButton.Checked)
             {
-                using (System.IO.Ports.SerialPort cmSerialPort = new System.IO.Ports.SerialPort(cmBTComPort, 9600, System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One))
+                using (System.IO.Ports.SerialPort cmSerialPort = new System.IO.Ports.SerialPort(cmComPort, 9600, System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One))
                 {
                     cmSerialPort.DtrEnable = false;
                     if (!cmSerialPort.IsOpen)
                     {
                         try
                         {
-                            cmSerialPort.PortName = cmBTComPort;
+                            cmSerialPort.PortName = cmComPort;
                             // requeryESN runs before the port is opened.
                             requeryESN();
-                            cmARVErrCnt = 0;
+                            cmRxIndex = 0;
                             cmSerialPort.DtrEnable = true;
                             cmSerialPort.Open();
                             // The 1500 ms pause after Open, with DTR set, runs before the query is
@@ -90,34 +90,34 @@ namespace SMARTONEB
                             // exactly diagMessage[1] bytes (5 here) are written.
                             cmSerialPort.Write(diagMessage, 0, diagMessage[1]);
                             cmSerialPort.ReadTimeout = 3000;
-                            while (!cmARVCharIsNotCompleted)
+                            while (!cmFrameComplete)
                             {
                                 // Bytes are read one at a time into RXBuffer at the running index.
                                 // Any byte that leaves RXBuffer[0] other than 0xAA resets the
                                 // index, so the frame is rebuilt from the next 0xAA start byte.
-                                cmSerialPort.Read(RXBuffer, cmARVErrCnt++, 1);
+                                cmSerialPort.Read(RXBuffer, cmRxIndex++, 1);
                                 if (RXBuffer[0] == 0xaa)
                                 {
-                                    if (cmARVErrCnt >= 2)
+                                    if (cmRxIndex >= 2)
                                     {
-                                        if (cmARVErrCnt == 2)
+                                        if (cmRxIndex == 2)
                                         {
                                             // The second received byte is read once, as soon as it
                                             // arrives, and the value less 5 is kept. For example,
                                             // a length byte of 26 gives 21.
-                                            cmLVChecksum = (int)RXBuffer[1] - 5;
+                                            cmDataLength = RXBuffer[1] - 5;
                                         }
                                         // The loop stops when that value is over 45 or when the
                                         // index reaches the length byte. With a length byte of 26,
                                         // reading stops after 26 bytes, and a length byte of 51
                                         // stops at once. Each Read waits up to ReadTimeout (3000
                                         // ms), and a timeout leaves through the catch block below.
-                                        if (cmLVChecksum > 45) { cmARVErrCnt = 0; cmARVCharIsNotCompleted = true; }
-                                        else if ((RXBuffer[1] > 0) && (cmARVErrCnt >= RXBuffer[1])) { cmARVErrCnt = 0; cmARVCharIsNotCompleted = true; }
+                                        if (cmDataLength > 45) { cmRxIndex = 0; cmFrameComplete = true; }
+                                        else if ((RXBuffer[1] > 0) && (cmRxIndex >= RXBuffer[1])) { cmRxIndex = 0; cmFrameComplete = true; }
                                     }
 
                                 }
-                                else { cmARVErrCnt = 0; }
+                                else { cmRxIndex = 0; }
                             }
 
                             // The CRC is checked over the whole received buffer before any field
@@ -154,11 +154,11 @@ namespace SMARTONEB
                             }
                             Array.Clear(RXBuffer, 0, RXBuffer.Length);
 
-                            cmARVCharIsNotCompleted = false;
+                            cmFrameComplete = false;
                         }
                         catch (Exception exc)
                         {
-                            this.displayMessage(exc.Message, "Error 4509 " + cmBTComPort);
+                            this.displayMessage(exc.Message, "Error 4509 " + cmComPort);
                             exc = null;
                             successfullyExtractedData = false;
                         }
@@ -531,7 +531,7 @@ namespace SMARTONEB
 
         private void programButton_Click(object sender, EventArgs e)
         {
-            bool cmBooIsSmartOneSolar = false;
+            bool cmBooNotSmartOneSolar = false;
             bool cmBooSmartOneC;
             // Every connected ESN is checked against the selected features before anything is
             // sent. The first conflict returns without programming.
@@ -540,9 +540,9 @@ namespace SMARTONEB
                 cmBooSmartOneC = isSmartOneC(System.Convert.ToUInt32(smeItem.Text));
                 if (!isSmartOneSolar(System.Convert.ToUInt32(smeItem.Text)))
                 {
-                    cmBooIsSmartOneSolar = true;
+                    cmBooNotSmartOneSolar = true;
                 }
-                if (cmBooIsSmartOneSolar)
+                if (cmBooNotSmartOneSolar)
                 {
                     if (speedAndHeadingCheckbox.Checked ||
                         wettedContactRadioButtonInput1.Checked ||
@@ -679,7 +679,7 @@ namespace SMARTONEB
 
             System.Threading.Thread.Sleep(100);
 
-            String cmBTComPort = string.Empty;
+            String cmComPort = string.Empty;
             ListViewItem cmListViewItem = new ListViewItem();
             uint cmESN = 0;
             // loadOrReset is held true and error display is suppressed while the UI is filled from
@@ -721,7 +721,7 @@ namespace SMARTONEB
                 }
 
             }
-            cmBTComPort = cmListViewItem.SubItems[2].Text;
+            cmComPort = cmListViewItem.SubItems[2].Text;
             cmListViewItem.Selected = false;
 
             msgBox = displayMessageToHide("Unit attempting to retrieve SMARTONE Configuration.\nPlease wait until communication is completed.", "Connecting...", CENTERJ);
@@ -756,11 +756,11 @@ namespace SMARTONEB
                 programButton.Enabled = false;
                 try
                 {
-                    if (isEsnStillConnected((int)myESNVariable, cmBTComPort))
+                    if (isEsnStillConnected((int)myESNVariable, cmComPort))
                     {
-                        logWrite.generalLogWriting("ESN: " + myESNVariable + " is still connected to: " + cmBTComPort);
+                        logWrite.generalLogWriting("ESN: " + myESNVariable + " is still connected to: " + cmComPort);
                         // Read Op Config
-                        RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(queryOperationalConfigMessage, cmBTComPort,
+                        RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(queryOperationalConfigMessage, cmComPort,
                             4,
                             2000,
                             "Reading Op Configuration.", false);
@@ -774,7 +774,7 @@ namespace SMARTONEB
                         logWrite.generalLogWriting("UI is now set with the Operational Parameters. ");
 
                         // Read Motion Col Parameters
-                        RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(queryMotionCOLParametersMessage, cmBTComPort,
+                        RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(queryMotionCOLParametersMessage, cmComPort,
                             4,
                             2000,
                             "Reading Motion Col Parameters.", false);
@@ -786,7 +786,7 @@ namespace SMARTONEB
                         logWrite.generalLogWriting("UI is now set with the Motion Parameters. ");
 
                         // Read Acc Cnt Parameter
-                        RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(queryAccCntParametersMessage, cmBTComPort,
+                        RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(queryAccCntParametersMessage, cmComPort,
                             4,
                             2000,
                             "Reading Acc Cnt Parameter.", false);
@@ -798,7 +798,7 @@ namespace SMARTONEB
                         logWrite.generalLogWriting("UI is now set with the Acc Cnt Parameters.");
 
                         // Read Acelerometer Sensitivity Parameters
-                        RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(queryAccelerometerSensitivity, cmBTComPort,
+                        RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(queryAccelerometerSensitivity, cmComPort,
                             4,
                             2000,
                             "Reading Acelerometer Sensitivity Parameters.", false);
@@ -812,7 +812,7 @@ namespace SMARTONEB
                         // Read Speed and Heading Parameters
                         if (isSmartOneSolar(Convert.ToUInt32(myESNVariable)))
                         {
-                            RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(querySpeedAndHeadingConfig, cmBTComPort,
+                            RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(querySpeedAndHeadingConfig, cmComPort,
                               4,
                               2000,
                             "Reading Speed and Heading Parameters.", false);
@@ -830,7 +830,7 @@ namespace SMARTONEB
                             checksumOpConfig = Program.GetChecksum(queryPowerOnOffConfig, 0, 3);
                             queryPowerOnOffConfig[3] = Convert.ToByte((checksumOpConfig & 0xFF));
                             queryPowerOnOffConfig[4] = Convert.ToByte(((checksumOpConfig >> 0x08) & 0xFF));
-                            RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(queryPowerOnOffConfig, cmBTComPort,
+                            RXBuffer = SMARTONEB.Serial.SerialUtil.runSerialCommand(queryPowerOnOffConfig, cmComPort,
                              4,
                              2000,
                             "Reading PowerOnOff Config.", false);
