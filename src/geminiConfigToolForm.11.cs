@@ -564,11 +564,11 @@ namespace SMARTONEB
             //Command 5, 0x50
             byte[] txBuffer = { 0xAA, 0x05, 0x01, 0x50, 0xD5 };
             int index = 0;
-            int cError;
+            int retry;
             int noOfCOMs = System.IO.Ports.SerialPort.GetPortNames().Length;
             string[] actualCOMsArray;
             string[] thisCOMSArray = new string[noOfCOMs];
-            bool weirdPortFoundFlag = false;
+            bool wmiLookupFailedFlag = false;
 
             logWrite.generalLogWriting("requeryESN ports: " + noOfCOMs);
 
@@ -600,7 +600,7 @@ namespace SMARTONEB
                             index++;
                         }
                     }
-                    // When WMI finds no matching cable, or the query throws, weirdPortFoundFlag
+                    // When WMI finds no matching cable, or the query throws, wmiLookupFailedFlag
                     // stays set and every port Windows lists is probed instead of the filtered
                     // set.
                     if (index != 0)
@@ -630,17 +630,17 @@ namespace SMARTONEB
                         }
                     }
                     else
-                        weirdPortFoundFlag = true;
+                        wmiLookupFailedFlag = true;
                 }
             }
             catch
             {
-                weirdPortFoundFlag = true;
+                wmiLookupFailedFlag = true;
             }
             // actualCOMsArray is first filled from GetPortNames. Only when the WMI filter
             // succeeded is it overwritten with the filtered list.
             actualCOMsArray = SerialPort.GetPortNames();
-            if (!weirdPortFoundFlag)
+            if (!wmiLookupFailedFlag)
             {
                 Array.Resize(ref actualCOMsArray, thisCOMSArray.Length);
                 Array.Copy(thisCOMSArray, actualCOMsArray, thisCOMSArray.Length);
@@ -689,10 +689,10 @@ namespace SMARTONEB
                 return;
             }
             Int32 countLoop = 0;
-            Int32 i_ArrayForEach = 0;
+            Int32 portIndex = 0;
             uint esnCUint;
             bool unitFound = false;
-            int RxDataIndex = 0;
+            int RxDataLength = 0;
             byte RXLength = 0;
             bool RXOKFlag = false;
 
@@ -700,23 +700,23 @@ namespace SMARTONEB
 
             int cBaudSettings = baudRateFor;
 
-            int largestArrayIndx = actualCOMsArray.Length;
+            int portCount = actualCOMsArray.Length;
 
             sCOMSError.Clear();
-            sCOMSError.setArraySize(largestArrayIndx);
+            sCOMSError.setArraySize(portCount);
             noOfErrors = 0;
             // Each port is worth 3 progress units, so 4 ports give a scale of 12. The retry pass
             // adds 3 for a good reply and 1 for a failure.
-            decimal progress = 3 * largestArrayIndx;
+            decimal progress = 3 * portCount;
             decimal progressCounter = progress;
             decimal count = 0;
             Boolean errorPortFoundFlag = false;
             // One SerialPort object is reused for every cable. Only PortName changes between
             // iterations, and the port is closed before each rename, since a name cannot be
             // changed while the port is open.
-            using (SerialPort cSerialPort = new SerialPort(actualCOMsArray[i_ArrayForEach], cBaudSettings, Parity.None, 8, StopBits.One))
+            using (SerialPort cSerialPort = new SerialPort(actualCOMsArray[portIndex], cBaudSettings, Parity.None, 8, StopBits.One))
             {
-                for (countLoop = 0; countLoop < largestArrayIndx; countLoop++)
+                for (countLoop = 0; countLoop < portCount; countLoop++)
                 {
                     sCOMSError.sCRCErrorFlag = false;
 
@@ -731,16 +731,16 @@ namespace SMARTONEB
                         // before the query is written.
                         cSerialPort.DtrEnable = false;
 
-                        if (i_ArrayForEach < actualCOMsArray.Length)
+                        if (portIndex < actualCOMsArray.Length)
                         {
-                            cSerialPort.PortName = actualCOMsArray[i_ArrayForEach];
+                            cSerialPort.PortName = actualCOMsArray[portIndex];
                             if (this._shouldStop == true)
                             {
                                 talkToDeviceEnable(true);
                                 progressBarValue(0);
                                 return;
                             }
-                            logWrite.generalLogWriting(" |6678| query unit for ESN" + actualCOMsArray[i_ArrayForEach]);
+                            logWrite.generalLogWriting(" |6678| query unit for ESN" + actualCOMsArray[portIndex]);
                             cSerialPort.Close();
                             Thread.Sleep(2000);
                             cSerialPort.Open();
@@ -757,7 +757,7 @@ namespace SMARTONEB
                             // byte other than 0xAA restarts the count, so leading noise is
                             // skipped. The second byte is taken as the total frame length, and
                             // reading stops once RXLength reaches it. A length above 50
-                            // (RxDataIndex above 45) stops the read at once. If no byte arrives
+                            // (RxDataLength above 45) stops the read at once. If no byte arrives
                             // within ReadTimeout, the read throws and the catch below records the
                             // port as errored.
                             while (RXOKFlag == false)
@@ -769,9 +769,9 @@ namespace SMARTONEB
                                     {
                                         if (RXLength == 2)
                                         {
-                                            RxDataIndex = RXBuffer[1] - 5;
+                                            RxDataLength = RXBuffer[1] - 5;
                                         }
-                                        if (RxDataIndex > 45)
+                                        if (RxDataLength > 45)
                                         {
                                             RXLength = 0;
                                             RXOKFlag = true;
@@ -810,23 +810,23 @@ namespace SMARTONEB
                                 {
                                     if (RXBuffer[2] != txBuffer[2])
                                     {
-                                        sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[i_ArrayForEach];
+                                        sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[portIndex];
                                         sCOMSError.sCRCErrorFlag = true;
-                                        errorLogWrite("|ESN| Response Error -> 0x" + txBuffer[2].ToString("X"), actualCOMsArray[i_ArrayForEach]);
+                                        errorLogWrite("|ESN| Response Error -> 0x" + txBuffer[2].ToString("X"), actualCOMsArray[portIndex]);
                                     }
                                 }
                                 else
                                 {
-                                    sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[i_ArrayForEach];
+                                    sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[portIndex];
                                     sCOMSError.sCRCErrorFlag = true;
-                                    errorLogWrite("CRC Error -> 0x" + txBuffer[2].ToString("X"), actualCOMsArray[i_ArrayForEach]);
+                                    errorLogWrite("CRC Error -> 0x" + txBuffer[2].ToString("X"), actualCOMsArray[portIndex]);
                                 }
                             }
                             else
                             {
-                                sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[i_ArrayForEach];
+                                sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[portIndex];
                                 sCOMSError.sCRCErrorFlag = true;
-                                errorLogWrite("|6767| Command Error -> 0x" + txBuffer[2].ToString("X"), actualCOMsArray[i_ArrayForEach]);
+                                errorLogWrite("|6767| Command Error -> 0x" + txBuffer[2].ToString("X"), actualCOMsArray[portIndex]);
                             }
                             if (this._shouldStop == true)
                             {
@@ -838,9 +838,9 @@ namespace SMARTONEB
                     }
                     catch (Exception ex)
                     {
-                        sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[i_ArrayForEach];
+                        sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[portIndex];
                         sCOMSError.sCRCErrorFlag = true;
-                        errorLogWrite("|6786| Exception -> " + ex.Message, actualCOMsArray[i_ArrayForEach]);
+                        errorLogWrite("|6786| Exception -> " + ex.Message, actualCOMsArray[portIndex]);
                     }
                     finally
                     {
@@ -861,16 +861,16 @@ namespace SMARTONEB
                         return;
                     }
                     // A port that answered cleanly is replaced with a placeholder, sorted to the
-                    // end and cut off. i_ArrayForEach is stepped back so the increment below lands
+                    // end and cut off. portIndex is stepped back so the increment below lands
                     // on the entry that moved into this slot. Failed ports stay in the array.
                     if (sCOMSError.sCRCErrorFlag == false)
                     {
                         if (actualCOMsArray.Length != 0)
                         {
-                            actualCOMsArray[i_ArrayForEach] = "DDDDDDD";
+                            actualCOMsArray[portIndex] = "DDDDDDD";
                             Array.Sort(actualCOMsArray, ns.StringLogicalComparer.Default);
                             Array.Resize(ref actualCOMsArray, actualCOMsArray.Length - 1);
-                            i_ArrayForEach--;
+                            portIndex--;
                         }
 
                         // countLoop and the loop bound are only lowered together when countLoop is
@@ -879,11 +879,11 @@ namespace SMARTONEB
                         if (countLoop > 0)
                         {
                             countLoop--;
-                            largestArrayIndx--;
+                            portCount--;
                         }
                     }
                     sCOMSError.sCRCErrorFlag = false;
-                    i_ArrayForEach++;
+                    portIndex++;
                 }
             }//port open
 
@@ -917,7 +917,7 @@ namespace SMARTONEB
             if (errorPortFoundFlag)
             {
                 errorPortFoundFlag = false;
-                for (cError = 0; cError < esnRetry; cError++) // ping the already errored ones once more
+                for (retry = 0; retry < esnRetry; retry++) // ping the already errored ones once more
                 {
                     if (this._shouldStop == true)
                     {
@@ -937,15 +937,15 @@ namespace SMARTONEB
                     {
                         Thread.Sleep(100);
                         countLoop = 0;
-                        i_ArrayForEach = 0;
+                        portIndex = 0;
                         esnCUint = 0;
-                        RxDataIndex = 0;
+                        RxDataLength = 0;
                         RXLength = 0;
                         RXOKFlag = false;
-                        int largestarrayIndex = actualCOMsArray.Length;
-                        using (SerialPort cSerialPort = new SerialPort(actualCOMsArray[i_ArrayForEach], 9600, Parity.None, 8, StopBits.One))
+                        int retryPortCount = actualCOMsArray.Length;
+                        using (SerialPort cSerialPort = new SerialPort(actualCOMsArray[portIndex], 9600, Parity.None, 8, StopBits.One))
                         {
-                            for (countLoop = 0; countLoop < largestarrayIndex; countLoop++)
+                            for (countLoop = 0; countLoop < retryPortCount; countLoop++)
                             {
                                 cSerialPort.DtrEnable = false;
                                 sCOMSError.sCRCErrorFlag = false;
@@ -957,9 +957,9 @@ namespace SMARTONEB
                                     }
                                     if (actualCOMsArray.Length != 0)
                                     {
-                                        if (i_ArrayForEach < actualCOMsArray.Length)
+                                        if (portIndex < actualCOMsArray.Length)
                                         {
-                                            cSerialPort.PortName = actualCOMsArray[i_ArrayForEach];
+                                            cSerialPort.PortName = actualCOMsArray[portIndex];
                                             if (this._shouldStop == true)
                                             {
                                                 talkToDeviceEnable(true);
@@ -986,9 +986,9 @@ namespace SMARTONEB
                                                     {
                                                         if (RXLength == 2)
                                                         {
-                                                            RxDataIndex = RXBuffer[1] - 5;
+                                                            RxDataLength = RXBuffer[1] - 5;
                                                         }
-                                                        if (RxDataIndex > 45)
+                                                        if (RxDataLength > 45)
                                                         {
                                                             RXLength = 0;
                                                             RXOKFlag = true;
@@ -1017,22 +1017,22 @@ namespace SMARTONEB
                                                 {
                                                     if (RXBuffer[2] != txBuffer[2])
                                                     {
-                                                        sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[i_ArrayForEach];
+                                                        sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[portIndex];
                                                         sCOMSError.sCRCErrorFlag = true;
-                                                        errorLogWrite("Response Error -> 0x" + RXBuffer[2].ToString("X"), actualCOMsArray[i_ArrayForEach]);
+                                                        errorLogWrite("Response Error -> 0x" + RXBuffer[2].ToString("X"), actualCOMsArray[portIndex]);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[i_ArrayForEach];
+                                                    sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[portIndex];
                                                     sCOMSError.sCRCErrorFlag = true;
-                                                    errorLogWrite("CRC Error -> 0x" + RXBuffer[2].ToString("X"), actualCOMsArray[i_ArrayForEach]);
+                                                    errorLogWrite("CRC Error -> 0x" + RXBuffer[2].ToString("X"), actualCOMsArray[portIndex]);
                                                 }
                                             }
                                             else
                                             {
-                                                sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[i_ArrayForEach];
-                                                errorLogWrite("|ESN| Command Error ---> 0x" + RXBuffer[2].ToString("X"), actualCOMsArray[i_ArrayForEach]);
+                                                sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[portIndex];
+                                                errorLogWrite("|ESN| Command Error ---> 0x" + RXBuffer[2].ToString("X"), actualCOMsArray[portIndex]);
                                                 sCOMSError.sCRCErrorFlag = true;
                                             }
                                             if (this._shouldStop == true)
@@ -1074,9 +1074,9 @@ namespace SMARTONEB
                                 }//try end
                                 catch (Exception ex)
                                 {
-                                    sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[i_ArrayForEach];
+                                    sCOMSError.sErrorCOMsArray[noOfErrors++] = actualCOMsArray[portIndex];
                                     sCOMSError.sCRCErrorFlag = true;
-                                    errorLogWrite("|7042| Exception -> " + ex.Message, actualCOMsArray[i_ArrayForEach]);
+                                    errorLogWrite("|7042| Exception -> " + ex.Message, actualCOMsArray[portIndex]);
                                 }
 
                                 finally
@@ -1098,23 +1098,23 @@ namespace SMARTONEB
                                 {
                                     if (actualCOMsArray.Length != 0)
                                     {
-                                        actualCOMsArray[i_ArrayForEach] = "DDDDDDD";
+                                        actualCOMsArray[portIndex] = "DDDDDDD";
                                         Array.Sort(actualCOMsArray, ns.StringLogicalComparer.Default);
                                         Array.Resize(ref actualCOMsArray, actualCOMsArray.Length - 1);
-                                        i_ArrayForEach--;
+                                        portIndex--;
                                     }
 
                                     if (countLoop > 0)
                                     {
                                         countLoop--;
-                                        largestarrayIndex--;
+                                        retryPortCount--;
                                     }
                                     Array.Sort(actualCOMsArray, ns.StringLogicalComparer.Default);
                                     progressBarIncrement(3, Convert.ToInt32(progress));
                                 }
                                 else progressBarIncrement(1, Convert.ToInt32(progress));
                                 sCOMSError.sCRCErrorFlag = false;
-                                i_ArrayForEach++;
+                                portIndex++;
 
                             }
                         }
