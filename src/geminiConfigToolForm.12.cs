@@ -14,9 +14,9 @@ namespace SMARTONEB
             //Query ESN Bytes
             byte[] esnQueryBytesREV2 = { 0xAA };
             byte[] esnQueryBytes = { 0xAA, 0x05, 0x01, 0x50, 0xD5 };
-            byte[] esnQueryBytes2 = { 0xAA, 0x05, 0x05, 0x74, 0x93 };
-            byte[] esnQueryBytes4 = { 0xAA, 0x05, 0x02, 0xCB, 0xE7 };
-            byte[] esnQueryBytes5 = { 0xAA, 0x06, 0xFD, 0x10, 0x65, 0x88 };
+            byte[] firmwareQueryBytes = { 0xAA, 0x05, 0x05, 0x74, 0x93 };
+            byte[] hardwareQueryBytes = { 0xAA, 0x05, 0x02, 0xCB, 0xE7 };
+            byte[] adcQueryBytes = { 0xAA, 0x06, 0xFD, 0x10, 0x65, 0x88 };
             int ctr = 0;
             int totalPortCount = SerialPort.GetPortNames().Length;
             string[] thisCOMSArray = new string[totalPortCount];
@@ -116,11 +116,11 @@ namespace SMARTONEB
             }
 
             int x = 0;
-            int y = 0;
-            uint esnVariableDummy = 0;
-            bool gotESNCheck = false;
-            byte UART_Spot = 0;
-            int raceCondition = 0;
+            int portIndex = 0;
+            uint receivedEsn = 0;
+            bool isSmartOneCDevice = false;
+            byte rxIndex = 0;
+            int rxDataLength = 0;
             bool messageReceived = false;
             int pingCtr = (COMS.Length);
             int baudRate = 9600;
@@ -132,11 +132,11 @@ namespace SMARTONEB
             decimal progressExec = compareVal;
             decimal counter = 0;
 
-            using (SerialPort esnSerialPort = new SerialPort(COMS[y], baudRate, Parity.None, 8, StopBits.One))
+            using (SerialPort esnSerialPort = new SerialPort(COMS[portIndex], baudRate, Parity.None, 8, StopBits.One))
             {
                 for (; x < pingCtr; x++)
                 {
-                    gotESNCheck = false;
+                    isSmartOneCDevice = false;
                     TI_FW_Ver_RC = ARM_FW_Ver_Major = ARM_FW_Ver_Minor = 0;
                     sCOMSError.sCRCErrorFlag = false;
                     try
@@ -147,9 +147,9 @@ namespace SMARTONEB
                             logWrite.generalLogWriting("esnSerialPort.Close");
                         }
                         esnSerialPort.DtrEnable = false;
-                        if (y < COMS.Length)
+                        if (portIndex < COMS.Length)
                         {
-                            esnSerialPort.PortName = COMS[y];
+                            esnSerialPort.PortName = COMS[portIndex];
 
                             if (_shouldStop)
                             {
@@ -160,63 +160,63 @@ namespace SMARTONEB
                             esnSerialPort.DtrEnable = true;
                             esnSerialPort.Open();
                             Thread.Sleep(1500);
-                            UART_Spot = 0;
+                            rxIndex = 0;
                             esnSerialPort.Write(esnQueryBytesREV2, 0, 1);
                             Thread.Sleep(500);
                             esnSerialPort.Write(esnQueryBytes, 0, esnQueryBytes[1]);
                             esnSerialPort.ReadTimeout = 3000;
-                            while (!messageReceived)  //while the 1
+                            while (!messageReceived)
                             {
-                                esnSerialPort.Read(RXBuffer, UART_Spot++, 1);
+                                esnSerialPort.Read(RXBuffer, rxIndex++, 1);
                                 if (RXBuffer[0] == 0xAA)
                                 {
-                                    if (UART_Spot >= 2)
+                                    if (rxIndex >= 2)
                                     {
-                                        if (UART_Spot == 2)
+                                        if (rxIndex == 2)
                                         {
-                                            raceCondition = RXBuffer[1] - 5;
+                                            rxDataLength = RXBuffer[1] - 5;
                                         }
-                                        if (raceCondition > 45)
+                                        if (rxDataLength > 45)
                                         {
-                                            UART_Spot = 0;
+                                            rxIndex = 0;
                                             messageReceived = true;
                                         }
-                                        else if (RXBuffer[1] > 0 && UART_Spot >= RXBuffer[1])
+                                        else if (RXBuffer[1] > 0 && rxIndex >= RXBuffer[1])
                                         {
-                                            UART_Spot = 0;
+                                            rxIndex = 0;
                                             messageReceived = true;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    UART_Spot = 0;
+                                    rxIndex = 0;
                                 }
                             }
                             if (RXBuffer[1] == 9)
                             {
-                                esnVariableDummy = Convert.ToUInt32((RXBuffer[3] << 24) + (RXBuffer[4] << 16) + (RXBuffer[5] << 8) + RXBuffer[6]);
+                                receivedEsn = Convert.ToUInt32((RXBuffer[3] << 24) + (RXBuffer[4] << 16) + (RXBuffer[5] << 8) + RXBuffer[6]);
                                 if (CRCFunctions.Check16CRC(RXBuffer))
                                 {
                                     if (RXBuffer[2] != esnQueryBytes[2])
                                     {
-                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                         sCOMSError.sCRCErrorFlag = true;
-                                        errorLogWrite("|ESN| Response Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                        errorLogWrite("|ESN| Response Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                                     }
                                 }
                                 else
                                 {
-                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                     sCOMSError.sCRCErrorFlag = true;
-                                    errorLogWrite("CRC Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                    errorLogWrite("CRC Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                                 }
                             }
                             else
                             {
-                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                 sCOMSError.sCRCErrorFlag = true;
-                                errorLogWrite("*Command Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                errorLogWrite("*Command Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                             }
 
                             if (_shouldStop)
@@ -227,7 +227,7 @@ namespace SMARTONEB
                             } //end shouldstop
                             if (!sCOMSError.sCRCErrorFlag)
                             {
-                                esnVariableDummy = Convert.ToUInt32((RXBuffer[3] << 24) + (RXBuffer[4] << 16) + (RXBuffer[5] << 8) + RXBuffer[6]);
+                                receivedEsn = Convert.ToUInt32((RXBuffer[3] << 24) + (RXBuffer[4] << 16) + (RXBuffer[5] << 8) + RXBuffer[6]);
                                 string[] aSCIIbyteArray = new string[18];
                                 for (int y2 = 0; y2 < 8; y2++)
                                 {
@@ -246,42 +246,42 @@ namespace SMARTONEB
                                 {
                                     Array.Clear(RXBuffer, 0, RXBuffer.Length);
                                 }
-                                if ((esnVariableDummy > 0) && (esnVariableDummy <= 0x1fffffff))
+                                if ((receivedEsn > 0) && (receivedEsn <= 0x1fffffff))
                                 {
-                                    myESNVariable = esnVariableDummy;
+                                    myESNVariable = receivedEsn;
 
                                     messageReceived = false;
                                     Thread.Sleep(1500);
                                     esnSerialPort.ReadTimeout = 3000;
-                                    UART_Spot = 0;
-                                    esnSerialPort.Write(esnQueryBytes2, 0, esnQueryBytes2[1]);
-                                    while (!messageReceived)  //while the 2
+                                    rxIndex = 0;
+                                    esnSerialPort.Write(firmwareQueryBytes, 0, firmwareQueryBytes[1]);
+                                    while (!messageReceived)
                                     {
-                                        esnSerialPort.Read(RXBuffer, UART_Spot++, 1);
+                                        esnSerialPort.Read(RXBuffer, rxIndex++, 1);
 
                                         if (RXBuffer[0] == 0xAA)
                                         {
-                                            if (UART_Spot >= 2)
+                                            if (rxIndex >= 2)
                                             {
-                                                if (UART_Spot == 2)
+                                                if (rxIndex == 2)
                                                 {
-                                                    raceCondition = RXBuffer[1] - 5;
+                                                    rxDataLength = RXBuffer[1] - 5;
                                                 }
-                                                if (raceCondition > 45)
+                                                if (rxDataLength > 45)
                                                 {
-                                                    UART_Spot = 0;
+                                                    rxIndex = 0;
                                                     messageReceived = true;
                                                 }
-                                                else if (RXBuffer[1] > 0 && UART_Spot >= RXBuffer[1])
+                                                else if (RXBuffer[1] > 0 && rxIndex >= RXBuffer[1])
                                                 {
-                                                    UART_Spot = 0;
+                                                    rxIndex = 0;
                                                     messageReceived = true;
                                                 }
                                             }
                                         }
                                         else
                                         {
-                                            UART_Spot = 0;
+                                            rxIndex = 0;
                                         }
                                     }
 
@@ -291,17 +291,17 @@ namespace SMARTONEB
                                     }
                                     if (RXBuffer[1] == 11)
                                     {
-                                        setFirmwareVersionForSmartOneSolar(RXBuffer, esnQueryBytes2, ref sOErrorCtr, COMS, y);
+                                        setFirmwareVersionForSmartOneSolar(RXBuffer, firmwareQueryBytes, ref sOErrorCtr, COMS, portIndex);
                                     }
                                     else if (RXBuffer[1] == 9)
                                     {
                                         if (CRCFunctions.Check16CRC(RXBuffer))
                                         {
-                                            if (RXBuffer[2] != esnQueryBytes2[2])
+                                            if (RXBuffer[2] != firmwareQueryBytes[2])
                                             {
-                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                 sCOMSError.sCRCErrorFlag = true;
-                                                errorLogWrite("|FW|9| Response Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                                errorLogWrite("|FW|9| Response Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                             }
                                             else if (RXBuffer[3] != 0 && RXBuffer[5] != 0)
                                             {
@@ -313,20 +313,20 @@ namespace SMARTONEB
                                         }
                                         else
                                         {
-                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                             sCOMSError.sCRCErrorFlag = true;
-                                            errorLogWrite("|FW| CRC Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                            errorLogWrite("|FW| CRC Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                         }
                                     }
                                     else if (RXBuffer[1] == 8)
                                     {
                                         if (CRCFunctions.Check16CRC(RXBuffer))
                                         {
-                                            if (RXBuffer[2] != esnQueryBytes2[2])
+                                            if (RXBuffer[2] != firmwareQueryBytes[2])
                                             {
-                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                 sCOMSError.sCRCErrorFlag = true;
-                                                errorLogWrite("|FW|| Response Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                                errorLogWrite("|FW|| Response Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                             }
                                             else if (RXBuffer[3] != 0)
                                             {
@@ -337,20 +337,20 @@ namespace SMARTONEB
                                         }
                                         else
                                         {
-                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                             sCOMSError.sCRCErrorFlag = true;
-                                            errorLogWrite("||FW| CRC Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                            errorLogWrite("||FW| CRC Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                         }
                                     }
                                     else if (RXBuffer[1] == 7)
                                     {
                                         if (CRCFunctions.Check16CRC(RXBuffer))
                                         {
-                                            if (RXBuffer[2] != esnQueryBytes2[2])
+                                            if (RXBuffer[2] != firmwareQueryBytes[2])
                                             {
-                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                 sCOMSError.sCRCErrorFlag = true;
-                                                errorLogWrite("|FW| Response Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                                errorLogWrite("|FW| Response Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                             }
                                             else if (RXBuffer[3] != 0)
                                             {
@@ -361,23 +361,23 @@ namespace SMARTONEB
                                         }
                                         else
                                         {
-                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                             sCOMSError.sCRCErrorFlag = true;
-                                            errorLogWrite("||FW| CRC Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                            errorLogWrite("||FW| CRC Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                         }
                                     }
                                     else
                                     {
-                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                         sCOMSError.sCRCErrorFlag = true;
-                                        errorLogWrite("|FW| Command Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                        errorLogWrite("|FW| Command Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                     }
                                 }
                                 else
                                 {
-                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                     sCOMSError.sCRCErrorFlag = true;
-                                    errorLogWrite("*FW Invalid Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                    errorLogWrite("*FW Invalid Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                 }
                                 Thread.Sleep(100);
                                 Array.Clear(RXBuffer, 0, RXBuffer.Length);
@@ -386,42 +386,42 @@ namespace SMARTONEB
                             if (!sCOMSError.sCRCErrorFlag)
                             {
                                 Array.Clear(RXBuffer, 0, RXBuffer.Length);
-                                if ((esnVariableDummy > 0) && (esnVariableDummy <= 0x1fffffff))
+                                if ((receivedEsn > 0) && (receivedEsn <= 0x1fffffff))
                                 {
-                                    myESNVariable = esnVariableDummy;
+                                    myESNVariable = receivedEsn;
 
                                     messageReceived = false;
                                     Thread.Sleep(1000);
                                     esnSerialPort.ReadTimeout = 3000;
-                                    UART_Spot = 0;
-                                    esnSerialPort.Write(esnQueryBytes4, 0, esnQueryBytes4[1]);
-                                    while (!messageReceived)  //while the 4
+                                    rxIndex = 0;
+                                    esnSerialPort.Write(hardwareQueryBytes, 0, hardwareQueryBytes[1]);
+                                    while (!messageReceived)
                                     {
-                                        esnSerialPort.Read(RXBuffer, UART_Spot++, 1);
+                                        esnSerialPort.Read(RXBuffer, rxIndex++, 1);
 
                                         if (RXBuffer[0] == 0xAA)
                                         {
-                                            if (UART_Spot >= 2)
+                                            if (rxIndex >= 2)
                                             {
-                                                if (UART_Spot == 2)
+                                                if (rxIndex == 2)
                                                 {
-                                                    raceCondition = RXBuffer[1] - 5;
+                                                    rxDataLength = RXBuffer[1] - 5;
                                                 }
-                                                if (raceCondition > 45)
+                                                if (rxDataLength > 45)
                                                 {
-                                                    UART_Spot = 0;
+                                                    rxIndex = 0;
                                                     messageReceived = true;
                                                 }
-                                                else if (RXBuffer[1] > 0 && UART_Spot >= RXBuffer[1])
+                                                else if (RXBuffer[1] > 0 && rxIndex >= RXBuffer[1])
                                                 {
-                                                    UART_Spot = 0;
+                                                    rxIndex = 0;
                                                     messageReceived = true;
                                                 }
                                             }
                                         }
                                         else
                                         {
-                                            UART_Spot = 0;
+                                            rxIndex = 0;
                                         }
                                     }
 
@@ -429,18 +429,18 @@ namespace SMARTONEB
                                     {
                                         if (CRCFunctions.Check16CRC(RXBuffer))
                                         {
-                                            if (RXBuffer[2] != esnQueryBytes4[2])
+                                            if (RXBuffer[2] != hardwareQueryBytes[2])
                                             {
-                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                 sCOMSError.sCRCErrorFlag = true;
-                                                errorLogWrite("|HW| Response Error -> 0x" + esnQueryBytes4[2].ToString("X"), COMS[y]);
+                                                errorLogWrite("|HW| Response Error -> 0x" + hardwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                             }
                                             else if (RXBuffer[3] != 0)
                                             {
                                                 HW_Version = RXBuffer[3];
                                                 if (HW_Version == 3)
                                                 {
-                                                    gotESNCheck = true;
+                                                    isSmartOneCDevice = true;
                                                     _areAnySmartOneC = true;
                                                     logWrite.generalLogWriting("SmartOneC Detected");
 
@@ -457,17 +457,17 @@ namespace SMARTONEB
                                         }
                                         else
                                         {
-                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                             sCOMSError.sCRCErrorFlag = true;
-                                            errorLogWrite("|HW| CRC Error -> 0x" + esnQueryBytes4[2].ToString("X"), COMS[y]);
+                                            errorLogWrite("|HW| CRC Error -> 0x" + hardwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                         }
                                     }
                                     else if (RXBuffer[1] == 5)
                                     {
                                         HW_Version = 0;
-                                        gotESNCheck = isSmartOneC(myESNVariable);
-                                        logWrite.generalLogWriting("Nak'd _isSmartOneC " + gotESNCheck);
-                                        if (!gotESNCheck)
+                                        isSmartOneCDevice = isSmartOneC(myESNVariable);
+                                        logWrite.generalLogWriting("Nak'd _isSmartOneC " + isSmartOneCDevice);
+                                        if (!isSmartOneCDevice)
                                         {
                                             _areAnySmartOneB = true;
                                             logWrite.generalLogWriting("_areAnySmartOneB " + _areAnySmartOneB);
@@ -479,16 +479,16 @@ namespace SMARTONEB
                                     }
                                     else
                                     {
-                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                         sCOMSError.sCRCErrorFlag = true;
-                                        errorLogWrite("|HW| Command Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                        errorLogWrite("|HW| Command Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                                     }
                                 }
                                 else
                                 {
-                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                     sCOMSError.sCRCErrorFlag = true;
-                                    errorLogWrite("|HW| ESN Invalid Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                    errorLogWrite("|HW| ESN Invalid Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                                 }
                                 Thread.Sleep(100);
                                 Array.Clear(RXBuffer, 0, RXBuffer.Length);
@@ -497,56 +497,56 @@ namespace SMARTONEB
 
                             if (!sCOMSError.sCRCErrorFlag)
                             {
-                                if (!isSmartOneSolar(esnVariableDummy))
+                                if (!isSmartOneSolar(receivedEsn))
                                 {
                                     Array.Clear(RXBuffer, 0, RXBuffer.Length);
-                                    if ((esnVariableDummy > 0) && (esnVariableDummy <= 0x1fffffff))
+                                    if ((receivedEsn > 0) && (receivedEsn <= 0x1fffffff))
                                     {
-                                        myESNVariable = esnVariableDummy;
+                                        myESNVariable = receivedEsn;
 
                                         messageReceived = false;
                                         Thread.Sleep(1000);
                                         esnSerialPort.ReadTimeout = 3000;
-                                        UART_Spot = 0;
-                                        esnSerialPort.Write(esnQueryBytes5, 0, esnQueryBytes5[1]);
-                                        while (!messageReceived)  //while the 5
+                                        rxIndex = 0;
+                                        esnSerialPort.Write(adcQueryBytes, 0, adcQueryBytes[1]);
+                                        while (!messageReceived)
                                         {
-                                            esnSerialPort.Read(RXBuffer, UART_Spot++, 1);
+                                            esnSerialPort.Read(RXBuffer, rxIndex++, 1);
 
                                             if (RXBuffer[0] == 0xAA)
                                             {
-                                                if (UART_Spot >= 2)
+                                                if (rxIndex >= 2)
                                                 {
-                                                    if (UART_Spot == 2)
+                                                    if (rxIndex == 2)
                                                     {
-                                                        raceCondition = RXBuffer[1] - 5;
+                                                        rxDataLength = RXBuffer[1] - 5;
                                                     }
-                                                    if (raceCondition > 45)
+                                                    if (rxDataLength > 45)
                                                     {
-                                                        UART_Spot = 0;
+                                                        rxIndex = 0;
                                                         messageReceived = true;
                                                     }
-                                                    else if (RXBuffer[1] > 0 && UART_Spot >= RXBuffer[1])
+                                                    else if (RXBuffer[1] > 0 && rxIndex >= RXBuffer[1])
                                                     {
-                                                        UART_Spot = 0;
+                                                        rxIndex = 0;
                                                         messageReceived = true;
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                UART_Spot = 0;
+                                                rxIndex = 0;
                                             }
                                         }
                                         if (RXBuffer[1] == 8)
                                         {
                                             if (CRCFunctions.Check16CRC(RXBuffer))
                                             {
-                                                if (RXBuffer[2] != esnQueryBytes5[2])
+                                                if (RXBuffer[2] != adcQueryBytes[2])
                                                 {
-                                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                     sCOMSError.sCRCErrorFlag = true;
-                                                    errorLogWrite("Response Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                                    errorLogWrite("Response Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                                                 }
                                                 else if (RXBuffer[4] != 0)
                                                 {
@@ -559,23 +559,23 @@ namespace SMARTONEB
                                             }
                                             else
                                             {
-                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                 sCOMSError.sCRCErrorFlag = true;
-                                                errorLogWrite("|adc| CRC Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                                errorLogWrite("|adc| CRC Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                                             }
                                         }
                                         else
                                         {
-                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                             sCOMSError.sCRCErrorFlag = true;
-                                            errorLogWrite("|adc| Command Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                            errorLogWrite("|adc| Command Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                                         }
                                     }
                                     else
                                     {
-                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                         sCOMSError.sCRCErrorFlag = true;
-                                        errorLogWrite("|adc| ESN Invalid Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                        errorLogWrite("|adc| ESN Invalid Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                                     }
                                     Thread.Sleep(100);
                                     Array.Clear(RXBuffer, 0, RXBuffer.Length);
@@ -586,7 +586,7 @@ namespace SMARTONEB
                             if (!sCOMSError.sCRCErrorFlag)
                             {
                                 ListViewItem esnConfigLVitem = new ListViewItem(new[] { myESNVariable.ToString(), (TI_FW_Ver_Major.ToString() + TI_FW_Ver_Minor.ToString() + ARM_FW_Ver_Major.ToString() + ARM_FW_Ver_Minor.ToString()), esnSerialPort.PortName, baudRate.ToString() });
-                                if (gotESNCheck == true)
+                                if (isSmartOneCDevice == true)
                                 {
                                     if (TI_FW_Ver_RC == 0)
                                     {
@@ -597,7 +597,7 @@ namespace SMARTONEB
                                         esnConfigLVitem = new ListViewItem(new[] { myESNVariable.ToString(), (TI_FW_Ver_Major.ToString() + TI_FW_Ver_Minor.ToString() + TI_FW_Ver_RC.ToString()), esnSerialPort.PortName, baudRate.ToString() });
                                     }
                                 }
-                                else if (isSmartOneSolar(esnVariableDummy))
+                                else if (isSmartOneSolar(receivedEsn))
                                 {
                                     esnConfigLVitem = new ListViewItem(new[] { myESNVariable.ToString(), (ARM_FW_Ver_Major.ToString() + "." + ARM_FW_Ver_Minor.ToString() + "." + ARM_FM_Ver_Patch.ToString() + "." + ARM_FM_Ver_Release.ToString()), esnSerialPort.PortName, baudRate.ToString() });
                                 }
@@ -619,9 +619,9 @@ namespace SMARTONEB
                     } //end 1 try
                     catch (Exception excptn)
                     {
-                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                         sCOMSError.sCRCErrorFlag = true;
-                        errorLogWrite("|7915| Exception -> " + excptn.Message, COMS[y]);
+                        errorLogWrite("|7915| Exception -> " + excptn.Message, COMS[portIndex]);
                         progressBarIncrement(1, (int)compareVal);
                     } //end 1 exception
                     finally
@@ -646,10 +646,10 @@ namespace SMARTONEB
                     {
                         if (COMS.Length != 0)
                         {
-                            COMS[y] = "DDDDDDD";
+                            COMS[portIndex] = "DDDDDDD";
                             Array.Sort(COMS, StringLogicalComparer.Default);
                             Array.Resize(ref COMS, COMS.Length - 1);
-                            y--;
+                            portIndex--;
                         }
                         if (x > 0)
                         {
@@ -658,7 +658,7 @@ namespace SMARTONEB
                         }
                     }
                     sCOMSError.sCRCErrorFlag = false;
-                    y++;
+                    portIndex++;
                 }
             }
 
@@ -714,13 +714,13 @@ namespace SMARTONEB
                         Thread.Sleep(500);
 
                         x = 0;
-                        y = 0;
-                        esnVariableDummy = 0;
-                        UART_Spot = 0;
-                        raceCondition = 0;
+                        portIndex = 0;
+                        receivedEsn = 0;
+                        rxIndex = 0;
+                        rxDataLength = 0;
                         messageReceived = false;
                         pingCtr = COMS.Length;
-                        using (SerialPort esnSerialPort = new SerialPort(COMS[y], baudRate, Parity.None, 8, StopBits.One))
+                        using (SerialPort esnSerialPort = new SerialPort(COMS[portIndex], baudRate, Parity.None, 8, StopBits.One))
                         {
                             for (; x < pingCtr; x++)
                             {   //begin serialport.open
@@ -735,9 +735,9 @@ namespace SMARTONEB
                                     }
                                     if (COMS.Length != 0)
                                     {
-                                        if (y < COMS.Length)
+                                        if (portIndex < COMS.Length)
                                         {
-                                            esnSerialPort.PortName = COMS[y];
+                                            esnSerialPort.PortName = COMS[portIndex];
 
                                             if (_shouldStop)
                                             {
@@ -748,35 +748,35 @@ namespace SMARTONEB
                                             esnSerialPort.DtrEnable = true;
                                             esnSerialPort.Open();
                                             Thread.Sleep(1500);
-                                            UART_Spot = 0;
+                                            rxIndex = 0;
                                             esnSerialPort.Write(esnQueryBytes, 0, esnQueryBytes[1]);
                                             esnSerialPort.ReadTimeout = 3000;
                                             while (!messageReceived)
                                             {
-                                                esnSerialPort.Read(RXBuffer, UART_Spot++, 1);
+                                                esnSerialPort.Read(RXBuffer, rxIndex++, 1);
                                                 if (RXBuffer[0] == 0xAA)
                                                 {
-                                                    if (UART_Spot >= 2)
+                                                    if (rxIndex >= 2)
                                                     {
-                                                        if (UART_Spot == 2)
+                                                        if (rxIndex == 2)
                                                         {
-                                                            raceCondition = RXBuffer[1] - 5;
+                                                            rxDataLength = RXBuffer[1] - 5;
                                                         }
-                                                        if (raceCondition > 45)
+                                                        if (rxDataLength > 45)
                                                         {
-                                                            UART_Spot = 0;
+                                                            rxIndex = 0;
                                                             messageReceived = true;
                                                         }
-                                                        else if (RXBuffer[1] > 0 && UART_Spot >= RXBuffer[1])
+                                                        else if (RXBuffer[1] > 0 && rxIndex >= RXBuffer[1])
                                                         {
-                                                            UART_Spot = 0;
+                                                            rxIndex = 0;
                                                             messageReceived = true;
                                                         }
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    UART_Spot = 0;
+                                                    rxIndex = 0;
                                                 }
                                             }
                                             if (RXBuffer[1] == 9)
@@ -785,22 +785,22 @@ namespace SMARTONEB
                                                 {
                                                     if (RXBuffer[2] != esnQueryBytes[2])
                                                     {
-                                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                         sCOMSError.sCRCErrorFlag = true;
-                                                        errorLogWrite("Response Error -> 0x" + RXBuffer[2].ToString("X"), COMS[y]);
+                                                        errorLogWrite("Response Error -> 0x" + RXBuffer[2].ToString("X"), COMS[portIndex]);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                     sCOMSError.sCRCErrorFlag = true;
-                                                    errorLogWrite("CRC Error -> 0x" + RXBuffer[2].ToString("X"), COMS[y]);
+                                                    errorLogWrite("CRC Error -> 0x" + RXBuffer[2].ToString("X"), COMS[portIndex]);
                                                 }
                                             }
                                             else
                                             {
-                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
-                                                errorLogWrite("|ESN| Command Error ---> 0x" + RXBuffer[2].ToString("X"), COMS[y]);
+                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
+                                                errorLogWrite("|ESN| Command Error ---> 0x" + RXBuffer[2].ToString("X"), COMS[portIndex]);
                                                 sCOMSError.sCRCErrorFlag = true;
                                             }
 
@@ -812,44 +812,44 @@ namespace SMARTONEB
                                             }  //end shouldstop
                                             if (!sCOMSError.sCRCErrorFlag)
                                             {
-                                                esnVariableDummy = Convert.ToUInt32((RXBuffer[3] << 24) + (RXBuffer[4] << 16) + (RXBuffer[5] << 8) + RXBuffer[6]);
+                                                receivedEsn = Convert.ToUInt32((RXBuffer[3] << 24) + (RXBuffer[4] << 16) + (RXBuffer[5] << 8) + RXBuffer[6]);
                                                 Array.Clear(RXBuffer, 0, RXBuffer.Length);
-                                                if ((esnVariableDummy > 0) && (esnVariableDummy <= 0x1fffffff))
+                                                if ((receivedEsn > 0) && (receivedEsn <= 0x1fffffff))
                                                 {
-                                                    myESNVariable = esnVariableDummy;
+                                                    myESNVariable = receivedEsn;
 
                                                     messageReceived = false;
                                                     Thread.Sleep(1000);
                                                     esnSerialPort.ReadTimeout = 3000;
-                                                    UART_Spot = 0;
-                                                    esnSerialPort.Write(esnQueryBytes2, 0, esnQueryBytes2[1]);
+                                                    rxIndex = 0;
+                                                    esnSerialPort.Write(firmwareQueryBytes, 0, firmwareQueryBytes[1]);
                                                     while (!messageReceived)
                                                     {
-                                                        esnSerialPort.Read(RXBuffer, UART_Spot++, 1);
+                                                        esnSerialPort.Read(RXBuffer, rxIndex++, 1);
 
                                                         if (RXBuffer[0] == 0xAA)
                                                         {
-                                                            if (UART_Spot >= 2)
+                                                            if (rxIndex >= 2)
                                                             {
-                                                                if (UART_Spot == 2)
+                                                                if (rxIndex == 2)
                                                                 {
-                                                                    raceCondition = RXBuffer[1] - 5;
+                                                                    rxDataLength = RXBuffer[1] - 5;
                                                                 }
-                                                                if (raceCondition > 45)
+                                                                if (rxDataLength > 45)
                                                                 {
-                                                                    UART_Spot = 0;
+                                                                    rxIndex = 0;
                                                                     messageReceived = true;
                                                                 }
-                                                                else if (RXBuffer[1] > 0 && UART_Spot >= RXBuffer[1])
+                                                                else if (RXBuffer[1] > 0 && rxIndex >= RXBuffer[1])
                                                                 {
-                                                                    UART_Spot = 0;
+                                                                    rxIndex = 0;
                                                                     messageReceived = true;
                                                                 }
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            UART_Spot = 0;
+                                                            rxIndex = 0;
                                                         }
                                                     }
                                                     string[] aSCIIbyteArray = new string[18];
@@ -864,17 +864,17 @@ namespace SMARTONEB
 
                                                     if (RXBuffer[1] == 11)
                                                     {
-                                                        setFirmwareVersionForSmartOneSolar(RXBuffer, esnQueryBytes2, ref sOErrorCtr, COMS, y);
+                                                        setFirmwareVersionForSmartOneSolar(RXBuffer, firmwareQueryBytes, ref sOErrorCtr, COMS, portIndex);
                                                     }
                                                     else if (RXBuffer[1] == 9)
                                                     {
                                                         if (CRCFunctions.Check16CRC(RXBuffer))
                                                         {
-                                                            if (RXBuffer[2] != esnQueryBytes2[2])
+                                                            if (RXBuffer[2] != firmwareQueryBytes[2])
                                                             {
-                                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                                 sCOMSError.sCRCErrorFlag = true;
-                                                                errorLogWrite("Response Error -> 0x" + RXBuffer[2].ToString("X"), COMS[y]);
+                                                                errorLogWrite("Response Error -> 0x" + RXBuffer[2].ToString("X"), COMS[portIndex]);
                                                             }
                                                             else if (RXBuffer[3] != 0 && RXBuffer[5] != 0)
                                                             {
@@ -886,20 +886,20 @@ namespace SMARTONEB
                                                         }
                                                         else
                                                         {
-                                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                             sCOMSError.sCRCErrorFlag = true;
-                                                            errorLogWrite("CRC Error -> 0x" + RXBuffer[2].ToString("X"), COMS[y]);
+                                                            errorLogWrite("CRC Error -> 0x" + RXBuffer[2].ToString("X"), COMS[portIndex]);
                                                         }
                                                     }
                                                     else if (RXBuffer[1] == 8)
                                                     {
                                                         if (CRCFunctions.Check16CRC(RXBuffer))
                                                         {
-                                                            if (RXBuffer[2] != esnQueryBytes2[2])
+                                                            if (RXBuffer[2] != firmwareQueryBytes[2])
                                                             {
-                                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                                 sCOMSError.sCRCErrorFlag = true;
-                                                                errorLogWrite("|FW8| Response Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                                                errorLogWrite("|FW8| Response Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                                             }
                                                             else if (RXBuffer[3] != 0)
                                                             {
@@ -910,20 +910,20 @@ namespace SMARTONEB
                                                         }
                                                         else
                                                         {
-                                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                             sCOMSError.sCRCErrorFlag = true;
-                                                            errorLogWrite("||FW| CRC Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                                            errorLogWrite("||FW| CRC Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                                         }
                                                     }
                                                     else if (RXBuffer[1] == 7)
                                                     {
                                                         if (CRCFunctions.Check16CRC(RXBuffer))
                                                         {
-                                                            if (RXBuffer[2] != esnQueryBytes2[2])
+                                                            if (RXBuffer[2] != firmwareQueryBytes[2])
                                                             {
-                                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                                 sCOMSError.sCRCErrorFlag = true;
-                                                                errorLogWrite("|FW8| Response Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                                                errorLogWrite("|FW8| Response Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                                             }
                                                             else if (RXBuffer[3] != 0)
                                                             {
@@ -934,23 +934,23 @@ namespace SMARTONEB
                                                         }
                                                         else
                                                         {
-                                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                             sCOMSError.sCRCErrorFlag = true;
-                                                            errorLogWrite("||FW| CRC Error -> 0x" + esnQueryBytes2[2].ToString("X"), COMS[y]);
+                                                            errorLogWrite("||FW| CRC Error -> 0x" + firmwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                         sCOMSError.sCRCErrorFlag = true;
-                                                        errorLogWrite("/FW/ Command Error x-> 0x" + RXBuffer[2].ToString("X"), COMS[y]);
+                                                        errorLogWrite("/FW/ Command Error x-> 0x" + RXBuffer[2].ToString("X"), COMS[portIndex]);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                     sCOMSError.sCRCErrorFlag = true;
-                                                    errorLogWrite("/FW/ ESN Invalid Error -> 0x" + RXBuffer[2].ToString("X"), COMS[y]);
+                                                    errorLogWrite("/FW/ ESN Invalid Error -> 0x" + RXBuffer[2].ToString("X"), COMS[portIndex]);
                                                 }
                                                 Thread.Sleep(100);
                                                 Array.Clear(RXBuffer, 0, RXBuffer.Length);
@@ -960,60 +960,60 @@ namespace SMARTONEB
                                             if (!sCOMSError.sCRCErrorFlag)
                                             {
                                                 Array.Clear(RXBuffer, 0, RXBuffer.Length);
-                                                if ((esnVariableDummy > 0) && (esnVariableDummy <= 0x1fffffff))
+                                                if ((receivedEsn > 0) && (receivedEsn <= 0x1fffffff))
                                                 {
-                                                    myESNVariable = esnVariableDummy;
+                                                    myESNVariable = receivedEsn;
 
                                                     messageReceived = false;
                                                     Thread.Sleep(1000);
                                                     esnSerialPort.ReadTimeout = 3000;
-                                                    UART_Spot = 0;
-                                                    esnSerialPort.Write(esnQueryBytes4, 0, esnQueryBytes4[1]);
+                                                    rxIndex = 0;
+                                                    esnSerialPort.Write(hardwareQueryBytes, 0, hardwareQueryBytes[1]);
                                                     while (!messageReceived)
                                                     {
-                                                        esnSerialPort.Read(RXBuffer, UART_Spot++, 1);
+                                                        esnSerialPort.Read(RXBuffer, rxIndex++, 1);
 
                                                         if (RXBuffer[0] == 0xAA)
                                                         {
-                                                            if (UART_Spot >= 2)
+                                                            if (rxIndex >= 2)
                                                             {
-                                                                if (UART_Spot == 2)
+                                                                if (rxIndex == 2)
                                                                 {
-                                                                    raceCondition = RXBuffer[1] - 5;
+                                                                    rxDataLength = RXBuffer[1] - 5;
                                                                 }
-                                                                if (raceCondition > 45)
+                                                                if (rxDataLength > 45)
                                                                 {
-                                                                    UART_Spot = 0;
+                                                                    rxIndex = 0;
                                                                     messageReceived = true;
                                                                 }
-                                                                else if (RXBuffer[1] > 0 && UART_Spot >= RXBuffer[1])
+                                                                else if (RXBuffer[1] > 0 && rxIndex >= RXBuffer[1])
                                                                 {
-                                                                    UART_Spot = 0;
+                                                                    rxIndex = 0;
                                                                     messageReceived = true;
                                                                 }
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            UART_Spot = 0;
+                                                            rxIndex = 0;
                                                         }
                                                     }
                                                     if (RXBuffer[1] == 6)
                                                     {
                                                         if (CRCFunctions.Check16CRC(RXBuffer))
                                                         {
-                                                            if (RXBuffer[2] != esnQueryBytes4[2])
+                                                            if (RXBuffer[2] != hardwareQueryBytes[2])
                                                             {
-                                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                                sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                                 sCOMSError.sCRCErrorFlag = true;
-                                                                errorLogWrite("|HW| Response Error -> 0x" + esnQueryBytes4[2].ToString("X"), COMS[y]);
+                                                                errorLogWrite("|HW| Response Error -> 0x" + hardwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                                             }
                                                             else if (RXBuffer[3] != 0)
                                                             {
                                                                 HW_Version = RXBuffer[3];
                                                                 if (HW_Version == 3)
                                                                 {
-                                                                    gotESNCheck = true;
+                                                                    isSmartOneCDevice = true;
                                                                     _areAnySmartOneC = true;
                                                                     logWrite.generalLogWriting("SmartOneC Detected");
                                                                     if (isAuthenticatedForGPS)
@@ -1029,16 +1029,16 @@ namespace SMARTONEB
                                                         }
                                                         else
                                                         {
-                                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                            sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                             sCOMSError.sCRCErrorFlag = true;
-                                                            errorLogWrite("|HW| CRC Error -> 0x" + esnQueryBytes4[2].ToString("X"), COMS[y]);
+                                                            errorLogWrite("|HW| CRC Error -> 0x" + hardwareQueryBytes[2].ToString("X"), COMS[portIndex]);
                                                         }
                                                     }
                                                     else if (RXBuffer[1] == 5)
                                                     {
                                                         HW_Version = 0;
-                                                        gotESNCheck = isSmartOneC(myESNVariable);
-                                                        if (!gotESNCheck)
+                                                        isSmartOneCDevice = isSmartOneC(myESNVariable);
+                                                        if (!isSmartOneCDevice)
                                                         {
                                                             _areAnySmartOneB = true;
                                                             logWrite.generalLogWriting("|8380|B " + _areAnySmartOneB);
@@ -1046,16 +1046,16 @@ namespace SMARTONEB
                                                     }
                                                     else
                                                     {
-                                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                        sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                         sCOMSError.sCRCErrorFlag = true;
-                                                        errorLogWrite("|HW| Command Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                                        errorLogWrite("|HW| Command Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                                     sCOMSError.sCRCErrorFlag = true;
-                                                    errorLogWrite("|HW| ESN Invalid Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[y]);
+                                                    errorLogWrite("|HW| ESN Invalid Error -> 0x" + esnQueryBytes[2].ToString("X"), COMS[portIndex]);
                                                 }
                                                 Thread.Sleep(100);
                                                 Array.Clear(RXBuffer, 0, RXBuffer.Length);
@@ -1066,7 +1066,7 @@ namespace SMARTONEB
                                             {
                                                 ListViewItem esnConfigLVitem = new ListViewItem
                                                     (new[] { myESNVariable.ToString(), (TI_FW_Ver_Major.ToString() + TI_FW_Ver_Minor.ToString() + ARM_FW_Ver_Major.ToString() + ARM_FW_Ver_Minor.ToString()), esnSerialPort.PortName, baudRate.ToString() });
-                                                if (gotESNCheck == true)
+                                                if (isSmartOneCDevice == true)
                                                 {
                                                     if (TI_FW_Ver_RC == 0)
                                                     {
@@ -1079,7 +1079,7 @@ namespace SMARTONEB
                                                             (new[] { myESNVariable.ToString(), (TI_FW_Ver_Major.ToString() + TI_FW_Ver_Minor.ToString() + TI_FW_Ver_RC.ToString()), esnSerialPort.PortName, baudRate.ToString() });
                                                     }
                                                 }
-                                                else if (isSmartOneSolar(esnVariableDummy))
+                                                else if (isSmartOneSolar(receivedEsn))
                                                 {
                                                     esnConfigLVitem = new ListViewItem
                                                           (new[] { myESNVariable.ToString(), (ARM_FW_Ver_Major.ToString() + "." + ARM_FW_Ver_Minor.ToString() + "." + ARM_FM_Ver_Patch.ToString() + "." + ARM_FM_Ver_Release.ToString()), esnSerialPort.PortName, baudRate.ToString() });
@@ -1091,7 +1091,7 @@ namespace SMARTONEB
                                                     progressExec = 1;
                                                 }
                                                 counter++;
-                                                if (gotESNCheck)
+                                                if (isSmartOneCDevice)
                                                 {
                                                     logWrite.generalLogWriting("ListViewItem C| " + myESNVariable + " :: " + TI_FW_Ver_Major + "." + TI_FW_Ver_Minor + "." + TI_FW_Ver_RC + " - " + esnSerialPort.PortName + " -- " + baudRate);
                                                 }
@@ -1110,9 +1110,9 @@ namespace SMARTONEB
                                 } //end 2 try
                                 catch (Exception excptn)
                                 {
-                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[y]);
+                                    sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                                     sCOMSError.sCRCErrorFlag = true;
-                                    errorLogWrite("|7896| Exception -> " + excptn.Message, COMS[y]);
+                                    errorLogWrite("|7896| Exception -> " + excptn.Message, COMS[portIndex]);
                                 } //end 2 exception cltr
                                 finally
                                 {
@@ -1135,10 +1135,10 @@ namespace SMARTONEB
                                 {
                                     if (COMS.Length != 0)
                                     {
-                                        COMS[y] = "DDDDDDD";
+                                        COMS[portIndex] = "DDDDDDD";
                                         Array.Sort(COMS, StringLogicalComparer.Default);
                                         Array.Resize(ref COMS, COMS.Length - 1);
-                                        y--;
+                                        portIndex--;
                                     }
                                     if (x > 0)
                                     {
@@ -1154,7 +1154,7 @@ namespace SMARTONEB
                                 }
 
                                 sCOMSError.sCRCErrorFlag = false;
-                                y++;
+                                portIndex++;
                             }  //end serialport.open
                         } //end using
                     }
