@@ -175,9 +175,9 @@ namespace SMARTONEB
 
 
                 
-                int dummy = (progressBar1.Maximum/myDivisor)/myInt;
-                Console.WriteLine("Maximum: " + progressBar1.Maximum + ", myDivisor: " + myDivisor + ", myInt: " + myInt  +"Dummy: "+ dummy);
-                    progressBar1.Increment(dummy);
+                int step = (progressBar1.Maximum/myDivisor)/myInt;
+                Console.WriteLine("Maximum: " + progressBar1.Maximum + ", myDivisor: " + myDivisor + ", myInt: " + myInt  +"Dummy: "+ step);
+                    progressBar1.Increment(step);
 
 
 
@@ -661,7 +661,7 @@ namespace SMARTONEB
         /// <summary>
         /// Clones each row so the DFU dialog works on copies and cannot change this list.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void dfuButton_Click(object sender, EventArgs e)
         {
             var myItems = new ArrayList();
       

@@ -256,7 +256,7 @@ namespace SMARTONEB
             byte[] buffer = new byte[50];
 
             byte i = 0;
-            int diff = 0;
+            int dataLength = 0;
             bool found = false;
 
             while (found == false)
@@ -269,14 +269,14 @@ namespace SMARTONEB
                     if (i >= 2)
                     {
                         // Computed once, right after the length byte. For example, length 12 gives
-                        // diff 7, and the loop ends once 12 bytes are in.
+                        // dataLength 7, and the loop ends once 12 bytes are in.
                         if (i == 2)   //got length, just set max size to track byte
                         {
-                            diff = buffer[1] - 5;
+                            dataLength = buffer[1] - 5;
                         }
                         // A length above 50 would overrun the buffer, and a length of 0 never
                         // completes a frame, so reading stops here.
-                        if (diff > 45 || buffer[1] == 0)
+                        if (dataLength > 45 || buffer[1] == 0)
                         {
                             i = 0;
                             found = true;  //give up - look like a bad length value.

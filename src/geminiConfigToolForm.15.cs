@@ -37,7 +37,7 @@ namespace SMARTONEB {
         private delegate void EnableProgramButtonCallback();
         private delegate void EnableDfuButtonCallback();
         private delegate void SetRefreshESNDoneCallback();
-        private delegate void SetIntCallback(int lcl3);
-        private delegate void SetIntCallback2(int lcl, int lcl2);
+        private delegate void SetIntCallback(int myInt);
+        private delegate void SetIntCallback2(int myInt, int myDivisor);
     }
 }

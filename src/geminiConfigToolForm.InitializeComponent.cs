@@ -524,7 +524,7 @@ namespace SMARTONEB
             this.bluetoothRadioButton.Click += connectByBluetoothButton_Click;
             this.refreshESNButton.Click += refreshESNButton_Click;
             this.abortSearchButton.Click += abortSearchButton_Click;
-            this.dfuButton.Click += button1_Click;
+            this.dfuButton.Click += dfuButton_Click;
             this.label6.Click += label6_Click;
             this.firmwareESNListView.SelectedIndexChanged += firmwareESNListView_SelectedIndexChanged;
             this.programButton.Click += programButton_Click;
