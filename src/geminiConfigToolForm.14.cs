@@ -194,7 +194,7 @@ namespace SMARTONEB
                 // for that port.
                 sCOMSError.sErrorCOMsArray[thisErrorCOMsArrayIndex++] = COMSArray[COMSIndex];
                 sCOMSError.sCRCErrorFlag = true;
-                errorLogWrite("|FW| CRC Error -> 0x" + ((int)queryFWMessage[2]).ToString("X"), COMSArray[COMSIndex]);
+                errorLogWrite("|FW| CRC Error -> 0x" + queryFWMessage[2].ToString("X"), COMSArray[COMSIndex]);
             }
         }
         /*Cancel Bluetooth device scan*/

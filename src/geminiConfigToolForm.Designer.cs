@@ -270,7 +270,7 @@ namespace SMARTONEB
                             errorFlaggedInMotGrtThanAtRest = true; //set flag showing error happened
                             if (enteredMinutes > 0)
                                 enteredMinutes = enteredMinutes - 1;
-                            inMotionIntervalDaysNUD.Value = Math.Floor(Convert.ToDecimal((enteredMinutes / 24 / 60)));
+                            inMotionIntervalDaysNUD.Value = Math.Floor(enteredMinutes / 24 / 60);
                             if (inMotionIntervalDaysNUD.Value >= 1)
                             {
                                 inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 }); ;
@@ -281,8 +281,8 @@ namespace SMARTONEB
                                 inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 }); ;
                                 inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 }); ;
                             }
-                            inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor(Convert.ToDecimal(((enteredMinutes - (this.inMotionIntervalDaysNUD.Value * 24 * 60)) / 60))));
-                            inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(Convert.ToDecimal(enteredMinutes - (this.inMotionIntervalDaysNUD.Value * 24 * 60) - (inMotionIntervalHoursNUD.Value * 60))));
+                            inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor((enteredMinutes - (this.inMotionIntervalDaysNUD.Value * 24 * 60)) / 60));
+                            inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(enteredMinutes - (this.inMotionIntervalDaysNUD.Value * 24 * 60) - (inMotionIntervalHoursNUD.Value * 60)));
                         }
                         last_Regular_In_Motion_time_in_minutes = (this.inMotionIntervalDaysNUD.Value * 24 * 60) + (this.inMotionIntervalHoursNUD.Value * 60) + this.inMotionIntervalMinsNUD.Value;
                         this.inMotionIntervalDaysNUD.ValueChanged += new System.EventHandler(this.inMotionInterval_NUD);
@@ -388,8 +388,8 @@ namespace SMARTONEB
                 {
                     minutes = this.minsNUD.Value.ToString();
                 }
-                decimal gmtHour = Convert.ToDecimal(Math.Floor(gmtMinutes / 60));
-                decimal gmtMinute = Convert.ToDecimal(Math.Floor(gmtMinutes - (gmtHour * 60)));
+                decimal gmtHour = Math.Floor(gmtMinutes / 60);
+                decimal gmtMinute = Math.Floor(gmtMinutes - (gmtHour * 60));
                 if (gmtHour < 10)
                 {
                     GMThours = "0" + gmtHour;
