@@ -51,13 +51,13 @@ namespace SMARTONEB
 
             // Two-byte fields are big-endian, high byte first. For example, RXBuffer[3] = 0x01 and
             // RXBuffer[4] = 0x2C give 256 + 44 = 300.
-            geminiAccumCountParameters.Contact1AccumModulo = Convert.ToUInt16((RXBuffer[3] << 8) + RXBuffer[4]);
-            geminiAccumCountParameters.Contact2AccumModulo = Convert.ToUInt16((RXBuffer[5] << 8) + RXBuffer[6]);
-            geminiAccumCountParameters.VibrationAccumModulo = Convert.ToUInt16((RXBuffer[7] << 8) + RXBuffer[8]);
+            geminiAccumCountParameters.Contact1AccumModulo = Convert.ToUInt16((RXBuffer[3] << Globals.shiftAnEightBitValueBy) + RXBuffer[4]);
+            geminiAccumCountParameters.Contact2AccumModulo = Convert.ToUInt16((RXBuffer[5] << Globals.shiftAnEightBitValueBy) + RXBuffer[6]);
+            geminiAccumCountParameters.VibrationAccumModulo = Convert.ToUInt16((RXBuffer[7] << Globals.shiftAnEightBitValueBy) + RXBuffer[8]);
             // The count modulos are single bytes, so their range is 0 to 255.
             geminiAccumCountParameters.Contact1CountModulo = RXBuffer[9];
             geminiAccumCountParameters.Contact2CountModulo = RXBuffer[10];
-            geminiAccumCountParameters.AccumTXRate = Convert.ToUInt16((RXBuffer[11] << 8) + RXBuffer[12]);
+            geminiAccumCountParameters.AccumTXRate = Convert.ToUInt16((RXBuffer[11] << Globals.shiftAnEightBitValueBy) + RXBuffer[12]);
             geminiAccumCountParameters.MessageTypeToD01 = RXBuffer[13];
             geminiAccumCountParameters.MessageTypeToD23 = RXBuffer[14];
             geminiAccumCountParameters.MessageTypeToD45 = RXBuffer[15];
@@ -123,22 +123,22 @@ namespace SMARTONEB
                 }
                 // Both parameter sets get the same values. On SmartOne C the flag byte goes into
                 // MotionBitFlagsC.
-                geminiMotionCOLParameters.InMotionInterval = Convert.ToUInt16((RXBuffer[3] << 8) + RXBuffer[4]);
-                geminiMotionCOLParameters.StatisticsInterval = Convert.ToUInt16((RXBuffer[5] << 8) + RXBuffer[6]);
-                geminiMotionCOLParameters.ReplaceBatteryInterval = Convert.ToUInt16((RXBuffer[7] << 8) + RXBuffer[8]);
-                geminiMotionCOLParameters.InCOLSOLVInterval = Convert.ToUInt16((RXBuffer[9] << 8) + RXBuffer[10]);
-                geminiMotionCOLParameters.InCOLSOVInterval = Convert.ToUInt16((RXBuffer[11] << 8) + RXBuffer[12]);
+                geminiMotionCOLParameters.InMotionInterval = Convert.ToUInt16((RXBuffer[3] << Globals.shiftAnEightBitValueBy) + RXBuffer[4]);
+                geminiMotionCOLParameters.StatisticsInterval = Convert.ToUInt16((RXBuffer[5] << Globals.shiftAnEightBitValueBy) + RXBuffer[6]);
+                geminiMotionCOLParameters.ReplaceBatteryInterval = Convert.ToUInt16((RXBuffer[7] << Globals.shiftAnEightBitValueBy) + RXBuffer[8]);
+                geminiMotionCOLParameters.InCOLSOLVInterval = Convert.ToUInt16((RXBuffer[9] << Globals.shiftAnEightBitValueBy) + RXBuffer[10]);
+                geminiMotionCOLParameters.InCOLSOVInterval = Convert.ToUInt16((RXBuffer[11] << Globals.shiftAnEightBitValueBy) + RXBuffer[12]);
                 geminiMotionCOLParameters.MotionBitFlags = RXBuffer[13];
                 geminiMotionCOLParameters.Attack = RXBuffer[14];
                 geminiMotionCOLParameters.Decay = RXBuffer[15];
                 geminiMotionCOLParameters.MotionSquareSize = RXBuffer[16];
 
-                smartOneCMotionCOLParameters.InMotionInterval = Convert.ToUInt16((RXBuffer[3] << 8) + RXBuffer[4]);
-                smartOneCMotionCOLParameters.StatisticsInterval = Convert.ToUInt16((RXBuffer[5] << 8) + RXBuffer[6]);
+                smartOneCMotionCOLParameters.InMotionInterval = Convert.ToUInt16((RXBuffer[3] << Globals.shiftAnEightBitValueBy) + RXBuffer[4]);
+                smartOneCMotionCOLParameters.StatisticsInterval = Convert.ToUInt16((RXBuffer[5] << Globals.shiftAnEightBitValueBy) + RXBuffer[6]);
                 smartOneCMotionCOLParameters.ReplaceBatteryInterval =
-                    Convert.ToUInt16((RXBuffer[7] << 8) + RXBuffer[8]);
-                smartOneCMotionCOLParameters.InCOLSOLVInterval = Convert.ToUInt16((RXBuffer[9] << 8) + RXBuffer[10]);
-                smartOneCMotionCOLParameters.InCOLSOVInterval = Convert.ToUInt16((RXBuffer[11] << 8) + RXBuffer[12]);
+                    Convert.ToUInt16((RXBuffer[7] << Globals.shiftAnEightBitValueBy) + RXBuffer[8]);
+                smartOneCMotionCOLParameters.InCOLSOLVInterval = Convert.ToUInt16((RXBuffer[9] << Globals.shiftAnEightBitValueBy) + RXBuffer[10]);
+                smartOneCMotionCOLParameters.InCOLSOVInterval = Convert.ToUInt16((RXBuffer[11] << Globals.shiftAnEightBitValueBy) + RXBuffer[12]);
                 smartOneCMotionCOLParameters.MotionBitFlagsC = RXBuffer[13];
                 smartOneCMotionCOLParameters.Attack = RXBuffer[14];
                 smartOneCMotionCOLParameters.Decay = RXBuffer[15];
@@ -146,7 +146,7 @@ namespace SMARTONEB
                 // The COL square size is two bytes, RXBuffer[17] and RXBuffer[18], in meters.
                 // Anything below 200 is raised to 200 and the user is told. For example, 0x00 0x64
                 // (100) becomes 200.
-                tmpColSize = Convert.ToUInt16((RXBuffer[17] << 8) + RXBuffer[18]);
+                tmpColSize = Convert.ToUInt16((RXBuffer[17] << Globals.shiftAnEightBitValueBy) + RXBuffer[18]);
                 if (tmpColSize < 200)
                 {
                     tmpColSize = 200;
@@ -198,22 +198,22 @@ namespace SMARTONEB
             geminiOperationalConfigParameters.Input1Setup = RXBuffer[9];
             geminiOperationalConfigParameters.Input2Setup = RXBuffer[10];
             geminiOperationalConfigParameters.ContactNotNormalInterval =
-                Convert.ToUInt16((RXBuffer[11] << 8) + RXBuffer[12]);
-            geminiOperationalConfigParameters.DelayToStart = Convert.ToUInt16((RXBuffer[13] << 8) + RXBuffer[14]);
+                Convert.ToUInt16((RXBuffer[11] << Globals.shiftAnEightBitValueBy) + RXBuffer[12]);
+            geminiOperationalConfigParameters.DelayToStart = Convert.ToUInt16((RXBuffer[13] << Globals.shiftAnEightBitValueBy) + RXBuffer[14]);
             // The twelve intervals are consecutive big-endian 16-bit values from RXBuffer[15] to
             // RXBuffer[38].
-            geminiOperationalConfigParameters.Interval1 = Convert.ToUInt16((RXBuffer[15] << 8) | RXBuffer[16]);
-            geminiOperationalConfigParameters.Interval2 = Convert.ToUInt16((RXBuffer[17] << 8) + RXBuffer[18]);
-            geminiOperationalConfigParameters.Interval3 = Convert.ToUInt16((RXBuffer[19] << 8) + RXBuffer[20]);
-            geminiOperationalConfigParameters.Interval4 = Convert.ToUInt16((RXBuffer[21] << 8) + RXBuffer[22]);
-            geminiOperationalConfigParameters.Interval5 = Convert.ToUInt16((RXBuffer[23] << 8) + RXBuffer[24]);
-            geminiOperationalConfigParameters.Interval6 = Convert.ToUInt16((RXBuffer[25] << 8) + RXBuffer[26]);
-            geminiOperationalConfigParameters.Interval7 = Convert.ToUInt16((RXBuffer[27] << 8) + RXBuffer[28]);
-            geminiOperationalConfigParameters.Interval8 = Convert.ToUInt16((RXBuffer[29] << 8) + RXBuffer[30]);
-            geminiOperationalConfigParameters.Interval9 = Convert.ToUInt16((RXBuffer[31] << 8) + RXBuffer[32]);
-            geminiOperationalConfigParameters.Interval10 = Convert.ToUInt16((RXBuffer[33] << 8) + RXBuffer[34]);
-            geminiOperationalConfigParameters.Interval11 = Convert.ToUInt16((RXBuffer[35] << 8) + RXBuffer[36]);
-            geminiOperationalConfigParameters.Interval12 = Convert.ToUInt16((RXBuffer[37] << 8) + RXBuffer[38]);
+            geminiOperationalConfigParameters.Interval1 = Convert.ToUInt16((RXBuffer[15] << Globals.shiftAnEightBitValueBy) | RXBuffer[16]);
+            geminiOperationalConfigParameters.Interval2 = Convert.ToUInt16((RXBuffer[17] << Globals.shiftAnEightBitValueBy) + RXBuffer[18]);
+            geminiOperationalConfigParameters.Interval3 = Convert.ToUInt16((RXBuffer[19] << Globals.shiftAnEightBitValueBy) + RXBuffer[20]);
+            geminiOperationalConfigParameters.Interval4 = Convert.ToUInt16((RXBuffer[21] << Globals.shiftAnEightBitValueBy) + RXBuffer[22]);
+            geminiOperationalConfigParameters.Interval5 = Convert.ToUInt16((RXBuffer[23] << Globals.shiftAnEightBitValueBy) + RXBuffer[24]);
+            geminiOperationalConfigParameters.Interval6 = Convert.ToUInt16((RXBuffer[25] << Globals.shiftAnEightBitValueBy) + RXBuffer[26]);
+            geminiOperationalConfigParameters.Interval7 = Convert.ToUInt16((RXBuffer[27] << Globals.shiftAnEightBitValueBy) + RXBuffer[28]);
+            geminiOperationalConfigParameters.Interval8 = Convert.ToUInt16((RXBuffer[29] << Globals.shiftAnEightBitValueBy) + RXBuffer[30]);
+            geminiOperationalConfigParameters.Interval9 = Convert.ToUInt16((RXBuffer[31] << Globals.shiftAnEightBitValueBy) + RXBuffer[32]);
+            geminiOperationalConfigParameters.Interval10 = Convert.ToUInt16((RXBuffer[33] << Globals.shiftAnEightBitValueBy) + RXBuffer[34]);
+            geminiOperationalConfigParameters.Interval11 = Convert.ToUInt16((RXBuffer[35] << Globals.shiftAnEightBitValueBy) + RXBuffer[36]);
+            geminiOperationalConfigParameters.Interval12 = Convert.ToUInt16((RXBuffer[37] << Globals.shiftAnEightBitValueBy) + RXBuffer[38]);
         }
 
         /// <summary>

@@ -552,7 +552,7 @@ namespace SMARTONEB
                                                 {
                                                     ADC_Response_High = RXBuffer[4];
                                                     ADC_Response_Low = RXBuffer[5];
-                                                    ADC_Response = Convert.ToDouble((ADC_Response_High << 8) + ADC_Response_Low);
+                                                    ADC_Response = Convert.ToDouble((ADC_Response_High << Globals.shiftAnEightBitValueBy) + ADC_Response_Low);
 
                                                     logWrite.generalLogWriting(myESNVariable + " ADC " + ((ADC_Response / 65536) - .45) * 30);
                                                 }
