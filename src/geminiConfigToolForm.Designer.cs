@@ -187,7 +187,6 @@ namespace SMARTONEB
         private void accumulateCountMessageInputTabControl_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             int selectedIndex = this.accumulateCountMessageTabControl.SelectedIndex;
-            int tabCount = this.accumulateCountMessageTabControl.TabCount;
             if (selectedIndex == 0)
             {
                 this.inputStateMessageTabControl.SelectedIndex = 0;
