@@ -188,10 +188,9 @@ namespace SMARTONEB
         {
             using (vibrationSettingsForm vibrationSettingsForm = new vibrationSettingsForm(myGemFormVibSensorMotion, myGemFormLackingVibMotion, myGemFormVibMotion))
             {
-                DialogResult vibFormResult = vibrationSettingsForm.ShowDialog();
                 // Any result other than Cancel copies the dialog values back, including when the
                 // dialog is closed some other way.
-                if (vibFormResult != DialogResult.Cancel)
+                if (vibrationSettingsForm.ShowDialog() != DialogResult.Cancel)
                 {
                     myGemFormVibSensorMotion = vibrationSettingsForm.vibrationSensorMotion;
                     myGemFormLackingVibMotion = vibrationSettingsForm.stateOfLackingVibrationMotion;
@@ -216,8 +215,7 @@ namespace SMARTONEB
                                             myGemFormVibSensorMotion, myGemFormS1CMotion, myGemFormOneAxisInt, myGemFormOneAxisDec, myGemFormTwoAxesInt, myGemFormTwoAxesDec,
                                             myGemFormLackingVibMotion, myGemFormVibMotion))
             {
-                DialogResult accelFormResult = accelerometerSettingsForm.ShowDialog();
-                if (accelFormResult != DialogResult.Cancel)
+                if (accelerometerSettingsForm.ShowDialog() != DialogResult.Cancel)
                 {
                     myGemFormVibSensorMotion = accelerometerSettingsForm.vibrationSensorMotion;
                     // The values are only logged in the engineering build.
