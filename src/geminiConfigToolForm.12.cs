@@ -128,8 +128,8 @@ namespace SMARTONEB
             sCOMSError.setArraySize(pingCtr);
             sOErrorCtr = 0;
 
-            decimal compareVal = (3 * pingCtr);
-            decimal progressExec = compareVal;
+            decimal progressScale = (3 * pingCtr);
+            decimal progressExec = progressScale;
             decimal counter = 0;
 
             using (SerialPort esnSerialPort = new SerialPort(COMS[portIndex], baudRate, Parity.None, 8, StopBits.One))
@@ -228,19 +228,19 @@ namespace SMARTONEB
                             if (!sCOMSError.sCRCErrorFlag)
                             {
                                 receivedEsn = Convert.ToUInt32((RXBuffer[3] << 24) + (RXBuffer[4] << 16) + (RXBuffer[5] << 8) + RXBuffer[6]);
-                                string[] aSCIIbyteArray = new string[18];
+                                string[] hexByteStrings = new string[18];
                                 for (int y2 = 0; y2 < 8; y2++)
                                 {
-                                    aSCIIbyteArray[y2] = RXBuffer[y2].ToString("X2");
+                                    hexByteStrings[y2] = RXBuffer[y2].ToString("X2");
                                 }
                                 if (engrVersion)
                                 {
-                                    logWrite.generalLogWriting(" :: " + aSCIIbyteArray[0] + aSCIIbyteArray[1] + aSCIIbyteArray[2] + aSCIIbyteArray[3] + aSCIIbyteArray[4] + aSCIIbyteArray[5] + aSCIIbyteArray[6] + aSCIIbyteArray[7]);
+                                    logWrite.generalLogWriting(" :: " + hexByteStrings[0] + hexByteStrings[1] + hexByteStrings[2] + hexByteStrings[3] + hexByteStrings[4] + hexByteStrings[5] + hexByteStrings[6] + hexByteStrings[7]);
                                 }
                                 Array.Clear(RXBuffer, 0, RXBuffer.Length);
                                 for (int y2 = 0; y2 < 8; y2++)
                                 {
-                                    aSCIIbyteArray[y2] = RXBuffer[y2].ToString("X2");
+                                    hexByteStrings[y2] = RXBuffer[y2].ToString("X2");
                                 }
                                 while (RXBuffer[0] == 0xAA)
                                 {
@@ -287,7 +287,7 @@ namespace SMARTONEB
 
                                     for (int y2 = 0; y2 < 8; y2++)
                                     {
-                                        aSCIIbyteArray[y2] = RXBuffer[y2].ToString("X2");
+                                        hexByteStrings[y2] = RXBuffer[y2].ToString("X2");
                                     }
                                     if (RXBuffer[1] == 11)
                                     {
@@ -609,11 +609,11 @@ namespace SMARTONEB
                                 }
                                 counter++;
                                 logWrite.generalLogWriting("ListViewItem 7877| " + myESNVariable + " :: " + TI_FW_Ver_Major + "." + TI_FW_Ver_Minor + "." + TI_FW_Ver_RC + " - " + esnSerialPort.PortName + " -- " + baudRate);
-                                progressBarIncrement(3, (int)compareVal);
+                                progressBarIncrement(3, (int)progressScale);
                             }
                             else
                             {
-                                progressBarIncrement(1, (int)compareVal);
+                                progressBarIncrement(1, (int)progressScale);
                             }
                         }
                     } //end 1 try
@@ -622,7 +622,7 @@ namespace SMARTONEB
                         sCOMSError.sErrorCOMsArray[sOErrorCtr++] = (COMS[portIndex]);
                         sCOMSError.sCRCErrorFlag = true;
                         errorLogWrite("|7915| Exception -> " + excptn.Message, COMS[portIndex]);
-                        progressBarIncrement(1, (int)compareVal);
+                        progressBarIncrement(1, (int)progressScale);
                     } //end 1 exception
                     finally
                     {
@@ -852,14 +852,14 @@ namespace SMARTONEB
                                                             rxIndex = 0;
                                                         }
                                                     }
-                                                    string[] aSCIIbyteArray = new string[18];
+                                                    string[] hexByteStrings = new string[18];
                                                     for (int y2 = 0; y2 < 8; y2++)
                                                     {
-                                                        aSCIIbyteArray[y2] = RXBuffer[y2].ToString("X2");
+                                                        hexByteStrings[y2] = RXBuffer[y2].ToString("X2");
                                                     }
                                                     if (engrVersion)
                                                     {
-                                                        logWrite.generalLogWriting("|8178| FW " + aSCIIbyteArray[0] + aSCIIbyteArray[1] + aSCIIbyteArray[2] + aSCIIbyteArray[3] + aSCIIbyteArray[4] + aSCIIbyteArray[5] + aSCIIbyteArray[6] + aSCIIbyteArray[7]);
+                                                        logWrite.generalLogWriting("|8178| FW " + hexByteStrings[0] + hexByteStrings[1] + hexByteStrings[2] + hexByteStrings[3] + hexByteStrings[4] + hexByteStrings[5] + hexByteStrings[6] + hexByteStrings[7]);
                                                     }
 
                                                     if (RXBuffer[1] == 11)
@@ -1100,7 +1100,7 @@ namespace SMARTONEB
                                                     logWrite.generalLogWriting("ListViewItem B| " + myESNVariable + " :: " + TI_FW_Ver_Major + "." + TI_FW_Ver_Minor + ARM_FW_Ver_Major + ARM_FW_Ver_Minor + " - " + esnSerialPort.PortName + " -- " + baudRate);
                                                 }
                                             }
-                                            progressBarIncrement(1, (int)compareVal);
+                                            progressBarIncrement(1, (int)progressScale);
                                         }
                                         else
                                         {
@@ -1146,11 +1146,11 @@ namespace SMARTONEB
                                         pingCtr--;
                                     }
                                     Array.Sort(COMS, StringLogicalComparer.Default);
-                                    progressBarIncrement(3, (int)compareVal);
+                                    progressBarIncrement(3, (int)progressScale);
                                 }
                                 else
                                 {
-                                    progressBarIncrement(1, (int)compareVal);
+                                    progressBarIncrement(1, (int)progressScale);
                                 }
 
                                 sCOMSError.sCRCErrorFlag = false;
