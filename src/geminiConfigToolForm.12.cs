@@ -688,7 +688,7 @@ namespace SMARTONEB
             if (isCRCError)  //if esn found errors
             {
                 isCRCError = false;
-                for (int x2 = 0; x2 < esnRetry; x2++)  //loop esn retries
+                for (int retry = 0; retry < esnRetry; retry++)  //loop esn retries
                 {
                     if (_shouldStop)
                     {

@@ -494,11 +494,11 @@ namespace SMARTONEB
             }
             if (IsToolTipActive.Get())
             {
-                if (!(sender is Button button1))
+                if (!(sender is Button hoveredButton))
                 {
                     return;
                 }
-                if (button1 == this.programButton)
+                if (hoveredButton == this.programButton)
                 {
                     this.Activate();
                     this.toolMessageBox.myMessageBoxLabel.Text = "This button programs all SMARTONEs listed in the ESN Table.";
@@ -509,7 +509,7 @@ namespace SMARTONEB
                     this.toolMessageBox.Activate();
                     this.toolTipTimer.Start();
                     return;
-                } else if (button1 == this.refreshESNButton)
+                } else if (hoveredButton == this.refreshESNButton)
                 {
                     this.Activate();
                     this.toolMessageBox.myMessageBoxLabel.Text = "This button queries all COM ports for SMARTONEs";
@@ -521,7 +521,7 @@ namespace SMARTONEB
                     this.toolTipTimer.Start();
                 }
                 else
-                if (button1 == this.viewConfigSummaryButton)
+                if (hoveredButton == this.viewConfigSummaryButton)
                 {
                     this.Activate();
                     this.toolMessageBox.myMessageBoxLabel.Text = "This button provides a summary of the current configuration of the tool.";
