@@ -288,21 +288,21 @@ namespace SMARTONEB
             using (System.IO.FileStream fs = System.IO.File.OpenRead(location))
             using (System.IO.StreamReader sr = new System.IO.StreamReader(fs, true))
             {
-            // Each line of the history file is one entry. t.count, taken from the dialog, indexes
-            // into these lines. An index past the end throws, and the catch below reports it.
-            string[] hst = sr.ReadToEnd().Split('\n');
-            using (programmingHistoryForm t = new programmingHistoryForm())
+            // Each line of the history file is one entry. historyForm.count, taken from the dialog,
+            // indexes into these lines. An index past the end throws, and the catch below reports it.
+            string[] historyLines = sr.ReadToEnd().Split('\n');
+            using (programmingHistoryForm historyForm = new programmingHistoryForm())
             {
-                if (t.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                if (historyForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     try
                     {
-                        System.Console.WriteLine("Selected: " + t.count);
-                        if (!String.IsNullOrEmpty(hst[t.count]))
+                        System.Console.WriteLine("Selected: " + historyForm.count);
+                        if (!String.IsNullOrEmpty(historyLines[historyForm.count]))
                         {
                             // Entries are comma-separated, and field 5 holds the hex string of the
                             // stored parameter bytes.
-                            String[] historyStringsArray = hst[t.count].Split(',');
+                            String[] historyStringsArray = historyLines[historyForm.count].Split(',');
 
                             byte[] historyData = SMARTONEB.Bluetooth.Utils.ByteUtil.StringToByteArray(historyStringsArray[5].Replace("\r", "").Replace("\r", ""));
 
