@@ -28,7 +28,7 @@ namespace SMARTONEB
         private System.Windows.Forms.ProgressBar programmingProgressBar;
         private System.Windows.Forms.Button programButton;
         private System.Windows.Forms.Label statusText;
-        delegate void SetIntCallback2(int lcl, int lcl2);
+        delegate void SetIntCallback2(int incrementValue, int maximum);
         delegate void SetDeviceCallback2(string esn);
         delegate void DelegateText(string statusText);
         delegate void ErrorDialogBoxCallback2(string errorText);
@@ -76,15 +76,13 @@ namespace SMARTONEB
         private void progressBarIncrement(int incrementValue, int maximum)
         {
 
-            int lcl = maximum;
-            int lcl2 = incrementValue;
             Console.WriteLine("Maximum: " + maximum + ", increment value: " + incrementValue);
-            // When called from a worker thread, this re-enters on the UI thread with the arguments
-            // in the original increment, maximum order.
+            // When called from a worker thread, this re-enters on the UI thread with the same
+            // increment and maximum.
             if (this.programmingProgressBar.InvokeRequired)
             {
                 SetIntCallback2 b = new SetIntCallback2(progressBarIncrement);
-                this.Invoke(b, new object[] { lcl2, lcl });
+                this.Invoke(b, new object[] { incrementValue, maximum });
             }
             else
             {
