@@ -50,7 +50,7 @@ namespace SMARTONEB {
         /// <summary>
         /// The OK button is wired to this handler; both handlers dispose the form.
         /// </summary>
-        private void vibrationFormButton_Click(object sender, EventArgs e) {
+        private void OKButton_Click(object sender, EventArgs e) {
             Dispose();
         }
 
