@@ -129,10 +129,10 @@ namespace SMARTONEB
                         // example, 1505 gives days = 1, hours = floor((1505 - 1440) / 60) = 1 and
                         // minutes = 1505 - 1440 - 60 = 5, printed as "1 day(s), 1 hour(s), 5
                         // min(s)". The same split is repeated for every interval below.
-                        days = Convert.ToInt32(Math.Floor((Convert.ToDecimal(passedGeminiConfigParameters.Interval1) / 1440)));
+                        days = Convert.ToInt32(Math.Floor((Convert.ToDecimal(passedGeminiConfigParameters.Interval1) / CONST_Int.MINUTE_DAY)));
                         hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedGeminiConfigParameters.Interval1) -
-                                (days * 1440)) / 60)));
-                        minutes = Convert.ToInt32(Convert.ToDecimal(passedGeminiConfigParameters.Interval1) - (days * 1440) - (hours * 60));
+                                (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                        minutes = Convert.ToInt32(Convert.ToDecimal(passedGeminiConfigParameters.Interval1) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                         parametersDisplayRichTextBox.AppendText("   " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                     }
                     else
@@ -154,17 +154,17 @@ namespace SMARTONEB
                     parametersDisplayRichTextBox.AppendText("   Time to be in a State of Lacking Vibration - " + passedMotionCOLParameters.Decay + " min(s)\n");
                     if (passedMotionCOLParameters.InMotionInterval > 0 || passedS1CMotionCOLParameters.InMotionInterval > 0)
                     {
-                        days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) / 1440));
+                        days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) / CONST_Int.MINUTE_DAY));
                         hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) -
-                                (days * 1440)) / 60)));
-                        minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) - (days * 1440) - (hours * 60));
+                                (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                        minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                         // The C/Solar interval, when it is set, replaces the B split above.
                         if (passedS1CMotionCOLParameters.InMotionInterval > 0)
                         {
-                            days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) / 1440));
+                            days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) / CONST_Int.MINUTE_DAY));
                             hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) -
-                                    (days * 1440)) / 60)));
-                            minutes = Convert.ToInt32(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) - (days * 1440) - (hours * 60));
+                                    (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                            minutes = Convert.ToInt32(Convert.ToDecimal(passedS1CMotionCOLParameters.InMotionInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                         }
                         parametersDisplayRichTextBox.AppendText("   In Motion Interval - " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                     }
@@ -190,10 +190,10 @@ namespace SMARTONEB
                 this.ModifyRTBFont(8, FontStyle.Regular);
                 if (passedMotionCOLParameters.InCOLSOLVInterval > 0)
                 {
-                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOLVInterval) / 1440));
+                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOLVInterval) / CONST_Int.MINUTE_DAY));
                     hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOLVInterval) -
-                            (days * 1440)) / 60)));
-                    minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOLVInterval) - (days * 1440) - (hours * 60));
+                            (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                    minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOLVInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                     parametersDisplayRichTextBox.AppendText("   " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                 }
                 else
@@ -205,9 +205,9 @@ namespace SMARTONEB
                 this.ModifyRTBFont(8, FontStyle.Regular);
                 // This interval is printed without a zero check, so a value of 0 shows as "0
                 // day(s), 0 hour(s), 0 min(s)" rather than as Disabled.
-                days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) / 1440));
-                hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) - (days * 1440)) / 60)));
-                minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) - (days * 1440) - (hours * 60));
+                days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) / CONST_Int.MINUTE_DAY));
+                hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) - (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                 parametersDisplayRichTextBox.AppendText("   " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                 this.ModifyRTBFont(8, FontStyle.Bold);
                 parametersDisplayRichTextBox.AppendText("Motion Parameters:\n");
@@ -221,10 +221,10 @@ namespace SMARTONEB
                 this.ModifyRTBFont(8, FontStyle.Regular);
                 if (passedMotionCOLParameters.InMotionInterval > 0)
                 {
-                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) / 1440));
+                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) / CONST_Int.MINUTE_DAY));
                     hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) -
-                            (days * 1440)) / 60)));
-                    minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) - (days * 1440) - (hours * 60));
+                            (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                    minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                     parametersDisplayRichTextBox.AppendText("   " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                 }
                 else
@@ -236,10 +236,10 @@ namespace SMARTONEB
                 this.ModifyRTBFont(8, FontStyle.Regular);
                 if (passedGeminiConfigParameters.Interval1 > 0)
                 {
-                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedGeminiConfigParameters.Interval1) / 1440));
+                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedGeminiConfigParameters.Interval1) / CONST_Int.MINUTE_DAY));
                     hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedGeminiConfigParameters.Interval1) -
-                            (days * 1440)) / 60)));
-                    minutes = Convert.ToInt32(Convert.ToDecimal(passedGeminiConfigParameters.Interval1) - (days * 1440) - (hours * 60));
+                            (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                    minutes = Convert.ToInt32(Convert.ToDecimal(passedGeminiConfigParameters.Interval1) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                     parametersDisplayRichTextBox.AppendText("   " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                 }
                 else
@@ -280,10 +280,10 @@ namespace SMARTONEB
                 this.ModifyRTBFont(8, FontStyle.Regular);
                 if (passedMotionCOLParameters.InCOLSOLVInterval > 0)
                 {
-                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOLVInterval) / 1440));
+                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOLVInterval) / CONST_Int.MINUTE_DAY));
                     hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOLVInterval) -
-                            (days * 1440)) / 60)));
-                    minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOLVInterval) - (days * 1440) - (hours * 60));
+                            (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                    minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOLVInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                     parametersDisplayRichTextBox.AppendText("   " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                 }
                 else
@@ -293,9 +293,9 @@ namespace SMARTONEB
                 this.ModifyRTBFont(8, FontStyle.Bold);
                 parametersDisplayRichTextBox.AppendText("Inside Change of Location Area Position Check Interval while in a State of Vibration:\n");
                 this.ModifyRTBFont(8, FontStyle.Regular);
-                days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) / 1440));
-                hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) - (days * 1440)) / 60)));
-                minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) - (days * 1440) - (hours * 60));
+                days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) / CONST_Int.MINUTE_DAY));
+                hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) - (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InCOLSOVInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                 parametersDisplayRichTextBox.AppendText("   " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                 this.ModifyRTBFont(8, FontStyle.Bold);
                 parametersDisplayRichTextBox.AppendText("Motion Parameters:\n");
@@ -309,10 +309,10 @@ namespace SMARTONEB
                 this.ModifyRTBFont(8, FontStyle.Regular);
                 if (passedMotionCOLParameters.InMotionInterval > 0)
                 {
-                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) / 1440));
+                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) / CONST_Int.MINUTE_DAY));
                     hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) -
-                            (days * 1440)) / 60)));
-                    minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) - (days * 1440) - (hours * 60));
+                            (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                    minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.InMotionInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                     parametersDisplayRichTextBox.AppendText("   " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                 }
                 else
@@ -379,9 +379,9 @@ namespace SMARTONEB
                     parametersDisplayRichTextBox.AppendText("   Undesired Input State Interval:  ");
                     // Inputs 1 and 2 and vibration-as-input all show the same
                     // ContactNotNormalInterval; there is no per-input value here.
-                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) / 1440));
-                    hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * 1440)) / 60)));
-                    minutes = Convert.ToInt32(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * 1440) - (hours * 60));
+                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) / CONST_Int.MINUTE_DAY));
+                    hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                    minutes = Convert.ToInt32(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                     parametersDisplayRichTextBox.AppendText(days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n");
                 }
                 else
@@ -439,10 +439,10 @@ namespace SMARTONEB
                 if (passedAccumCountParameters.AccumTXRate > 0 && passedAccumCountParameters.AccumTXRate < 65535)
                 {
                     parametersDisplayRichTextBox.AppendText("   Accumulate/Count Message Interval:  ");
-                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) / 1440));
+                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) / CONST_Int.MINUTE_DAY));
                     hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) -
-                            (days * 1440)) / 60)));
-                    minutes = Convert.ToInt32(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) - (days * 1440) - (hours * 60));
+                            (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                    minutes = Convert.ToInt32(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                     parametersDisplayRichTextBox.AppendText(days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n");
                 }
                 else if (passedAccumCountParameters.MessageTypeToD01 > 0 || passedAccumCountParameters.MessageTypeToD23 > 0 || passedAccumCountParameters.MessageTypeToD45 > 0 || passedAccumCountParameters.MessageTypeToD67 > 0 || passedAccumCountParameters.MessageTypeToD89 > 0 || passedAccumCountParameters.MessageTypeToD1011 > 0)
@@ -513,9 +513,9 @@ namespace SMARTONEB
                         parametersDisplayRichTextBox.AppendText("Closed Position\n");
                     }
                     parametersDisplayRichTextBox.AppendText("   Undesired Input State Interval:  ");
-                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) / 1440));
-                    hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * 1440)) / 60)));
-                    minutes = Convert.ToInt32(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * 1440) - (hours * 60));
+                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) / CONST_Int.MINUTE_DAY));
+                    hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                    minutes = Convert.ToInt32(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                     parametersDisplayRichTextBox.AppendText(days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n");
                 }
                 else
@@ -568,10 +568,10 @@ namespace SMARTONEB
                 if (passedAccumCountParameters.AccumTXRate > 0 && passedAccumCountParameters.AccumTXRate < 65535)
                 {
                     parametersDisplayRichTextBox.AppendText("   Accumulate/Count Message Interval:  ");
-                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) / 1440));
+                    days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) / CONST_Int.MINUTE_DAY));
                     hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) -
-                            (days * 1440)) / 60)));
-                    minutes = Convert.ToInt32(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) - (days * 1440) - (hours * 60));
+                            (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                    minutes = Convert.ToInt32(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                     parametersDisplayRichTextBox.AppendText(days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n");
                 }
                 else
@@ -655,9 +655,9 @@ namespace SMARTONEB
                             parametersDisplayRichTextBox.AppendText("State of Vibration\n");
                         }
                         parametersDisplayRichTextBox.AppendText("   Undesired Input State Interval:  ");
-                        days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) / 1440));
-                        hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * 1440)) / 60)));
-                        minutes = Convert.ToInt32(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * 1440) - (hours * 60));
+                        days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) / CONST_Int.MINUTE_DAY));
+                        hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                        minutes = Convert.ToInt32(Convert.ToDecimal(passedGeminiConfigParameters.ContactNotNormalInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                         parametersDisplayRichTextBox.AppendText(days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n");
                     }
                     else
@@ -692,9 +692,9 @@ namespace SMARTONEB
                         if (passedAccumCountParameters.AccumTXRate > 0 && passedAccumCountParameters.AccumTXRate < 65535)
                         {
                             parametersDisplayRichTextBox.AppendText("   Accumulate Message Interval:  ");
-                            days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) / 1440));
-                            hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) - (days * 1440)) / 60)));
-                            minutes = Convert.ToInt32(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) - (days * 1440) - (hours * 60));
+                            days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) / CONST_Int.MINUTE_DAY));
+                            hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) - (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                            minutes = Convert.ToInt32(Convert.ToDecimal(passedAccumCountParameters.AccumTXRate) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                             parametersDisplayRichTextBox.AppendText(days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
                         }
                     }
@@ -734,10 +734,10 @@ namespace SMARTONEB
             this.ModifyRTBFont(8, FontStyle.Regular);
             if (passedMotionCOLParameters.ReplaceBatteryInterval > 0)
             {
-                days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.ReplaceBatteryInterval) / 1440));
+                days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.ReplaceBatteryInterval) / CONST_Int.MINUTE_DAY));
                 hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.ReplaceBatteryInterval) -
-                        (days * 1440)) / 60)));
-                minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.ReplaceBatteryInterval) - (days * 1440) - (hours * 60));
+                        (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.ReplaceBatteryInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                 parametersDisplayRichTextBox.AppendText("   " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)\n\n");
             }
             else
@@ -750,10 +750,10 @@ namespace SMARTONEB
             this.ModifyRTBFont(8, FontStyle.Regular);
             if (passedMotionCOLParameters.StatisticsInterval > 0)
             {
-                days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.StatisticsInterval) / 1440));
+                days = Convert.ToInt32(Math.Floor(Convert.ToDecimal(passedMotionCOLParameters.StatisticsInterval) / CONST_Int.MINUTE_DAY));
                 hours = Convert.ToInt32(Math.Floor((Convert.ToDecimal(Convert.ToDecimal(passedMotionCOLParameters.StatisticsInterval) -
-                        (days * 1440)) / 60)));
-                minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.StatisticsInterval) - (days * 1440) - (hours * 60));
+                        (days * CONST_Int.MINUTE_DAY)) / CONST_Int.MINUTE_HOUR)));
+                minutes = Convert.ToInt32(Convert.ToDecimal(passedMotionCOLParameters.StatisticsInterval) - (days * CONST_Int.MINUTE_DAY) - (hours * CONST_Int.MINUTE_HOUR));
                 // No trailing newline is written here; the Solar heading below starts with "\n\n"
                 // to supply the gap.
                 parametersDisplayRichTextBox.AppendText("   " + days + " day(s), " + hours + " hour(s), " + minutes + " min(s)");
