@@ -41,7 +41,7 @@ namespace SMARTONEB
         /// <summary>
         /// Creates a dynamic window with informative text about selected device configuration parameters
         /// </summary>
-        public displayParametersForm(cGeminiConfigParameters passedGeminiConfigParameters, string[] passedGMT_TimesArray, cMotionCOLParameters passedMotionCOLParameters, cS1CMotionCOLParameters passedS1CMotionCOLParameters, cAccumCountParameters passedAccumCountParameters, cSmartOneCAccelerometerParameters passedSmartOneCAccelerometerParameters, bool shouldShouldSpeedAndHeading, bool isInput1Wet, bool isInput2Wet, bool isPinPowerSelected, bool isBeaconing, bool isAirFinder, bool isAuthenticated, bool isGPSOn, bool isAuthenticatedForGPS)
+        public displayParametersForm(cGeminiConfigParameters passedGeminiConfigParameters, string[] passedGMT_TimesArray, cMotionCOLParameters passedMotionCOLParameters, cS1CMotionCOLParameters passedS1CMotionCOLParameters, cAccumCountParameters passedAccumCountParameters, cSmartOneCAccelerometerParameters passedSmartOneCAccelerometerParameters, bool shouldShowSpeedAndHeading, bool isInput1Wet, bool isInput2Wet, bool isPinPowerSelected, bool isBeaconing, bool isAirFinder, bool isAuthenticated, bool isGPSOn, bool isAuthenticatedForGPS)
         {
             // Builds the whole report once, in a fixed order: mode heading and its intervals,
             // inputs 1 and 2, vibration as input, device-on, battery, diagnostic, solar and GPS.
@@ -87,7 +87,7 @@ namespace SMARTONEB
                 {
                     parametersDisplayRichTextBox.AppendText("With Motion\n\n");
                 }
-                if (shouldShouldSpeedAndHeading)
+                if (shouldShowSpeedAndHeading)
                 {
                     parametersDisplayRichTextBox.AppendText("Speed and Heading is enabled.\n\n");
                 }
