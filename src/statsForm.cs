@@ -68,7 +68,7 @@ namespace SMARTONEB
             // example, Mode 0x85 gives 5 under 0x1F, so it shows "Time of Day Interval 5" and also
             // the battery line.
             if ((passedQueryStateResponse.Mode & 0x1F) == 17
-                || (passedQueryStateResponse.Mode & 0x1F) == 0x12
+                || (passedQueryStateResponse.Mode & 0x1F) == 18
                 || (passedQueryStateResponse.Mode & 0x1F) == 19
                 || (passedQueryStateResponse.Mode & 0x1F) == 20) {
                 switch (passedQueryStateResponse.Mode & 0x1f) {
