@@ -281,7 +281,7 @@ namespace SMARTONEB
             this.timedTestingCheckBox.TabIndex = 3;
             this.timedTestingCheckBox.Text = "Enabled";
             this.timedTestingCheckBox.UseVisualStyleBackColor = true;
-            this.timedTestingCheckBox.Click += new System.EventHandler( this.checkBox1_CheckedChanged );
+            this.timedTestingCheckBox.Click += new System.EventHandler( this.timedTestingCheckBox_Click );
             //
             // smartoneLabel
             //
@@ -391,10 +391,9 @@ namespace SMARTONEB
         #region UserDefinedFunctions
 
         /// <summary>
-        /// Wired to Click rather than CheckedChanged. The minutes selector is editable only while
-        /// timed testing is enabled.
+        /// The minutes selector is editable only while timed testing is enabled.
         /// </summary>
-        private void checkBox1_CheckedChanged(object sender, System.EventArgs e)
+        private void timedTestingCheckBox_Click(object sender, System.EventArgs e)
         {
             if (timedTestingCheckBox.Checked)
             {

@@ -94,7 +94,7 @@ namespace SMARTONEB
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-		void checkBox1_CheckedChanged(object sender, EventArgs e)
+		void timedTestingCheckBox_CheckedChanged(object sender, EventArgs e)
 		{
 			if (timedTestingCheckBox.Checked)
 			{
@@ -780,7 +780,7 @@ namespace SMARTONEB
 			this.timedTestingCheckBox.TabIndex = 3;
 			this.timedTestingCheckBox.Text = "Enabled";
 			this.timedTestingCheckBox.UseVisualStyleBackColor = true;
-			this.timedTestingCheckBox.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+			this.timedTestingCheckBox.CheckedChanged += new System.EventHandler(this.timedTestingCheckBox_CheckedChanged);
 			//
 			// smartoneLabel
 			//
