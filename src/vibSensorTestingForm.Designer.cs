@@ -219,7 +219,7 @@ namespace SMARTONEB
 						thisSerialPort.DtrEnable = true;
 						thisSerialPort.Open();
 						System.Threading.Thread.Sleep( 1500 );
-						thisSerialPort.Write( QueryVibStatus, 0, (int) QueryVibStatus[1] );
+						thisSerialPort.Write( QueryVibStatus, 0, QueryVibStatus[1] );
 						logWrite.generalLogWriting("thisSerialPort.Write( QueryVibStatus, 0, QueryVibStatus [ 1 ] );");
 				    }
 	                finally{
@@ -322,7 +322,7 @@ namespace SMARTONEB
 						mySerialPort.Open();
 						logWrite.generalLogWriting("mySerialPort.Open()");
 						System.Threading.Thread.Sleep( 1500 );
-						mySerialPort.Write( QueryVibStatus, 0, (int) QueryVibStatus[1] );
+						mySerialPort.Write( QueryVibStatus, 0, QueryVibStatus[1] );
 						logWrite.generalLogWriting("mySerialPort.Write( QueryVibStatus, 0, QueryVibStatus [ 1 ] ) */*");
 						mySerialPort.ReadTimeout = 2000;
 
