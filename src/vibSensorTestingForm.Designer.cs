@@ -154,16 +154,16 @@ namespace SMARTONEB
 			SMARTONE_ComboBox.Enabled = false;
 			timedTestingCheckBox.Enabled = false;
 
-			bool COMNotPresent = false;
+			bool COMPresent = false;
 			foreach( string COMSName_Ext in SerialPort.GetPortNames())
 			{
 			    if ( COMSName_Ext == myCOMSTExt)
 			    {
-			    	COMNotPresent = true;
+			    	COMPresent = true;
 			    }
 			}
 
-			if ( !COMNotPresent )
+			if ( !COMPresent )
 			{
 				MessageBox.Show("Unit is no longer attached or driver\nis no longer recognized by Windows.","Error",
 				    MessageBoxButtons.OK, MessageBoxIcon.Error);
