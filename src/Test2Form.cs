@@ -743,7 +743,7 @@ namespace SMARTONEB
                 Application.DoEvents( );
             }
 
-            //timer Autoreset issue fix
+            // A close or the time limit ends the loop with the timer still running.
             if ( testTimer.Enabled == true )
             {
                 testTimer.Stop( );
@@ -1533,8 +1533,8 @@ namespace SMARTONEB
         /// </summary>
         private void testTimer_Tick(object sender, System.EventArgs e)
         {
-            // Overwritten to 30 s by the first query below. If a query throws before reaching that
-            // point is not possible, since each query sets the interval first.
+            // Overwritten to 30 s by the first query below, which sets the interval before
+            // anything that can throw.
             testTimer.Interval = 3000;
             
             // Same limit as in _queryADC: timerCount / 2 counts minutes at two ticks per minute.
