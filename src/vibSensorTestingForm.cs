@@ -568,7 +568,7 @@ namespace SMARTONEB
 			((System.ComponentModel.ISupportInitialize)(this.VST_MinutesOfTesting_NUD)).BeginInit();
 			this.SuspendLayout();
 			//
-			// StartTestButton
+			// startTestButton
 			//
 			this.startTestButton.Location = new System.Drawing.Point(112, 278);
 			this.startTestButton.Name = "startTestButton";
@@ -578,7 +578,7 @@ namespace SMARTONEB
 			this.startTestButton.UseVisualStyleBackColor = true;
 			this.startTestButton.Click += new System.EventHandler(this.startTestButton_Click);
 			//
-			// StopTestButton
+			// stopTestButton
 			//
 			this.stopTestButton.Location = new System.Drawing.Point(185, 278);
 			this.stopTestButton.Name = "stopTestButton";
@@ -607,7 +607,7 @@ namespace SMARTONEB
 			this.VSTGroupBox.TabStop = false;
 			this.VSTGroupBox.UseCompatibleTextRendering = true;
 			//
-			// Sensitivity_Of_PrevMinGroupBox
+			// sensitivityOfPreMinGroupBox
 			//
 			this.sensitivityOfPreMinGroupBox.Controls.Add(this.currentTextBox);
 			this.sensitivityOfPreMinGroupBox.Controls.Add(this.minimumLabel);
@@ -624,7 +624,7 @@ namespace SMARTONEB
 			this.sensitivityOfPreMinGroupBox.TabStop = false;
 			this.sensitivityOfPreMinGroupBox.Text = "Sensitivity of Previous Minute";
 			//
-			// CurrentTextBox
+			// currentTextBox
 			//
 			this.currentTextBox.BackColor = System.Drawing.Color.White;
 			this.currentTextBox.Cursor = System.Windows.Forms.Cursors.Arrow;
@@ -638,7 +638,7 @@ namespace SMARTONEB
 			this.currentTextBox.Size = new System.Drawing.Size(29, 29);
 			this.currentTextBox.TabIndex = 0;
 			//
-			// MinimumLabel
+			// minimumLabel
 			//
 			this.minimumLabel.AutoSize = true;
 			this.minimumLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -662,7 +662,7 @@ namespace SMARTONEB
 			this.vibOutRichTextBox.TabIndex = 2;
 			this.vibOutRichTextBox.Text = "";
 			//
-			// CurrentLabel
+			// currentLabel
 			//
 			this.currentLabel.AutoSize = true;
 			this.currentLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -672,7 +672,7 @@ namespace SMARTONEB
 			this.currentLabel.TabIndex = 3;
 			this.currentLabel.Text = "Current";
 			//
-			// MaximumLabel
+			// maximumLabel
 			//
 			this.maximumLabel.AutoSize = true;
 			this.maximumLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -710,7 +710,7 @@ namespace SMARTONEB
 			this.minTextBox.Size = new System.Drawing.Size(29, 29);
 			this.minTextBox.TabIndex = 6;
 			//
-			// Smartone_ComboBox
+			// SMARTONE_ComboBox
 			//
 			this.SMARTONE_ComboBox.BackColor = System.Drawing.Color.White;
 			this.SMARTONE_ComboBox.Cursor = System.Windows.Forms.Cursors.Hand;
@@ -769,7 +769,7 @@ namespace SMARTONEB
 			0,
 			0});
 			//
-			// timedTesting_CheckBox
+			// timedTestingCheckBox
 			//
 			this.timedTestingCheckBox.AutoSize = true;
 			this.timedTestingCheckBox.Cursor = System.Windows.Forms.Cursors.Hand;
