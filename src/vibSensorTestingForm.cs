@@ -69,7 +69,7 @@ namespace SMARTONEB
         /// <summary>
         /// Form constructor.
         /// </summary>
-        /// <param name="pLVIA">list of format items.</param>
+        /// <param name="pLVIA">the units to choose from, each with its ESN, firmware and port.</param>
         /// <param name="parentForm">the main configuration form.</param>
 		public vibSensorTestingForm( ListViewItem[] pLVIA, geminiConfigToolForm parentForm)
 		{
