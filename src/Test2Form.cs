@@ -74,10 +74,10 @@ namespace SMARTONEB
 
         /// <summary>
         /// Upper bound on test length in minutes, compared against timerCount / 2. This large
-        /// default and the 0x0FFFFFFF used for untimed runs make the test last until Stop in
+        /// default, also used for untimed runs, makes the test last until Stop in
         /// practice.
         /// </summary>
-        internal uint timeoutMinutes = 268435455;
+        internal uint timeoutMinutes = 0x0FFFFFFF;
 
         internal int my9600;
         internal string myCOMSTExt = "COM";
