@@ -74,10 +74,10 @@ namespace SMARTONEB
 
         /// <summary>
         /// Upper bound on test length in minutes, compared against timerCount / 2. This large
-        /// default and the 0x0FFFFFFF used for untimed runs make the test last until Stop in
+        /// default, also used for untimed runs, makes the test last until Stop in
         /// practice.
         /// </summary>
-        internal uint timeoutMinutes = 268435455;
+        internal uint timeoutMinutes = 0x0FFFFFFF;
 
         internal int my9600;
         internal string myCOMSTExt = "COM";
@@ -281,7 +281,7 @@ namespace SMARTONEB
             this.timedTestingCheckBox.TabIndex = 3;
             this.timedTestingCheckBox.Text = "Enabled";
             this.timedTestingCheckBox.UseVisualStyleBackColor = true;
-            this.timedTestingCheckBox.Click += new System.EventHandler( this.checkBox1_CheckedChanged );
+            this.timedTestingCheckBox.Click += new System.EventHandler( this.timedTestingCheckBox_Click );
             //
             // smartoneLabel
             //
@@ -391,10 +391,9 @@ namespace SMARTONEB
         #region UserDefinedFunctions
 
         /// <summary>
-        /// Wired to Click rather than CheckedChanged. The minutes selector is editable only while
-        /// timed testing is enabled.
+        /// The minutes selector is editable only while timed testing is enabled.
         /// </summary>
-        private void checkBox1_CheckedChanged(object sender, System.EventArgs e)
+        private void timedTestingCheckBox_Click(object sender, System.EventArgs e)
         {
             if (timedTestingCheckBox.Checked)
             {
@@ -744,7 +743,7 @@ namespace SMARTONEB
                 Application.DoEvents( );
             }
 
-            //timer Autoreset issue fix
+            // A close or the time limit ends the loop with the timer still running.
             if ( testTimer.Enabled == true )
             {
                 testTimer.Stop( );
@@ -1534,8 +1533,8 @@ namespace SMARTONEB
         /// </summary>
         private void testTimer_Tick(object sender, System.EventArgs e)
         {
-            // Overwritten to 30 s by the first query below. If a query throws before reaching that
-            // point is not possible, since each query sets the interval first.
+            // Overwritten to 30 s by the first query below, which sets the interval before
+            // anything that can throw.
             testTimer.Interval = 3000;
             
             // Same limit as in _queryADC: timerCount / 2 counts minutes at two ticks per minute.
