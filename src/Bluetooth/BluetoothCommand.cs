@@ -296,11 +296,11 @@ namespace Bluetooth
             // features
             Array.Copy(scanResponse, 9, features, 0, 2);
             BitArray featureBits = new BitArray(features);
-            string hasErrorsBit = featureBits.Get(8).ToString();
+            string beaconingBit = featureBits.Get(8).ToString();
 
             // BitArray.Get returns a bool, and its ToString gives "True" or "False". Any set bit
             // here marks the device as beaconing.
-            if (!hasErrorsBit.Equals("False"))
+            if (!beaconingBit.Equals("False"))
             {
                 isBeaconing = true;
             }
@@ -396,7 +396,7 @@ namespace Bluetooth
         {
             // One scan covers all targets. ESNs not heard in this scan are skipped silently.
             scanDevices(BluetoothCommandType.SaveConfiguration, ScanIntervalInSeconds);
-            foreach (UInt32 y in targetESNs)
+            foreach (UInt32 targetESN in targetESNs)
             {
 
                 subscribeBGLibEvents();
@@ -406,10 +406,10 @@ namespace Bluetooth
                 success = false;
                 // The cast keeps the bit pattern, so an ESN above Int32.MaxValue becomes negative
                 // and will not match any key parsed from a device name.
-                int x = (Int32)y;
-                if (discoveredDevicesDictionary.ContainsKey(x))
+                int esn = (Int32)targetESN;
+                if (discoveredDevicesDictionary.ContainsKey(esn))
                 {
-                    ScanResponseEventArgs target = discoveredDevicesDictionary[x];
+                    ScanResponseEventArgs target = discoveredDevicesDictionary[esn];
                     bglib.SendCommand(serialPort, bglib.BLECommandGAPConnectDirect(target.sender, target.address_type, 32, 48, 256, 0));
                     // Wait until Discovery Completed. 
                     NordicServiceDiscovered.WaitOne(new TimeSpan(0, 0, 8));
@@ -428,12 +428,12 @@ namespace Bluetooth
                         disconnect(serialPort);
                         if (success)
                         {
-                            logger.generalLogWriting("Successfully Programmed: " + x + " via Bluetooth");
-                            onDeviceProgrammedEvent(x);
+                            logger.generalLogWriting("Successfully Programmed: " + esn + " via Bluetooth");
+                            onDeviceProgrammedEvent(esn);
                         }
                         else
                         {
-                            logger.generalLogWriting("Unable to Program: " + x + " via Bluetooth");
+                            logger.generalLogWriting("Unable to Program: " + esn + " via Bluetooth");
                         }
 
                         unsubscribeBGLibEvents();
@@ -664,24 +664,24 @@ namespace Bluetooth
         {
             // The name is found by treating the whole advertisement payload as ASCII and searching
             // it. Non-text bytes become '?' and do not affect the match.
-            string str = Encoding.ASCII.GetString(e.data).Trim();
-            string str2 = BitConverter.ToString(e.sender);
+            string deviceData = Encoding.ASCII.GetString(e.data).Trim();
+            string device = BitConverter.ToString(e.sender);
 
             // is advertisement or beaconing
             if (e.packet_type == PACKET_TYPE_ADVERTISEMENT || e.packet_type == PACKET_TYPE_BEACONING) //advertisement
             {
                 // see if it's one of ours
-                if (str.Contains("0-"))
+                if (deviceData.Contains("0-"))
                 {
                     Dictionary<string, string> sensorDict = new Dictionary<string, string>();
                     Regex re = new Regex(@"\d\-\d+");
-                    str = re.Match(str).Value;
-                    sensorDict.Add(str, "?");
+                    deviceData = re.Match(deviceData).Value;
+                    sensorDict.Add(deviceData, "?");
                     // The first name seen for an address wins. Later advertisements from the same
                     // address are ignored.
-                    if (!masterDictionary.Keys.Contains(str2))
+                    if (!masterDictionary.Keys.Contains(device))
                     {
-                        masterDictionary.Add(str2, sensorDict);
+                        masterDictionary.Add(device, sensorDict);
                     }
                 }
             }
@@ -693,20 +693,20 @@ namespace Bluetooth
                     e.data[2] == RenleDexCompanyID[1] && e.data[3] == RenleDexCompanyID[0])
                 {
                     Console.WriteLine("Scan Response Data: " + ByteArrayToHexString(e.data));
-                    string str3 = BitConverter.ToString(e.sender);
+                    string senderAddress = BitConverter.ToString(e.sender);
 
                     // check dictionary
                     Dictionary<string, string> sensorDict = new Dictionary<string, string>();
                     // A scan response counts only if its sender was first seen advertising a
                     // matching name. A response that arrives before any advertisement is dropped.
-                    if (masterDictionary.TryGetValue(str3, out sensorDict))
+                    if (masterDictionary.TryGetValue(senderAddress, out sensorDict))
                     {
                         // The ESN is the part after the dash. For example, "0-12345" gives 12345.
                         int esn = Convert.ToInt32(new List<string>(sensorDict.Keys).First().Split('-')[1]);
                         if (!deviceNames.Contains(esn))
                         {
-                            Dictionary<string, string> dict2 = new Dictionary<string, string>();
-                            if (masterDictionary.TryGetValue(str3, out dict2))
+                            Dictionary<string, string> innerDictionary = new Dictionary<string, string>();
+                            if (masterDictionary.TryGetValue(senderAddress, out innerDictionary))
                             {
                                 deviceNames.Add(esn);
                                 byte[] firmware = new byte[4];
