@@ -759,8 +759,7 @@ namespace Bluetooth
                 // 0x2800, the GATT primary service declaration, sent low byte first.
                 serviceUUID[0] = 0x00;
                 serviceUUID[1] = 0x28;
-                byte[] cmd = bglib.BLECommandATTClientReadByGroupType(e.connection, 0x0001, 0xffff, serviceUUID);
-                bglib.SendCommand(serialPort, cmd);
+                bglib.SendCommand(serialPort, bglib.BLECommandATTClientReadByGroupType(e.connection, 0x0001, 0xffff, serviceUUID));
             }
         }
 

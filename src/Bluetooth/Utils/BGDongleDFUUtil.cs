@@ -741,8 +741,7 @@ namespace SMARTONEB.Bluetooth.Utils
             isCurrentCommandSuccessful = false;
             // Reads primary services (0x2800) across the full handle range. Each one arrives as
             // ATTClientGroupFoundEvent, followed by a procedure-completed event.
-            byte[] buffer = bglib.BLECommandATTClientReadByGroupType(connectionHandle, 1, 0xFFFF, new byte[] { 0x00, 0x28 });
-            bglib.SendCommand(serialPort, buffer);
+            bglib.SendCommand(serialPort, bglib.BLECommandATTClientReadByGroupType(connectionHandle, 1, 0xFFFF, new byte[] { 0x00, 0x28 }));
         }
 
         private static void GatherFirmwareInformationForInitFromSmartOneDfu()
@@ -902,7 +901,7 @@ namespace SMARTONEB.Bluetooth.Utils
 
             // Only a status with both flag bits 0x01 and 0x04 set counts as a completed
             // connection.
-            if ((e.flags & (byte)5) == 0x05)
+            if ((e.flags & 5) == 0x05)
             {
                 Console.WriteLine("Connected, Now performing service discovery, with connection interval: " + e.conn_interval);
                 connectionHandle = e.connection;
@@ -949,8 +948,7 @@ namespace SMARTONEB.Bluetooth.Utils
                 if (dfuServiceHandleEnd > 0)
                 {
                     Console.WriteLine("Searching DFU Characteristics...");
-                    byte[] spitCharacteristicsBuffer = bglib.BLECommandATTClientFindInformation(e.connection, dfuServiceHandleStart, dfuServiceHandleEnd);
-                    bglib.SendCommand(serialPort, spitCharacteristicsBuffer);
+                    bglib.SendCommand(serialPort, bglib.BLECommandATTClientFindInformation(e.connection, dfuServiceHandleStart, dfuServiceHandleEnd));
                     currentProcess = ProcessType.READ_SERVICES_CHARACTERISTICS;
                 }
             }
@@ -959,8 +957,7 @@ namespace SMARTONEB.Bluetooth.Utils
                 Console.WriteLine("Searching DFU Characteristics SmartOneDfu...");
                 // The bootloader path reuses the service range from the preceding service read
                 // without checking that it is non-zero.
-                byte[] spitCharacteristicsBuffer = bglib.BLECommandATTClientFindInformation(e.connection, dfuServiceHandleStart, dfuServiceHandleEnd);
-                bglib.SendCommand(serialPort, spitCharacteristicsBuffer);
+                bglib.SendCommand(serialPort, bglib.BLECommandATTClientFindInformation(e.connection, dfuServiceHandleStart, dfuServiceHandleEnd));
                 currentProcess = ProcessType.READ_SERVICES_CHARACTERISTICS_SMARTONEDFU;
 
             }
@@ -1385,7 +1382,7 @@ namespace SMARTONEB.Bluetooth.Utils
             initProcessPacketPrepareCommandQueue.Enqueue(new AttributeWriteParam(connectionHandle, dfuCharacteristicControlPointHandle, prn));
 
             // In the object creation request, the image type is set to "Init Pakcet".
-            int imageSize = (int)initStream.Length; // size in bytes, must be 4 bytes long 
+            int imageSize = initStream.Length; // size in bytes, must be 4 bytes long 
             // Creates an object of type 0x01 whose 4-byte little-endian size is the full init file
             // length.
             byte[] create_obj = { 0x01, 0x01, 0x00, 0x00, 0x00, 0x00 };
@@ -1572,7 +1569,7 @@ namespace SMARTONEB.Bluetooth.Utils
 
         private static int getAvailableObjectSizeIsBytes(int imageSizeInBytes, int bytesSent, int maxObjectSizeInBytes)
         {
-            int bytesNotSent = ((int)imageSizeInBytes) - bytesSent;
+            int bytesNotSent = imageSizeInBytes - bytesSent;
             // Bytes left in the current object, limited by bytes left in the image. For example,
             // with image 10000, sent 5000 and max 4096: 5000 remain, the object has 4096 − 904 =
             // 3192 left, so the result is 3192.
