@@ -369,7 +369,7 @@ namespace SMARTONEB.Bluetooth.Utils
         /// 10. Check the information for the bootloader device.
         /// 11. Send init packet if the bootloader is matched.
         /// </summary>
-        /// <param name="device"></param>
+        /// <param name="deviceName"></param>
         private static void ConnectAndGatherInformationAndReset(string deviceName)
         {
             currentProcess = ProcessType.CONNECTING;
@@ -806,9 +806,9 @@ namespace SMARTONEB.Bluetooth.Utils
             if (e.data.Length > 10)
             {
                 // This valid only for smartonedfu
-                byte[] littleByteArray = new byte[7];
-                Array.Copy(e.data, e.data.Length - 7, littleByteArray, 0, 7);
-                string deviceNameOfDFU = Encoding.ASCII.GetString(littleByteArray);
+                byte[] dfuNameBytes = new byte[7];
+                Array.Copy(e.data, e.data.Length - 7, dfuNameBytes, 0, 7);
+                string deviceNameOfDFU = Encoding.ASCII.GetString(dfuNameBytes);
 
 
                 if (e.packet_type == PACKET_TYPE_ADVERTISEMENT)
@@ -839,20 +839,20 @@ namespace SMARTONEB.Bluetooth.Utils
                     // hold it low byte first.
                     if (e.data.Length > 10 && e.data[2] == RenleDexCompanyID[1] && e.data[3] == RenleDexCompanyID[0])
                     {
-                        string senderName = BitConverter.ToString(e.sender);
+                        string senderAddress = BitConverter.ToString(e.sender);
                         Dictionary<string, string> intermidiateDictionary = new Dictionary<string, string>();
-                        if (masterDictionary.TryGetValue(senderName, out intermidiateDictionary) == true)
+                        if (masterDictionary.TryGetValue(senderAddress, out intermidiateDictionary) == true)
                         {
-                            int intermidiateKey = Convert.ToInt32(new List<String>(intermidiateDictionary.Keys).First().Split('-')[1]);
+                            int esn = Convert.ToInt32(new List<String>(intermidiateDictionary.Keys).First().Split('-')[1]);
                             // deviceNames persists across Init calls, but
                             // discoveredDevicesDictionary does not. A device already seen is
                             // therefore re-added by the else branch after a rescan.
-                            if (!deviceNames.Contains(intermidiateKey))
+                            if (!deviceNames.Contains(esn))
                             {
                                 Dictionary<string, string> innerDictionary = new Dictionary<string, string>();
-                                if (masterDictionary.TryGetValue(senderName, out innerDictionary) == true)
+                                if (masterDictionary.TryGetValue(senderAddress, out innerDictionary) == true)
                                 {
-                                    deviceNames.Add(intermidiateKey);
+                                    deviceNames.Add(esn);
 
                                     // Now we also read it's firmware version
                                     byte[] firmwareData = new byte[4];
@@ -860,17 +860,17 @@ namespace SMARTONEB.Bluetooth.Utils
                                     // version, one byte per field.
                                     Array.Copy(e.data, e.data.Length - 4, firmwareData, 0, 4);
                                     string firmwareDataString = ParseFirmwareVersion(firmwareData);
-                                    System.Console.WriteLine("ESN: " + intermidiateKey + ", Firmware: " + firmwareDataString);
+                                    System.Console.WriteLine("ESN: " + esn + ", Firmware: " + firmwareDataString);
 
 
-                                    esnFirmwareDictionary.Add(intermidiateKey, firmwareDataString);
-                                    discoveredDevicesDictionary.Add(intermidiateKey, e); // I will use this dictionary to connect to device where I will need it, to switch to the bootloader mode.
+                                    esnFirmwareDictionary.Add(esn, firmwareDataString);
+                                    discoveredDevicesDictionary.Add(esn, e); // I will use this dictionary to connect to device where I will need it, to switch to the bootloader mode.
                                     return;
                                 }
                             }
-                            else if (!discoveredDevicesDictionary.Keys.Contains(intermidiateKey))
+                            else if (!discoveredDevicesDictionary.Keys.Contains(esn))
                             {
-                                discoveredDevicesDictionary.Add(intermidiateKey, e);
+                                discoveredDevicesDictionary.Add(esn, e);
                             }
                         }
                     }
@@ -1287,21 +1287,21 @@ namespace SMARTONEB.Bluetooth.Utils
         /// </summary>
         private static void calculateCRC()
         {
-            byte[] x;
+            byte[] checksummedData;
             // This means nothing available
             if (offsetFirmware == 0)
             {
-                x = previousDataReceived;
+                checksummedData = previousDataReceived;
             }
             else
             {
                 // offsetFirmware is set from the device's checksum reply before this runs, so the
                 // prefix length follows the device's own offset.
-                byte[] previousByteReceivedLentgh = new byte[offsetFirmware];
-                Array.Copy(firmwareStream, 0, previousByteReceivedLentgh, 0, offsetFirmware);
-                x = Combine(previousByteReceivedLentgh, previousDataReceived);
+                byte[] verifiedPrefix = new byte[offsetFirmware];
+                Array.Copy(firmwareStream, 0, verifiedPrefix, 0, offsetFirmware);
+                checksummedData = Combine(verifiedPrefix, previousDataReceived);
             }
-            CRC_FIRMWARE = Crc32.Compute(x);
+            CRC_FIRMWARE = Crc32.Compute(checksummedData);
             CRC_FIRMWARE &= 0xFFFFFFFF;
             Console.WriteLine("CRC Firmware Calculated modified: " + CRC_FIRMWARE + ", with length: " + previousDataReceived.Length);
         }
