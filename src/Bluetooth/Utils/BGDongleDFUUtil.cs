@@ -369,7 +369,7 @@ namespace SMARTONEB.Bluetooth.Utils
         /// 10. Check the information for the bootloader device.
         /// 11. Send init packet if the bootloader is matched.
         /// </summary>
-        /// <param name="device"></param>
+        /// <param name="deviceName"></param>
         private static void ConnectAndGatherInformationAndReset(string deviceName)
         {
             currentProcess = ProcessType.CONNECTING;
@@ -741,8 +741,7 @@ namespace SMARTONEB.Bluetooth.Utils
             isCurrentCommandSuccessful = false;
             // Reads primary services (0x2800) across the full handle range. Each one arrives as
             // ATTClientGroupFoundEvent, followed by a procedure-completed event.
-            byte[] buffer = bglib.BLECommandATTClientReadByGroupType(connectionHandle, 1, 0xFFFF, new byte[] { 0x00, 0x28 });
-            bglib.SendCommand(serialPort, buffer);
+            bglib.SendCommand(serialPort, bglib.BLECommandATTClientReadByGroupType(connectionHandle, 1, 0xFFFF, new byte[] { 0x00, 0x28 }));
         }
 
         private static void GatherFirmwareInformationForInitFromSmartOneDfu()
@@ -807,9 +806,9 @@ namespace SMARTONEB.Bluetooth.Utils
             if (e.data.Length > 10)
             {
                 // This valid only for smartonedfu
-                byte[] littleByteArray = new byte[7];
-                Array.Copy(e.data, e.data.Length - 7, littleByteArray, 0, 7);
-                string deviceNameOfDFU = Encoding.ASCII.GetString(littleByteArray);
+                byte[] dfuNameBytes = new byte[7];
+                Array.Copy(e.data, e.data.Length - 7, dfuNameBytes, 0, 7);
+                string deviceNameOfDFU = Encoding.ASCII.GetString(dfuNameBytes);
 
 
                 if (e.packet_type == PACKET_TYPE_ADVERTISEMENT)
@@ -840,20 +839,20 @@ namespace SMARTONEB.Bluetooth.Utils
                     // hold it low byte first.
                     if (e.data.Length > 10 && e.data[2] == RenleDexCompanyID[1] && e.data[3] == RenleDexCompanyID[0])
                     {
-                        string senderName = BitConverter.ToString(e.sender);
+                        string senderAddress = BitConverter.ToString(e.sender);
                         Dictionary<string, string> intermidiateDictionary = new Dictionary<string, string>();
-                        if (masterDictionary.TryGetValue(senderName, out intermidiateDictionary) == true)
+                        if (masterDictionary.TryGetValue(senderAddress, out intermidiateDictionary) == true)
                         {
-                            int intermidiateKey = Convert.ToInt32(new List<String>(intermidiateDictionary.Keys).First().Split('-')[1]);
+                            int esn = Convert.ToInt32(new List<String>(intermidiateDictionary.Keys).First().Split('-')[1]);
                             // deviceNames persists across Init calls, but
                             // discoveredDevicesDictionary does not. A device already seen is
                             // therefore re-added by the else branch after a rescan.
-                            if (!deviceNames.Contains(intermidiateKey))
+                            if (!deviceNames.Contains(esn))
                             {
                                 Dictionary<string, string> innerDictionary = new Dictionary<string, string>();
-                                if (masterDictionary.TryGetValue(senderName, out innerDictionary) == true)
+                                if (masterDictionary.TryGetValue(senderAddress, out innerDictionary) == true)
                                 {
-                                    deviceNames.Add(intermidiateKey);
+                                    deviceNames.Add(esn);
 
                                     // Now we also read it's firmware version
                                     byte[] firmwareData = new byte[4];
@@ -861,17 +860,17 @@ namespace SMARTONEB.Bluetooth.Utils
                                     // version, one byte per field.
                                     Array.Copy(e.data, e.data.Length - 4, firmwareData, 0, 4);
                                     string firmwareDataString = ParseFirmwareVersion(firmwareData);
-                                    System.Console.WriteLine("ESN: " + intermidiateKey + ", Firmware: " + firmwareDataString);
+                                    System.Console.WriteLine("ESN: " + esn + ", Firmware: " + firmwareDataString);
 
 
-                                    esnFirmwareDictionary.Add(intermidiateKey, firmwareDataString);
-                                    discoveredDevicesDictionary.Add(intermidiateKey, e); // I will use this dictionary to connect to device where I will need it, to switch to the bootloader mode.
+                                    esnFirmwareDictionary.Add(esn, firmwareDataString);
+                                    discoveredDevicesDictionary.Add(esn, e); // I will use this dictionary to connect to device where I will need it, to switch to the bootloader mode.
                                     return;
                                 }
                             }
-                            else if (!discoveredDevicesDictionary.Keys.Contains(intermidiateKey))
+                            else if (!discoveredDevicesDictionary.Keys.Contains(esn))
                             {
-                                discoveredDevicesDictionary.Add(intermidiateKey, e);
+                                discoveredDevicesDictionary.Add(esn, e);
                             }
                         }
                     }
@@ -902,7 +901,7 @@ namespace SMARTONEB.Bluetooth.Utils
 
             // Only a status with both flag bits 0x01 and 0x04 set counts as a completed
             // connection.
-            if ((e.flags & (byte)5) == 0x05)
+            if ((e.flags & 5) == 0x05)
             {
                 Console.WriteLine("Connected, Now performing service discovery, with connection interval: " + e.conn_interval);
                 connectionHandle = e.connection;
@@ -949,8 +948,7 @@ namespace SMARTONEB.Bluetooth.Utils
                 if (dfuServiceHandleEnd > 0)
                 {
                     Console.WriteLine("Searching DFU Characteristics...");
-                    byte[] spitCharacteristicsBuffer = bglib.BLECommandATTClientFindInformation(e.connection, dfuServiceHandleStart, dfuServiceHandleEnd);
-                    bglib.SendCommand(serialPort, spitCharacteristicsBuffer);
+                    bglib.SendCommand(serialPort, bglib.BLECommandATTClientFindInformation(e.connection, dfuServiceHandleStart, dfuServiceHandleEnd));
                     currentProcess = ProcessType.READ_SERVICES_CHARACTERISTICS;
                 }
             }
@@ -959,8 +957,7 @@ namespace SMARTONEB.Bluetooth.Utils
                 Console.WriteLine("Searching DFU Characteristics SmartOneDfu...");
                 // The bootloader path reuses the service range from the preceding service read
                 // without checking that it is non-zero.
-                byte[] spitCharacteristicsBuffer = bglib.BLECommandATTClientFindInformation(e.connection, dfuServiceHandleStart, dfuServiceHandleEnd);
-                bglib.SendCommand(serialPort, spitCharacteristicsBuffer);
+                bglib.SendCommand(serialPort, bglib.BLECommandATTClientFindInformation(e.connection, dfuServiceHandleStart, dfuServiceHandleEnd));
                 currentProcess = ProcessType.READ_SERVICES_CHARACTERISTICS_SMARTONEDFU;
 
             }
@@ -1290,21 +1287,21 @@ namespace SMARTONEB.Bluetooth.Utils
         /// </summary>
         private static void calculateCRC()
         {
-            byte[] x;
+            byte[] checksummedData;
             // This means nothing available
             if (offsetFirmware == 0)
             {
-                x = previousDataReceived;
+                checksummedData = previousDataReceived;
             }
             else
             {
                 // offsetFirmware is set from the device's checksum reply before this runs, so the
                 // prefix length follows the device's own offset.
-                byte[] previousByteReceivedLentgh = new byte[offsetFirmware];
-                Array.Copy(firmwareStream, 0, previousByteReceivedLentgh, 0, offsetFirmware);
-                x = Combine(previousByteReceivedLentgh, previousDataReceived);
+                byte[] verifiedPrefix = new byte[offsetFirmware];
+                Array.Copy(firmwareStream, 0, verifiedPrefix, 0, offsetFirmware);
+                checksummedData = Combine(verifiedPrefix, previousDataReceived);
             }
-            CRC_FIRMWARE = Crc32.Compute(x);
+            CRC_FIRMWARE = Crc32.Compute(checksummedData);
             CRC_FIRMWARE &= 0xFFFFFFFF;
             Console.WriteLine("CRC Firmware Calculated modified: " + CRC_FIRMWARE + ", with length: " + previousDataReceived.Length);
         }
@@ -1385,7 +1382,7 @@ namespace SMARTONEB.Bluetooth.Utils
             initProcessPacketPrepareCommandQueue.Enqueue(new AttributeWriteParam(connectionHandle, dfuCharacteristicControlPointHandle, prn));
 
             // In the object creation request, the image type is set to "Init Pakcet".
-            int imageSize = (int)initStream.Length; // size in bytes, must be 4 bytes long 
+            int imageSize = initStream.Length; // size in bytes, must be 4 bytes long 
             // Creates an object of type 0x01 whose 4-byte little-endian size is the full init file
             // length.
             byte[] create_obj = { 0x01, 0x01, 0x00, 0x00, 0x00, 0x00 };
@@ -1572,7 +1569,7 @@ namespace SMARTONEB.Bluetooth.Utils
 
         private static int getAvailableObjectSizeIsBytes(int imageSizeInBytes, int bytesSent, int maxObjectSizeInBytes)
         {
-            int bytesNotSent = ((int)imageSizeInBytes) - bytesSent;
+            int bytesNotSent = imageSizeInBytes - bytesSent;
             // Bytes left in the current object, limited by bytes left in the image. For example,
             // with image 10000, sent 5000 and max 4096: 5000 remain, the object has 4096 − 904 =
             // 3192 left, so the result is 3192.
