@@ -47,15 +47,15 @@ namespace SMARTONEB
                     {
                         Application.EnableVisualStyles();
                         Application.SetCompatibleTextRenderingDefault(false);
-                        geminiConfigToolForm form2 = new geminiConfigToolForm();
+                        geminiConfigToolForm form = new geminiConfigToolForm();
                         GC.KeepAlive(mutex);
-                        Application.Run(form2);
+                        Application.Run(form);
                     }
-                    catch (Exception exception2)
+                    catch (Exception exception)
                     {
-                        MessageBox.Show("Program Execution Failed. Contact Contoso!" + Environment.NewLine + exception2.Message + Environment.NewLine + exception2.HelpLink + Environment.NewLine + 
-                            exception2.InnerException + Environment.NewLine + exception2.Source + Environment.NewLine + exception2.StackTrace + 
-                            Environment.NewLine + exception2.TargetSite + Environment.NewLine + exception2.Data, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        MessageBox.Show("Program Execution Failed. Contact Contoso!" + Environment.NewLine + exception.Message + Environment.NewLine + exception.HelpLink + Environment.NewLine + 
+                            exception.InnerException + Environment.NewLine + exception.Source + Environment.NewLine + exception.StackTrace + 
+                            Environment.NewLine + exception.TargetSite + Environment.NewLine + exception.Data, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     }
                 }
             }
@@ -67,11 +67,11 @@ namespace SMARTONEB
         /// </summary>
         public static ushort GetChecksum(byte[] data, int startIndex, int length)
         {
-            byte num;
-            ushort num2;
+            byte bit;
+            ushort dataByte;
             // The register starts at 0xFFFF. Only the range startIndex to startIndex+length-1 is
             // read, and the caller's array is not modified.
-            ushort num3 = 0xffff;
+            ushort crc = 0xffff;
             if (length == 0)
             {
                 return 0;
@@ -85,25 +85,25 @@ namespace SMARTONEB
             int i = 0;
             do
             {
-                num2 = data[startIndex++];
-                num3 = (ushort) (num3 ^ num2);
-                for (num = 8; num > 0; num = (byte) (num - 1))
+                dataByte = data[startIndex++];
+                crc = (ushort) (crc ^ dataByte);
+                for (bit = 8; bit > 0; bit = (byte) (bit - 1))
                 {
-                    if ((num3 & 1) != 0)
+                    if ((crc & 1) != 0)
                     {
                         // Reflected CRC-16 step: shift right and XOR the reversed polynomial
                         // 0x8408 when the low bit was set, so bits are processed LSB first.
-                        num3 = (ushort) ((num3 >> 1) ^ 0x8408);
+                        crc = (ushort) ((crc >> 1) ^ 0x8408);
                         continue;
                     }
-                    num3 = (ushort) (num3 >> 1);
+                    crc = (ushort) (crc >> 1);
                 }
                 i++;
             }
             while (i < length);
             // Final one's complement of the register. With length 0 the method returns 0 early,
             // not the complement of 0xFFFF.
-            return (ushort)~num3;
+            return (ushort)~crc;
         }
     }
 }
