@@ -9,12 +9,11 @@ namespace SMARTONEB
         private static bool HasStarted = false;
          
         /// <summary>
-        /// The "dummy" argument becomes the done flag. Callers reset both flags themselves, because
-        /// nothing here clears them.
+        /// Callers reset both flags themselves, because nothing here clears them.
         /// </summary>
-        public static void SetProgrammingStatus(bool dummy){IsDone = dummy;}
+        public static void SetProgrammingStatus(bool isDone){IsDone = isDone;}
         public static bool GetProgrammingStatus(){    return (IsDone);}
-        public static void SetHasStarted(bool dummy) { HasStarted = dummy; }
+        public static void SetHasStarted(bool hasStarted) { HasStarted = hasStarted; }
         public static bool GetHasStarted() {    return (HasStarted);}
     }
 
@@ -24,7 +23,7 @@ namespace SMARTONEB
         /// This defaults to false until Set is called.
         /// </summary>
         static bool value;
-        public static void Set(bool here) { value = here; }
+        public static void Set(bool isActive) { value = isActive; }
         public static bool Get()
         {
             if (value) { return true; }
