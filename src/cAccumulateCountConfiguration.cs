@@ -37,9 +37,9 @@ namespace SMARTONEB {
 
                 // The CRC covers indices 0 to 19, so every payload byte must be written before
                 // this call. It is stored low byte first, so 0x1234 becomes 0x34 then 0x12.
-                int temp = CRCFunctions.crc16_lsb(accumulateCountConfiguration, Convert.ToUInt16(Parameters.LengthOfCommand - 2));
-                accumulateCountConfiguration[20] = Convert.ToByte(temp & 0x00FF);		                        //2 Byte CRC - LSB first
-                accumulateCountConfiguration[21] = Convert.ToByte((temp >> 8) & 0x00FF);		                //2 Byte CRC - MSB first
+                int crc = CRCFunctions.crc16_lsb(accumulateCountConfiguration, Convert.ToUInt16(Parameters.LengthOfCommand - 2));
+                accumulateCountConfiguration[20] = Convert.ToByte(crc & 0x00FF);		                        //2 Byte CRC - LSB first
+                accumulateCountConfiguration[21] = Convert.ToByte((crc >> 8) & 0x00FF);		                //2 Byte CRC - MSB first
             }
         }
 

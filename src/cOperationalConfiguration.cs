@@ -59,11 +59,11 @@ namespace SMARTONEB {
 
                 // The CRC covers indices 0 to 38 (41 - 2), so every payload byte must be in place
                 // first; changing a field after this line leaves a stale checksum.
-                int temp = CRCFunctions.crc16_lsb(geminiOperationalConfiguration, Convert.ToUInt16(Parameters.LengthOfCommand - 2));
+                int crc = CRCFunctions.crc16_lsb(geminiOperationalConfiguration, Convert.ToUInt16(Parameters.LengthOfCommand - 2));
                 // The low byte goes first, at index 39, and the high byte at index 40: a CRC of
                 // 0x1234 is sent as 0x34, 0x12.
-                geminiOperationalConfiguration[39] = Convert.ToByte(temp & 0x00FF);		                        //2 Byte CRC - LSB first
-                geminiOperationalConfiguration[40] = Convert.ToByte((temp >> 8) & 0x00FF);		                //2 Byte CRC - MSB first
+                geminiOperationalConfiguration[39] = Convert.ToByte(crc & 0x00FF);		                        //2 Byte CRC - LSB first
+                geminiOperationalConfiguration[40] = Convert.ToByte((crc >> 8) & 0x00FF);		                //2 Byte CRC - MSB first
             }
         }
 
