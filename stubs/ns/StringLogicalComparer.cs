@@ -1,4 +1,4 @@
-// Outside code: a small stand-in for the third-party natural-order string comparer
+// A small stand-in for the third-party natural-order string comparer
 // ns.StringLogicalComparer, with which the program sorts port names ("COM2" before "COM10").
 // It hands on to the NuGet package NaturalSort.Extension.
 using System;
