@@ -87,13 +87,13 @@ namespace SMARTONEB
             {
                 if (this.accumulateCountDaysNUD.Value >= new decimal(45))
                 {
-                    this.accumulateCountHoursNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
-                    this.accumulateCountMinsNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
+                    this.accumulateCountHoursNUD.Maximum = 0m;
+                    this.accumulateCountMinsNUD.Maximum = 0m;
                 }
                 else
                 {
-                    this.accumulateCountHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
-                    this.accumulateCountMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
+                    this.accumulateCountHoursNUD.Maximum = 23m;
+                    this.accumulateCountMinsNUD.Maximum = 59m;
                 }
             }
             if (this.accumulateCountDaysNUD.Value == decimal.Zero && (this.accumulateCountHoursNUD.Value == decimal.Zero && this.accumulateCountMinsNUD.Value < new decimal(35)))
@@ -272,13 +272,13 @@ namespace SMARTONEB
                             inMotionIntervalDaysNUD.Value = Math.Floor(enteredMinutes / 24 / 60);
                             if (inMotionIntervalDaysNUD.Value >= 1)
                             {
-                                inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 }); ;
-                                inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 }); ;
+                                inMotionIntervalHoursNUD.Maximum = 0m;
+                                inMotionIntervalMinsNUD.Maximum = 0m;
                             }
                             else
                             {
-                                inMotionIntervalHoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 }); ;
-                                inMotionIntervalMinsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 }); ;
+                                inMotionIntervalHoursNUD.Maximum = 23m;
+                                inMotionIntervalMinsNUD.Maximum = 59m;
                             }
                             inMotionIntervalHoursNUD.Value = Math.Min(inMotionIntervalHoursNUD.Maximum, Math.Floor((enteredMinutes - (this.inMotionIntervalDaysNUD.Value * 24 * 60)) / 60));
                             inMotionIntervalMinsNUD.Value = Math.Min(inMotionIntervalMinsNUD.Maximum, Math.Floor(enteredMinutes - (this.inMotionIntervalDaysNUD.Value * 24 * 60) - (inMotionIntervalHoursNUD.Value * 60)));
@@ -593,7 +593,7 @@ namespace SMARTONEB
         }
         private void changeOfLocationModeRadioButton_Click(object sender, System.EventArgs e)
         {
-            bool savedLoadOrReset = loadOrReset;
+            bool tempLoadOrReset = loadOrReset;
             loadOrReset = true;
             if (changeOfLocationModeRadioButton.Checked && this.modeOfOperation != Mode_Of_Operation.Theft)
             {
@@ -658,7 +658,7 @@ namespace SMARTONEB
                 insideCOLIntervalEnabledCheckBox.Checked = true;
 
             }
-            loadOrReset = savedLoadOrReset;
+            loadOrReset = tempLoadOrReset;
             gps_error_shown_once = false;
         }
 

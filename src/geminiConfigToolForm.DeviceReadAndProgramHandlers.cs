@@ -250,13 +250,13 @@ namespace SMARTONEB
                 // whole days.
                 if (daysNUD.Value >= new decimal(45))
                 {
-                    hoursNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
-                    minsNUD.Maximum = new decimal(new int[] { 0, 0, 0, 0 });
+                    hoursNUD.Maximum = 0m;
+                    minsNUD.Maximum = 0m;
                 }
                 else
                 {
-                    hoursNUD.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
-                    minsNUD.Maximum = new decimal(new int[] { 59, 0, 0, 0 });
+                    hoursNUD.Maximum = 23m;
+                    minsNUD.Maximum = 59m;
                 }
             }
             if (!timesOfDayMessageRadioButton.Checked)
@@ -684,12 +684,12 @@ namespace SMARTONEB
             uint cmESN = 0;
             // loadOrReset is held true and error display is suppressed while the UI is filled from
             // the device. Both are restored on every exit, including the early returns.
-            bool savedLoadOrReset = loadOrReset;
+            bool tempLoadOrReset = loadOrReset;
             loadOrReset = true;
             readyToShowError = false;
             if (firmwareESNListView.Items.Count == 0)
             {
-                loadOrReset = savedLoadOrReset;
+                loadOrReset = tempLoadOrReset;
                 readyToShowError = true;
                 using (myMessageBox mess = new myMessageBox("Please Refresh ESNs\n", "Info", true)) { mess.ShowDialog(); return; }
             }
@@ -702,7 +702,7 @@ namespace SMARTONEB
             {
                 if (firmwareESNListView.SelectedItems.Count == 0)
                 {
-                    loadOrReset = savedLoadOrReset;
+                    loadOrReset = tempLoadOrReset;
                     readyToShowError = true;
                     using (myMessageBox mess = new myMessageBox("Please Select an ESN\nbefore continuing!!!", "Info", true)) { mess.ShowDialog(); return; }
                 }
@@ -893,7 +893,7 @@ namespace SMARTONEB
             setConnectBySerialRadioButton(true);
             newMessageMessBox.Hide();
             this.Refresh();
-            loadOrReset = savedLoadOrReset;
+            loadOrReset = tempLoadOrReset;
             readyToShowError = true;
         }
 

@@ -31,7 +31,7 @@ namespace SMARTONEB
             // loadOrReset is forced true while modes are switched, so the vibration handlers set
             // checkboxes without showing their info prompt. The saved value is restored at the
             // end.
-            bool savedLoadOrReset = loadOrReset;
+            bool tempLoadOrReset = loadOrReset;
             loadOrReset = true;
 
             // The form is only reset when leaving a mode other than the two standard ones. Theft
@@ -61,7 +61,7 @@ namespace SMARTONEB
             this.UpdateFromDevice = false;
             gps_error_shown_once = false;
 
-            loadOrReset = savedLoadOrReset;
+            loadOrReset = tempLoadOrReset;
         }
         #endregion
 
@@ -339,7 +339,7 @@ namespace SMARTONEB
         /// <param name="e"></param>
         void wMotionReportingRadioButton_Click(object sender, EventArgs e)
         {
-            bool savedLoadOrReset = loadOrReset;
+            bool tempLoadOrReset = loadOrReset;
             loadOrReset = true;
             // This runs only when switching into StandardW. Re-clicking in the same mode keeps the
             // user's values.
@@ -390,7 +390,7 @@ namespace SMARTONEB
                     this.MineControl1.TabPages.Remove(insideSquareTabPage);
                 }
             }
-            loadOrReset = savedLoadOrReset;
+            loadOrReset = tempLoadOrReset;
             gps_error_shown_once = false;
         }
         #endregion
@@ -427,7 +427,7 @@ namespace SMARTONEB
         /// <param name="e"></param>
         void woMotionReportingRadioButton_Click(object sender, EventArgs e)
         {
-            bool savedLoadOrReset = loadOrReset;
+            bool tempLoadOrReset = loadOrReset;
             loadOrReset = true;
             if ((woMotionReportingRadioButton.Checked == true) && (modeOfOperation != Mode_Of_Operation.StandardWO))
             {
@@ -459,7 +459,7 @@ namespace SMARTONEB
                     this.MineControl1.TabPages.Remove(insideSquareTabPage);
                 }
             }
-            loadOrReset = savedLoadOrReset;
+            loadOrReset = tempLoadOrReset;
             gps_error_shown_once = false;
         }
         #endregion

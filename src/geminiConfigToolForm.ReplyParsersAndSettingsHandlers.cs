@@ -282,7 +282,7 @@ namespace SMARTONEB
         /// </summary>
         private void relocationModeRadioButton_Click(Object sender, EventArgs e)
         {
-            bool savedLoadOrReset = loadOrReset;
+            bool tempLoadOrReset = loadOrReset;
             loadOrReset = true;
             if (relocationModeRadioButton.Checked && modeOfOperation != Mode_Of_Operation.Reduced)
             {
@@ -335,7 +335,7 @@ namespace SMARTONEB
             }
 
             gps_error_shown_once = false;
-            loadOrReset = savedLoadOrReset;
+            loadOrReset = tempLoadOrReset;
         }
 
         /// <summary>
