@@ -1,8 +1,8 @@
 // Stand-in for the Bluegiga BGLib C# library (the BGAPI interface of the BLED112 BLE USB dongle).
-// The BLECommand… methods build BGAPI command packets, SendCommand writes
-// them to the dongle's serial port, and Parse assembles the bytes the dongle sends back into packets
-// and raises the matching BLEEvent… with its fields decoded. Responses to commands are parsed and
-// ignored. Only the members the program uses are here.
+// The BLECommand… methods build BGAPI command packets, SendCommand writes them to the dongle's
+// serial port, and Parse assembles the bytes the dongle sends back into packets and raises the
+// matching BLEEvent… with its fields decoded. Responses to commands are parsed and ignored. Only the
+// members the program uses are here.
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
