@@ -97,7 +97,7 @@ namespace SMARTONEB
             this.Text = "Programming";
             // Set after the caption and border: Mono otherwise takes the caption out of this size.
             this.ClientSize = new System.Drawing.Size(424, 250);
-            this.Load += new System.EventHandler(this.programmingGeminisForm_Load);
+            this.Shown += new System.EventHandler(this.programmingGeminisForm_Shown);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -23,7 +23,11 @@ namespace SMARTONEB
             parentForm = parent;
         }
 
-        private void programmingGeminisForm_Load(object sender, EventArgs e)
+        /// <summary>
+        /// Starts on Shown, not Load: Mono raises Load while the form's window is still being made,
+        /// and until then Invoke runs a worker's call on the worker itself.
+        /// </summary>
+        private void programmingGeminisForm_Shown(object sender, EventArgs e)
         {
             // Rows: ESN, firmware, port, result.
             foreach (ListViewItem item in ProgrammingData.Get().pLVIA)
