@@ -2,7 +2,8 @@
  * Mono's SerialPort sets DTR and RTS with the TIOCMGET/TIOCMSET/TIOCMBIS/TIOCMBIC ioctls, which a
  * pseudo-terminal refuses with ENOTTY. Where the real call fails so, this answers with success
  * (TIOCMGET reports DSR, CTS and CD up), and a port whose lines are being set drops the input it
- * held, as a cable that was just opened holds no old bytes.
+ * held, as a cable that was just opened holds no old bytes; it drops it again at its first write,
+ * as a reply to the port's last user can still come in after that.
  * Build: gcc -shared -fPIC -o ptyshim.so ptyshim.c -ldl */
 #define _GNU_SOURCE
 #include <dlfcn.h>
@@ -10,6 +11,9 @@
 #include <stdarg.h>
 #include <sys/ioctl.h>
 #include <termios.h>
+#include <unistd.h>
+
+static char just_opened[4096];
 
 int ioctl(int fd, unsigned long request, ...)
 {
@@ -26,9 +30,26 @@ int ioctl(int fd, unsigned long request, ...)
         if (request == TIOCMGET)
             *(int *)arg = TIOCM_DSR | TIOCM_CTS | TIOCM_CD;
         else
+        {
             tcflush(fd, TCIFLUSH);
+            if (fd >= 0 && fd < (int)sizeof just_opened)
+                just_opened[fd] = 1;
+        }
         errno = 0;
         return 0;
     }
     return r;
+}
+
+ssize_t write(int fd, const void *buf, size_t count)
+{
+    static ssize_t (*real)(int, const void *, size_t);
+    if (!real)
+        real = (ssize_t (*)(int, const void *, size_t))dlsym(RTLD_NEXT, "write");
+    if (fd >= 0 && fd < (int)sizeof just_opened && just_opened[fd])
+    {
+        just_opened[fd] = 0;
+        tcflush(fd, TCIFLUSH);
+    }
+    return real(fd, buf, count);
 }
