@@ -1,9 +1,9 @@
 /* Stand-in for a USB serial cable's modem-control lines (LD_PRELOAD library).
  * Mono's SerialPort sets DTR and RTS with the TIOCMGET/TIOCMSET/TIOCMBIS/TIOCMBIC ioctls, which a
  * pseudo-terminal refuses with ENOTTY. Where the real call fails so, this answers with success
- * (TIOCMGET reports DSR, CTS and CD up), and a port whose lines are being set drops the input it
- * held, as a cable that was just opened holds no old bytes; it drops it again at its first write,
- * as a reply to the port's last user can still come in after that.
+ * (TIOCMGET reports DSR, CTS and CD up), and a port whose lines were set drops the input it holds
+ * at its next write, as a cable that was just opened holds no old bytes (a reply to the port's last
+ * user can still come in just after the opening).
  * Build: gcc -shared -fPIC -o ptyshim.so ptyshim.c -ldl */
 #define _GNU_SOURCE
 #include <dlfcn.h>
@@ -29,12 +29,8 @@ int ioctl(int fd, unsigned long request, ...)
     {
         if (request == TIOCMGET)
             *(int *)arg = TIOCM_DSR | TIOCM_CTS | TIOCM_CD;
-        else
-        {
-            tcflush(fd, TCIFLUSH);
-            if (fd >= 0 && fd < (int)sizeof just_opened)
-                just_opened[fd] = 1;
-        }
+        else if (fd >= 0 && fd < (int)sizeof just_opened)
+            just_opened[fd] = 1;
         errno = 0;
         return 0;
     }
